@@ -1,0 +1,46 @@
+using System;
+
+using CalviLix.LevelGeneration.DataObjects;
+
+namespace CalviLix.LevelGeneration.DataObjects {
+    public class PreparedRoom : Room
+    {
+        public PreparedRoomData RoomData;
+        /// <summary>
+        /// Placed at a random point, with twice the default room tolerance.
+        /// </summary>
+        public PreparedRoom(PreparedRoomData preparedRoomData) 
+        : base(Room.GetRandomPoint(),preparedRoomData.SizeX,preparedRoomData.SizeY){
+            RoomData = preparedRoomData;
+            Tolerance = Room.TOLERANCE*2;
+        }
+
+        public PreparedRoom(PreparedRoomData preparedRoomData,UnityEngine.Vector2 startPosition) 
+        : base(startPosition,preparedRoomData.SizeX,preparedRoomData.SizeY) {
+            RoomData = preparedRoomData;
+            Tolerance = Room.TOLERANCE*2;
+        }
+
+
+        /// <summary>
+        /// Null when the data has no doorways, so the corridor code generates a door instead. An
+        /// empty array is not null, so no door is generated for it.
+        /// </summary>
+        public override Door[] GetDoors() {
+            if(RoomData.doorways == null) {
+                return null;
+            }
+            return Array.ConvertAll<PreparedRoomData.RoomSection,Door>(RoomData.doorways,
+                delegate(PreparedRoomData.RoomSection section) {
+                    Door room = new Door();
+                    room.X = section.localX;
+                    // Local Z of the room data becomes Door Y. Each call builds new Door objects.
+                    room.Y = section.localZ;
+                    room.W = section.width;
+                    room.H = section.depth;
+                    room.D = section.direction;
+                    return room;
+                });
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using VelmeLio.DataObjects;
+using VelmeLio.Entity;
+using VelmeLio.ExplorationGame;
+using VelmeLio.ExplorationGame.Controller;
+using UnityEngine;
+
+namespace VelmeLio.Combat
+{
+   /// <summary>
+   /// Sets the entity's faction to 1 for the duration and restores the faction saved at creation.
+   /// </summary>
+   public class AIScrambleFaction : Affliction
+   {
+      private int m_original;
+
+      public AIScrambleFaction(BaseEntity entity, int duration) : base(entity, duration)
+      {
+         CombatLog.Log(entity.Name,"a","is confused","n");
+         CombatFeedback.PrintAffliction(this, entity);
+         // Saved before the overwrite; Clear restores this value.
+         m_original = entity.Faction;
+         entity.Faction = 1;
+         //If AI, Clear targets.
+         if(entity.Actor.Controller is MonsterController)
+            ((MonsterController)entity.Actor.Controller).ClearTarget();
+      }
+      public override string Name
+      {
+         get
+         {
+            return "Confused";
+         }
+      }
+
+      public override int Magnitude
+      {
+         get
+         {
+            return 0;
+         }
+      }
+
+      public override string Icon
+      {
+         get
+         {
+            return AfflictionIcons.Confused;
+         }
+      }
+
+      public override bool isNegativeEffect
+      {
+         get
+         {
+            return true;
+         }
+      }
+
+      public override string Description
+      {
+         get
+         {
+            return Name+ "\nDuration: "+Duration;
+         }
+      }
+
+      public override void Clear()
+      {
+         base.Clear();
+         Entity.Faction = m_original;
+      }
+      protected override void updateEffects(int deltaTU)
+      {
+      }
+   }
+}

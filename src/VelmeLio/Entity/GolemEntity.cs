@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace VelmeLio.Entity
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class GolemEntity
+    {
+    }
+}

@@ -1,0 +1,277 @@
+using UnityEngine;
+using UnityEngine.UI;
+using CalviLix.UI;
+using TMPro;
+using DG.Tweening;
+using CalviLix.Pool;
+using UnityEngine.SceneManagement;
+using VelmeLio.ExplorationGame.Scripts;
+using CalviLix.Util;
+using VelmeLio.Combat;
+using VelmeLio.Entity;
+using VelmeLio.UINew;
+using CalviLix.Util.UnityEvent;
+using VelmeLio.DataObjects;
+using VelmeLio.Inventory;
+using Newtonsoft.Json;
+using VelmeLio.Entity.Animals;
+
+namespace VelmeLio.ExplorationGame.Scripts.UI
+{
+    /// <summary>
+    /// Paged stats menu for the player entity: Status, Attributes, Traits and Abilities, built once
+    /// the player exists.
+    /// </summary>
+    public class StatsMenu : UIPagePanel
+    {
+        UIPanelBase m_statusPage;
+        BaseEntity m_entity;
+
+        [SerializeField]
+        Color m_headingColor;
+        private Color HeadingColor => m_headingColor;
+
+        protected override void Start()
+        {
+            base.Start();
+
+            // If the player is not created yet, building waits for OnCreated; on that path the
+            // trait and ability change handlers are not subscribed, so those pages stay as first
+            // built.
+            if ( Game.Instance.Player.IsCreated )
+            {
+                ULog.Log( "Player Created", ULog.Verbose.Debug, "StatsMenu" );
+                m_entity = Game.Instance.Player.HumanEntity;
+                CreateStatsMenu( m_entity );
+                m_entity.Characteristics.OnTraitChanged += Characteristics_OnTraitChanged;
+                m_entity.Characteristics.OnAbilityChanged += Characteristics_OnAbilityChanged;
+            }
+            else
+            {
+                ULog.Log( "Player Not Created", ULog.Verbose.Debug, "StatsMenu" );
+                // CreateStatsMenu matches the OnCreated signature, so it receives the entity
+                // directly and m_entity stays unset on this path.
+                Game.Instance.Player.OnCreated += CreateStatsMenu;
+            }
+        }
+
+        UIPanelBase m_traitPage;
+        UIPanelBase m_abilityPage;
+
+        /// <summary>
+        /// The whole page is cleared and rebuilt rather than patched, so added and removed
+        /// abilities are both handled the same way.
+        /// </summary>
+        private void Characteristics_OnAbilityChanged(Characteristics arg1, Ability arg2, bool arg3)
+        {
+            m_abilityPage.Clear();
+            updateAbilityPage( arg1 );
+        }
+
+        private void Characteristics_OnTraitChanged(Characteristics characteristics, Trait trait, bool added)
+        {
+            m_traitPage.Clear();
+            updateTraitPage( characteristics );
+        }
+
+        /// <summary>
+        /// Pages are added in order Status, Attributes, Traits, Abilities; SetPosition(0) at the
+        /// end shows the Status page first.
+        /// </summary>
+        public void CreateStatsMenu( BaseEntity entity )
+        {
+            Characteristics characteristics = entity.Characteristics;
+
+            //
+            // Status Page
+            m_statusPage = AddPage( "Status" );
+            // Subscribed before the first fill so any later status change redraws the page; the
+            // handler clears the page itself, so repeated calls do not stack rows.
+            entity.OnStatusChange += updateStatusPage;
+            updateStatusPage( entity );
+
+            //
+            // Attrbute Pages 
+            UIPanelBase attributePage = AddPage( "Attributes" );
+            attributePage.AddElement( go => addHeader( go, "> Attributes <" ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/fighting" ) ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/evasion" ) ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/accuracy" ) ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/magic" ) ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/speed" ) ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/health" ) ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/damage/melee" ) ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/damage/ranged" ) ) );
+            attributePage.AddElement( go => addAttribute( go, characteristics.GetAttribute( "attribute/damage/spell" ) ) );
+            // DamageResistance
+            Attribute damageResistance = characteristics.GetAttribute( "attribute/resistance" );
+            // Resistance is shown as a header followed by its children, each indented one level.
+            attributePage.AddElement( go => addHeader( go, damageResistance.Name ) );
+            foreach ( var a in damageResistance.Children )
+            {
+                // Copy of the loop variable so each element callback captures its own attribute.
+                var suba = a;
+                attributePage.AddElement( go => addAttribute( go, suba, 1 ) );
+            }
+
+            m_traitPage = AddPage( "Traits" );
+            updateTraitPage( characteristics );
+
+            m_abilityPage = AddPage( "Abilities" );
+            updateAbilityPage( characteristics );
+
+            SetPosition( 0 );
+        }
+
+        /// <summary>
+        /// Appends to the page without clearing; callers must clear first or rows are duplicated.
+        /// </summary>
+        private void updateTraitPage( Characteristics c )
+        {
+            m_traitPage.AddElement( go => addHeader( go, "> Traits < " ) );
+            var list = c.GetTraits();
+            foreach ( var trait in list )
+            {
+                m_traitPage.AddElement( go => addTrait( go, trait ) );
+            }
+        }
+        private void updateAbilityPage( Characteristics c )
+        {
+            m_abilityPage.AddElement( go => addHeader( go, "> Abilities <" ) );
+            var abilities = c.GetFullAbilityList();
+            foreach ( var ability in abilities )
+            {
+                m_abilityPage.AddElement( go => addAbility( go, ability ) );
+            }
+        }
+
+        /// <summary>
+        /// Clears and rebuilds every row; called on every status change of the entity.
+        /// </summary>
+        private void updateStatusPage( BaseEntity entity )
+        {
+            m_statusPage.Clear();
+            m_statusPage.AddElement( go => addKeyValue( go, "Name", entity.Name ) );
+            m_statusPage.AddElement( go => addKeyValue( go, "Experience", "XXXXXX" ) );
+
+            // The trust row is shown only if the player's resource data contains an entry with id
+            // "trust".
+            ResourceData resourceData = null;
+            foreach ( var a in Game.Instance.Player.InventoryManager.ResourceData )
+            {
+                if ( a.Id == "trust" )
+                {
+                    resourceData = a;
+                    break;
+                }
+            }
+            if ( resourceData != null )
+            {
+                var trust = m_statusPage.AddElement( go => addKeyValue( go, "Trust", Game.Instance.Player.InventoryManager.GetResource( resourceData ).ToString() ) );
+                // A new resource change listener is registered on every rebuild and keeps writing
+                // to the element returned by AddElement.
+                Game.Instance.Player.InventoryManager.OnResourceChange( resourceData, v =>
+                {
+                    trust.GetComponent<KeyValueElement>().Value = v.ToString();
+                } );
+            }
+
+            // Condition
+            m_statusPage.AddElement( go => addHeader( go, "> Status <" ) );
+            // Condition is a fraction shown as a percent, e.g. 0.75 becomes "75 %".
+            m_statusPage.AddElement( go => addKeyValue( go, "Condition", entity.Condition.ToString( "P0" ) ) );
+            // Status flags are joined with trailing spaces; with no flags set the row key is
+            // empty.
+            string status = string.Empty;
+            if ( entity.HasStatus( EntityStatus.Stunned ) )
+            {
+                status += "Stunned ";
+            }
+            if ( entity.HasStatus( EntityStatus.Unconscious ) )
+            {
+                status += "Unconscious ";
+            }
+            if ( entity.HasStatus( EntityStatus.Dead ) )
+            {
+                status += "Dead ";
+            }
+            m_statusPage.AddElement( go => addKeyValue( go, status, string.Empty ) );
+
+            m_statusPage.AddElement( go => addHeader( go, "Afflictions" ) );
+            string[] afflictionsStringList = entity.GetAfflictionStringList();
+            foreach ( var affliction in afflictionsStringList )
+            {
+                m_statusPage.AddElement( go => addKeyValue( go, affliction, string.Empty ) );
+            }
+
+        }
+
+        /// <summary>
+        /// Every row builder turns off the element button, so the rows are display-only.
+        /// </summary>
+        private void addKeyValue( GameObject element, string key, string value )
+        {
+            KeyValueElement a = element.GetComponent<KeyValueElement>();
+            a.Key = key;
+            a.Value = value;
+            a.Button.interactable = false;
+        }
+
+        private void addAbility( GameObject element, Ability ability )
+        {
+            KeyValueElement a = element.GetComponent<KeyValueElement>();
+            a.Key = ability.ShortDesc;
+            a.Value = ability.IsPassive ? "Passive" : string.Empty;
+            a.Button.interactable = false;
+        }
+
+
+        private void addTrait( GameObject element, Trait trait )
+        {
+            KeyValueElement a = element.GetComponent<KeyValueElement>();
+            a.Key = trait.Name;
+            a.Value = string.Empty;
+            a.Button.interactable = false;
+        }
+
+        private void addHeader( GameObject element, string value )
+        {
+            KeyValueElement a = element.GetComponent<KeyValueElement>();
+            // Header keys carry rich-text color markup, so they are not plain names.
+            a.Key = new ColorizedString( value, HeadingColor ).ToColorRichText();
+            a.Value = string.Empty;
+            // Make it bigger
+            RectTransform rect = a.transform as RectTransform;
+            var sizeDelta = rect.sizeDelta;
+            // Headers are 30 units tall; other rows keep their prefab height.
+            sizeDelta.y = 30;
+            rect.sizeDelta = sizeDelta;
+            a.Button.interactable = false;
+
+        }
+        private void addAttribute( GameObject go, Attribute attribute, int level = 0 )
+        {
+            var kv = addKeyValueElement( go, attribute.Name, attribute.Value.ToString(), level );
+            // Keeps the row in sync with the attribute; the handler is never removed, so each
+            // rebuild adds another one.
+            attribute.OnDataChanged += attr =>
+            {
+                kv.Value = attr.Value.ToString();
+            };
+        }
+
+        private KeyValueElement addKeyValueElement( GameObject go, string key, string value, int level )
+        {
+            KeyValueElement element = go.GetComponent<KeyValueElement>();
+            if ( level > 0 )
+            {
+                // Two spaces per level, e.g. level 1 "Fire" becomes "  Fire".
+                key = key.PadLeft( key.Length + ( level * 2 ), ' ' );
+            }
+            element.Key = key;
+            element.Value = value;
+            element.Button.interactable = false;
+            return element;
+        }
+    }
+}
