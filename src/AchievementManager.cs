@@ -26,7 +26,7 @@ public class AchievementManager {
     }
     #endregion
 
-    public void Update(Achievement.Type type, Achievement.IParams para) {
+    public void Update(Achievement.Type type, Achievement.IParams para = null) {
         Achievement achievement;
         if(!_achievements.TryGetValue(type, out achievement)) {
             switch (type) {

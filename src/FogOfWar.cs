@@ -1,5 +1,5 @@
 using VelmeLio.ExplorationGame;
-using VelmeLio.ExplorationGame.OverlayTileDrawing;
+using static VelmeLio.ExplorationGame.OverlayTileDrawing;
 using System;
 using UnityEngine;
 

@@ -152,7 +152,7 @@ namespace PersistentData
         {
             // is it in the serilized data
             if (m_seriliazedDataSet.ContainsKey(name))
-                return (object)m_seriliazedDataSet[name] as DataItem<T>;
+                return (object)m_seriliazedDataSet[name] as DataItem<T> ?? relink<object, T>(m_seriliazedDataSet[name], o => (T)o);
 
 
             // is it in the unserilized data
@@ -161,15 +161,29 @@ namespace PersistentData
                 // Converted on first lookup, then cached in the serialized set, so later lookups
                 // skip parsing.
                 DataItem<T> item = this.seriliazeData<T>(name, m_unseriliazedDataSet[name]);
-                // For T other than object this cast yields null, so a null entry is stored and
-                // later lookups of the name return null.
-                m_seriliazedDataSet[name] = (object)item as DataItem<object>;
+                m_seriliazedDataSet[name] = (object)item as DataItem<object> ?? relink<T, object>(item, o => o);
 
                 return item;
             }
 
             // otherwise the item cannot be found.
             return null;
+        }
+
+        /// <summary>
+        /// Copies a chain of items into a chain of another item type.
+        /// </summary>
+        private static DataItem<TOut> relink<TIn, TOut>(DataItem<TIn> item, System.Func<TIn, TOut> cast)
+        {
+            DataItem<TOut> head = new DataItem<TOut>(), node = head;
+            node.Item = cast(item.Item);
+            while ((item = item.Next) != null)
+            {
+                node.Next = new DataItem<TOut>();
+                node = node.Next;
+                node.Item = cast(item.Item);
+            }
+            return head;
         }
 
         /// <summary>
@@ -183,11 +197,20 @@ namespace PersistentData
             // Values and Keys of the same unmodified Dictionary enumerate in matching order, so
             // names[i] pairs with items[i].
             List<string> names = new List<string>(m_seriliazedDataSet.Keys);
+            // keep the loaded items that were not looked up yet, as the json they were read as
+            foreach (KeyValuePair<string, string> raw in m_unseriliazedDataSet)
+            {
+                if (m_seriliazedDataSet.ContainsKey(raw.Key))
+                    continue;
+                names.Add(raw.Key);
+                items.Add(new DataItem<object>());
+                items[items.Count - 1].Item = JToken.Parse(raw.Value);
+            }
 
             DataSetSaveObject saveObject = new DataSetSaveObject();
-            saveObject.Data = new DataItemObject[m_seriliazedDataSet.Count];
+            saveObject.Data = new DataItemObject[items.Count];
             saveObject.Name = m_name;
-            for (int i = 0; i < m_seriliazedDataSet.Count; i ++)
+            for (int i = 0; i < items.Count; i ++)
             {
                 saveObject.Data[i] = new DataItemObject(names[i],items[i]);
             }

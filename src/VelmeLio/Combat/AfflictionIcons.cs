@@ -1,5 +1,5 @@
 using VelmeLio.DataObjects;
-using VelmeLio.Entity.Characteristics;
+using static VelmeLio.Entity.Characteristics;
 using UnityEngine;
 
 namespace VelmeLio.Combat

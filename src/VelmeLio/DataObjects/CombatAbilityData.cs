@@ -139,6 +139,22 @@ namespace VelmeLio.DataObjects
             ULog.Log($"Ability {Id} Augmented -> {ShortDesc}", ULog.Verbose.Debug);
         }
 
+        /// <summary>
+        /// Undoes AddAugment: drops the augment and the last " (name)" it added to ShortDesc. An
+        /// augment that is not active changes nothing.
+        /// </summary>
+        public void RemoveAugment(CombatAbilityAugment a)
+        {
+            if (!m_activeAugments.Remove(a))
+                return;
+            string suffix = " (" + a.ShortDesc + ")";
+            int index = ShortDesc.LastIndexOf(suffix, System.StringComparison.Ordinal);
+            if (index >= 0)
+                ShortDesc = ShortDesc.Remove(index, suffix.Length);
+
+            ULog.Log($"Ability {Id} Augment removed -> {ShortDesc}", ULog.Verbose.Debug);
+        }
+
         protected override void OnEnable()
         {
             base.OnEnable();

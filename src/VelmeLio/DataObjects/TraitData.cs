@@ -1,4 +1,4 @@
-using VelmeLio.Entity.Attribute;
+using static VelmeLio.Entity.Attribute;
 using System;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using CalviLix.Util;
 using VelmeLio.Narrative;
-using VelmeLio.World;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,7 +45,7 @@ namespace VelmeLio.DataObjects
 			FullscreenNarrative
 		}
 
-		public Node.Type nodeType;
+		public World.Node.Type nodeType;
 		[Header("Node Data")]
 		[Tooltip("parameters for narrative scene, triggered via an Enter action")]
 		public NarrativeData narrativeParameters;

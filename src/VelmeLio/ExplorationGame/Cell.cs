@@ -2,13 +2,10 @@ using VelmeLio.ExplorationGame.Scripts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CalviLix.Intrinsic.EventSystem;
 using UnityEngine;
 using CalviLix.Util;
 using VelmeLio.Entity;
 using VelmeLio.DataObjects;
-using CalviLix.Core;
-using VelmeLio.Actor.Data;
 
 
 namespace VelmeLio.ExplorationGame
@@ -113,7 +110,7 @@ namespace VelmeLio.ExplorationGame
 				if (entity == null) return false;
 
 				// If the trigger is generic... anything can set it off
-				if (m_data.type == TriggerData.TriggerType.Generic || 
+				if (m_data.type == TriggerData.TriggerType.Universal || 
 					m_data.type == TriggerData.TriggerType.Player && 
 					entity.Faction == 1)
 				{

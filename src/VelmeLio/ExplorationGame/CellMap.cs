@@ -1,12 +1,9 @@
-using CalviLix.Intrinsic.LevelGeneration;
 using CalviLix.LevelGeneration;
 using CalviLix.Util;
-using VelmeLio.Actor;
 using VelmeLio.DataObjects;
 using VelmeLio.Entity;
 using VelmeLio.ExplorationGame;
 using VelmeLio.ExplorationGame.Scripts;
-using VelmeLio.MenuSystem;
 using System;
 using System.Linq;
 using UnityEngine;

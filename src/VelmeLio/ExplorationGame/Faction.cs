@@ -1,6 +1,4 @@
 using VelmeLio.Entity;
-using VelmeLio.Entity.Generator;
-using VelmeLio.Entity.Generator.Generators;
 using System.Collections.Generic;
 
 namespace VelmeLio.ExplorationGame

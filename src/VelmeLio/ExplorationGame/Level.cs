@@ -1,6 +1,5 @@
 using CalviLix.Camera;
 using CalviLix.LevelGeneration;
-using CalviLix.UI.TurnCue;
 using VelmeLio.DataObjects;
 using VelmeLio.Entity;
 using VelmeLio.ExplorationGame.Controller;

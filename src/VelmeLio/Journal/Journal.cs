@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
-using JetBrains.Annotations;
 using UnityEngine.UI;
 using TMPro;
 using CalviLix.Util;

@@ -3,7 +3,6 @@ using VelmeLio.DataObjects;
 using VelmeLio.ExplorationGame;
 using VelmeLio.MainMenu;
 using VelmeLio.Scripts;
-using Doozy.Engine.UI;
 using Fungus;
 using TMPro;
 using UnityEngine;

@@ -5,17 +5,6 @@ using TMPro;
 namespace VelmeLio.UINew
 {
 	/// <summary>
-	/// Prefabs spawned into bars must have a component that implements this, or the GetComponent
-	/// call returns null and Init throws.
-	/// </summary>
-	public interface IBarItem
-	{
-
-		void Init();
-
-	}
-
-	/// <summary>
 	/// Fills the name and number from inspector test values, then spawns testNumOfCosts cost items
 	/// into the layout.
 	/// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using VelmeLio.DataObjects;
-using VelmeLio.Config;
 namespace CalviLix.LevelGeneration.DataObjects {
     [CreateAssetMenu(fileName = "newEntityParameters",menuName = "VelmeLio/LevelGeneration/Entity Parameters")]
     public class EntityParameters : LayerParameters {

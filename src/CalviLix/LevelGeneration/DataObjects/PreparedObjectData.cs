@@ -1,5 +1,4 @@
 using CalviLix.Json;
-using CalviLix.Loading;
 using VelmeLio.DataObjects;
 
 using Newtonsoft.Json;

@@ -1,6 +1,6 @@
 using CalviLix.Util;
 using VelmeLio.ExplorationGame.Scripts;
-using OverlayTileDrawing;
+using static VelmeLio.ExplorationGame.OverlayTileDrawing;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using CalviLix.Loot;
 using CalviLix.UI;
 using CalviLix.Util;
 using VelmeLio.DataObjects;
@@ -123,11 +122,11 @@ namespace VelmeLio.ExplorationGame.Controller
                 m_action = new SleepAction(Actor, 10);
                 Actor.OnMoveEnd(m_action.Execute);
             }
-            if(button >= ClayInput.Button.Numpad_0 && button <= ClayInput.Button.Numpad_9)
+            if(button >= ClayInput.Button.Ability1 && button <= ClayInput.Button.Ability10)
             {
-                // Numpad keys map to action bar slots by offset from Numpad_0, so Numpad_3 picks
-                // slot 3; this depends on the ten buttons being consecutive in the enum.
-                int index = (int)button - (int)ClayInput.Button.Numpad_0;
+                // Ability buttons map to action bar slots by offset from Ability1, so Ability3 picks
+                // slot 2; this depends on the ten buttons being consecutive in the enum.
+                int index = (int)button - (int)ClayInput.Button.Ability1;
 
                 if(index >=0 && index < ActionBar.Instance.ActionCount)
                 {
@@ -141,7 +140,7 @@ namespace VelmeLio.ExplorationGame.Controller
 
         private void ClayInput_OnCellClicked(int button, Cell cell)
         {
-            if(button == ClayInput.LEFT || button == ClayInput.CTRL_LEFT)
+            if(button == ClayInput.BUTTON_MAIN || button == ClayInput.BUTTON_MAIN_ALT)
             {
                 // A pending action runs on any left click when it has no fixed target, or only on
                 // a click of the cell it was aimed at; any other click falls through to the
@@ -175,9 +174,9 @@ namespace VelmeLio.ExplorationGame.Controller
                 else if (cell.IsBlocked) CombatLog.Log("Cell is blocked", "w");
                 else
                 {
-                    // A ctrl-click makes the walk keep going over later turns even while enemies
+                    // A shift-click makes the walk keep going over later turns even while enemies
                     // are in view.
-                    if(button == ClayInput.CTRL_LEFT)
+                    if(button == ClayInput.BUTTON_MAIN_ALT)
                     {
                         m_forceMove = true;
                     }
@@ -188,7 +187,7 @@ namespace VelmeLio.ExplorationGame.Controller
                     handleMovement(cell);
                 }
             }
-            else if(button == ClayInput.RIGHT || button == ClayInput.CTRL_RIGHT)
+            else if(button == ClayInput.BUTTON_SEC || button == ClayInput.BUTTON_SEC_ALT)
             {
                 if (m_action == null)
                 {

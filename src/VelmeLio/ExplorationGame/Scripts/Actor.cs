@@ -1,11 +1,9 @@
-using CalviLix.Core;
 using CalviLix.Util;
 using VelmeLio.DataObjects;
 using VelmeLio.Entity;
 using VelmeLio.ExplorationGame.Controller;
 using VelmeLio.ExplorationGame.Scripts;
 using VelmeLio.ExplorationGame.Scripts.Effects;
-using VelmeLio.WorldDisplay;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -580,7 +578,7 @@ namespace VelmeLio.ExplorationGame.Scripts
             m_animator.SetInteger("attackType", type);
         }
 
-        public void Animate(AnimationType type, Vector3 target, Action<AnimationType> onCompleteCallback)
+        public void Animate(AnimationType type, Vector3 target = default, Action<AnimationType> onCompleteCallback = null)
         {
             if(onCompleteCallback != null)
             {

@@ -1,9 +1,6 @@
 using VelmeLio.DataObjects;
-using VelmeLio.DataObjects.InventoryData;
 using VelmeLio.Scripts;
 using VelmeLio.ExplorationGame.Scripts;
-using VelmeLio.ExplorationGame.Scripts.Actions;
-using VelmeLio.ExplorationGame.Scripts.Combat;
 using VelmeLio.ExplorationGame.Scripts.UI;
 using UnityEngine;
 

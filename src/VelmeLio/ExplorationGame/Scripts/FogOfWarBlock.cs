@@ -1,5 +1,4 @@
 using VelmeLio.DataObjects;
-using VelmeLio.ExplorationGame.Scripts.Actions;
 using UnityEngine;
 
 namespace VelmeLio.ExplorationGame.Scripts

@@ -3,6 +3,7 @@ using CalviLix.Util;
 using VelmeLio.Combat;
 using VelmeLio.DataObjects;
 using VelmeLio.Entity;
+using Attribute = VelmeLio.Entity.Attribute;
 using VelmeLio.Inventory;
 using VelmeLio.UINew;
 using DG.Tweening;

@@ -3,18 +3,15 @@ using UnityEngine.UI;
 using CalviLix.UI;
 using TMPro;
 using DG.Tweening;
-using CalviLix.Pool;
 using UnityEngine.SceneManagement;
 using VelmeLio.ExplorationGame.Scripts;
 using CalviLix.Util;
 using VelmeLio.Combat;
 using VelmeLio.Entity;
 using VelmeLio.UINew;
-using CalviLix.Util.UnityEvent;
 using VelmeLio.DataObjects;
 using VelmeLio.Inventory;
 using Newtonsoft.Json;
-using VelmeLio.Entity.Animals;
 
 namespace VelmeLio.ExplorationGame.Scripts.UI
 {

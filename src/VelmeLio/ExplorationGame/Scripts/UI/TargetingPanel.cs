@@ -138,7 +138,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
                     {
                         // Each affliction's chance depends on the advantage between player and
                         // target for that affliction.
-                        AdvantageType advantage = CombatSolver.CalculateAdvantage(
+                        int advantage = CombatSolver.CalculateAdvantage(
                             Game.Instance.Player.HumanEntity, m_entity, affliction.AfflictionAdvantage, affliction.AfflictionDisadvantage
                         );
                         float chance = CombatSolver.GetAfflictionChance( affliction, advantage );

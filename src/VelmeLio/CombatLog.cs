@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using VelmeLio.ExplorationGame;
+using UnityEngine;
+
+namespace VelmeLio
+{
+	/// <summary>
+	/// The combat log: coloured lines, told to its listeners as they come.
+	/// </summary>
+	public class CombatLog
+	{
+		public const int MaxLines = 50;
+
+		/// <summary>
+		/// Style codes: a actor, n normal, v value, t highlight, w warning.
+		/// </summary>
+		private static readonly Dictionary<string, Color> m_styles = new Dictionary<string, Color>
+		{
+			{ "a", new Color(1f, 0.8f, 0.3f) },
+			{ "n", new Color(0.9f, 0.9f, 0.9f) },
+			{ "v", new Color(0.4f, 0.8f, 1f) },
+			{ "t", new Color(1f, 0.5f, 0.1f) },
+			{ "w", new Color(1f, 0.3f, 0.3f) },
+		};
+
+		private static CombatLog m_instance;
+
+		private readonly List<string> m_lines = new List<string>();
+		private readonly List<Action<string>> m_onReplace = new List<Action<string>>();
+		private readonly List<Action<string>> m_onAdd = new List<Action<string>>();
+
+		public static CombatLog Instance
+		{
+			get
+			{
+				if (m_instance == null) m_instance = new CombatLog();
+				return m_instance;
+			}
+		}
+
+		private string Text { get { return string.Join("\n", m_lines); } }
+
+		/// <summary>
+		/// Pairs of text and style code, e.g. Log(name, "a", "takes", "n", "5", "v"); a text without a
+		/// code, or with an unknown one, is normal.
+		/// </summary>
+		public static void Log(params string[] parts)
+		{
+			var line = new StringBuilder();
+			for (int i = 0; i < parts.Length; i += 2)
+			{
+				Color color;
+				string code = i + 1 < parts.Length ? parts[i + 1] : "n";
+				if (code == null || !m_styles.TryGetValue(code, out color)) color = m_styles["n"];
+				if (line.Length > 0) line.Append(' ');
+				line.Append(new ColorizedString(parts[i], color).ToColorRichText());
+			}
+			Instance.add(line.ToString());
+		}
+
+		/// <summary>
+		/// Replaces %v with the value and %a with the actor's name.
+		/// </summary>
+		public static string FormatVerbose(string template, object value, string actor)
+		{
+			if (template == null) return string.Empty;
+			return template.Replace("%v", Convert.ToString(value)).Replace("%a", actor);
+		}
+
+		/// <summary>
+		/// onAdd gets each new line; onReplace gets the whole text when old lines had to go.
+		/// </summary>
+		public void AddTextChangeListener(Action<string> onReplace, Action<string> onAdd)
+		{
+			if (onReplace != null) m_onReplace.Add(onReplace);
+			if (onAdd != null) m_onAdd.Add(onAdd);
+		}
+
+		private void add(string line)
+		{
+			m_lines.Add(line);
+			if (m_lines.Count > MaxLines)
+			{
+				m_lines.RemoveRange(0, m_lines.Count - MaxLines);
+				tell(m_onReplace, Text);
+			}
+			else
+			{
+				tell(m_onAdd, line);
+			}
+		}
+
+		private static void tell(List<Action<string>> listeners, string text)
+		{
+			foreach (var listener in listeners.ToArray())
+			{
+				// Listeners of destroyed objects are dropped.
+				if (listener.Target is UnityEngine.Object owner && owner == null)
+				{
+					listeners.Remove(listener);
+					continue;
+				}
+				listener(text);
+			}
+		}
+	}
+}

@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.UI.Button (Unity UI): a left pointer click on an active, interactable button invokes onClick.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        [SerializeField]
+        private ButtonClickedEvent m_OnClick;
+
+        public ButtonClickedEvent onClick
+        {
+            get { return m_OnClick ??= new ButtonClickedEvent(); }
+            set { m_OnClick = value; }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            onClick.Invoke();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.AvatarIKGoal (Unity engine): the limbs an Animator's IK can reach with.
+namespace UnityEngine
+{
+    public enum AvatarIKGoal
+    {
+        LeftFoot = 0,
+        RightFoot = 1,
+        LeftHand = 2,
+        RightHand = 3
+    }
+}

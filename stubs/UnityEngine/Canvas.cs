@@ -1,0 +1,27 @@
+// Stand-in for UnityEngine.Canvas and RenderMode (Unity UI): keeps its render mode; nothing is drawn.
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay,
+        ScreenSpaceCamera,
+        WorldSpace
+    }
+
+    public class Canvas : Behaviour
+    {
+        [SerializeField]
+        private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+
+        public RenderMode renderMode
+        {
+            get { return m_RenderMode; }
+            set { m_RenderMode = value; }
+        }
+
+        /// Unity rebuilds pending layouts here; the stand-in has none pending, so there is nothing to do.
+        public static void ForceUpdateCanvases()
+        {
+        }
+    }
+}

@@ -1,0 +1,143 @@
+// Stand-in for UnityEngine.Input (Unity engine): keys, mouse buttons, mouse position and axes, set by the host one frame at a time.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        // The Input Manager's default sensitivity for the mouse axes: 0.1 per pixel or per wheel notch.
+        const float MouseAxisSensitivity = 0.1f;
+
+        static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
+        // Keys pressed for a single frame: released (up) the frame after.
+        static readonly HashSet<KeyCode> s_tapped = new HashSet<KeyCode>();
+        static Vector3 s_mousePosition;
+        static Vector3 s_lastMousePosition;
+        static Vector2 s_scroll;
+
+        static Input()
+        {
+            Engine.OnFrameEnd += EndFrame;
+            Engine.OnReset += Clear;
+        }
+
+        public static Vector3 mousePosition => s_mousePosition;
+        public static Vector2 mouseScrollDelta => s_scroll;
+
+        public static bool GetKey(KeyCode key) => s_held.Contains(key) || s_down.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
+
+        public static bool GetMouseButton(int button) => GetKey(MouseKey(button));
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(MouseKey(button));
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(MouseKey(button));
+
+        public static bool GetButton(string buttonName) => GetKey(ButtonKey(buttonName));
+        public static bool GetButtonDown(string buttonName) => GetKeyDown(ButtonKey(buttonName));
+
+        public static float GetAxis(string axisName)
+        {
+            switch (axisName)
+            {
+                case "Mouse X":
+                    return (s_mousePosition.x - s_lastMousePosition.x) * MouseAxisSensitivity;
+                case "Mouse Y":
+                    return (s_mousePosition.y - s_lastMousePosition.y) * MouseAxisSensitivity;
+                case "Mouse ScrollWheel":
+                    return s_scroll.y * MouseAxisSensitivity;
+                default:
+                    throw new ArgumentException("Input Axis " + axisName + " is not setup.");
+            }
+        }
+
+        /// <summary>Stub-only: the key is down for the next frame (GetKeyDown and GetKey true), up the frame after.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            if (!s_held.Contains(key))
+            {
+                s_down.Add(key);
+                s_tapped.Add(key);
+            }
+        }
+
+        /// <summary>Stub-only: holds the key down from the next frame on, or releases it (GetKeyUp the next frame).</summary>
+        public static void HoldKey(KeyCode key, bool held)
+        {
+            if (held && s_held.Add(key))
+            {
+                s_down.Add(key);
+            }
+            else if (!held && s_held.Remove(key))
+            {
+                s_up.Add(key);
+            }
+        }
+
+        /// <summary>Stub-only: mouse button 0 (left), 1 (right) or 2 (middle) is clicked in the next frame.</summary>
+        public static void ClickMouse(int button) => PressKey(MouseKey(button));
+
+        /// <summary>Stub-only: holds a mouse button down or releases it.</summary>
+        public static void HoldMouse(int button, bool held) => HoldKey(MouseKey(button), held);
+
+        /// <summary>Stub-only: moves the mouse to a screen point (pixels, origin bottom-left); "Mouse X/Y" give the move next frame.</summary>
+        public static void SetMousePosition(Vector3 position)
+        {
+            s_mousePosition = position;
+        }
+
+        /// <summary>Stub-only: turns the wheel by notches for the next frame (positive is up).</summary>
+        public static void Scroll(float notches)
+        {
+            s_scroll = new Vector2(0f, notches);
+        }
+
+        static KeyCode MouseKey(int button)
+        {
+            if (button < 0 || button > 6)
+            {
+                throw new ArgumentException("Invalid mouse button index " + button);
+            }
+            return KeyCode.Mouse0 + button;
+        }
+
+        static KeyCode ButtonKey(string buttonName)
+        {
+            switch (buttonName)
+            {
+                case "Cancel":
+                    return KeyCode.Escape;
+                case "Submit":
+                    return KeyCode.Return;
+                default:
+                    throw new ArgumentException("Input Button " + buttonName + " is not setup.");
+            }
+        }
+
+        static void EndFrame()
+        {
+            s_down.Clear();
+            s_up.Clear();
+            foreach (KeyCode key in s_tapped)
+            {
+                s_up.Add(key);
+            }
+            s_tapped.Clear();
+            s_scroll = Vector2.zero;
+            s_lastMousePosition = s_mousePosition;
+        }
+
+        static void Clear()
+        {
+            s_held.Clear();
+            s_down.Clear();
+            s_up.Clear();
+            s_tapped.Clear();
+            s_scroll = Vector2.zero;
+            s_mousePosition = Vector3.zero;
+            s_lastMousePosition = Vector3.zero;
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for UnityEngine.MonoBehaviour (Unity engine): script base class with coroutines and Invoke; messages are found by reflection.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_started;
+        internal readonly Messages m_messages;
+
+        public MonoBehaviour()
+        {
+            m_messages = Messages.For(GetType());
+        }
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null)
+            {
+                Debug.LogError("StartCoroutine: routine is null");
+                return null;
+            }
+            if (m_gameObject == null || !m_gameObject.activeInHierarchy || m_destroyed)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            return Coroutines.Start(this, routine);
+        }
+
+        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine, null);
+
+        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, null, routine);
+
+        public void StopAllCoroutines() => Coroutines.StopAll(this);
+
+        public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, -1f);
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
+
+        public void CancelInvoke() => Invokes.Cancel(this, null);
+
+        public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
+
+        public bool IsInvoking() => Invokes.IsInvoking(this, null);
+
+        public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+}

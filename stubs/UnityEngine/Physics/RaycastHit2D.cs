@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.RaycastHit2D (Unity engine): where a 2D ray met a collider; false when nothing was hit.
+namespace UnityEngine
+{
+    public struct RaycastHit2D
+    {
+        public Vector2 point { get; set; }
+        public Vector2 normal { get; set; }
+        public float distance { get; set; }
+        public Collider2D collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+}

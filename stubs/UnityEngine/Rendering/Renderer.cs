@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine.Renderer (Unity engine): keeps its materials and settings; draws nothing.
+using System;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public int sortingOrder;
+
+        [SerializeField]
+        Material[] m_Materials = new Material[0];
+
+        // True once `material` has given this renderer its own copy (or a material was assigned through it); not copied by Instantiate.
+        [NonSerialized]
+        bool m_ownsMaterial;
+
+        public Material sharedMaterial
+        {
+            get => m_Materials.Length > 0 ? m_Materials[0] : null;
+            set
+            {
+                if (m_Materials.Length == 0)
+                {
+                    m_Materials = new Material[1];
+                }
+                m_Materials[0] = value;
+                m_ownsMaterial = false;
+            }
+        }
+
+        public Material[] sharedMaterials
+        {
+            get => (Material[])m_Materials.Clone();
+            set
+            {
+                m_Materials = (Material[])(value ?? new Material[0]).Clone();
+                m_ownsMaterial = false;
+            }
+        }
+
+        /// <summary>This renderer's own material: the first read copies the shared one, as Unity does.</summary>
+        public Material material
+        {
+            get
+            {
+                if (!m_ownsMaterial)
+                {
+                    Material shared = sharedMaterial;
+                    Material copy = shared != null ? new Material(shared) : new Material { name = "Default-Material" };
+                    copy.name += " (Instance)";
+                    sharedMaterial = copy;
+                    m_ownsMaterial = true;
+                }
+                return sharedMaterial;
+            }
+            set
+            {
+                sharedMaterial = value;
+                m_ownsMaterial = true;
+            }
+        }
+
+        /// <summary>The world box around what it draws: its mesh's vertices, else a point at the object.</summary>
+        public virtual Bounds bounds
+        {
+            get
+            {
+                MeshFilter filter = GetComponent<MeshFilter>();
+                Mesh mesh = filter != null ? filter.sharedMesh : null;
+                return mesh != null ? Collider.WorldBounds(transform, mesh.bounds) : new Bounds(transform.position, Vector3.zero);
+            }
+        }
+    }
+}
