@@ -1,10 +1,17 @@
 // The scene builders: Unity scenes aren't files here, so each scene the game loads is registered with a builder.
-public static class Scenes
+public static partial class Scenes
 {
     public const string MainMenu = "mainmenu";
 
-    /// <summary>Registers a builder for every scene the game loads (added as the scenes are made).</summary>
+    /// <summary>Registers a builder for every scene the game loads; each part lives in its own file.</summary>
     public static void Register()
     {
+        RegisterMainMenu();
+        RegisterWorldMap();
+        RegisterExploration();
     }
+
+    static partial void RegisterMainMenu();
+    static partial void RegisterWorldMap();
+    static partial void RegisterExploration();
 }
