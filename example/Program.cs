@@ -46,6 +46,16 @@ public static class Program
             case "tree":
                 PrintTree();
                 break;
+            case "cell":
+            case "rcell":
+                // A click on the centre of grid cell (X, Y) through the camera; "shift" holds Shift for it.
+                bool shift = w.Length > 3 && w[3] == "shift";
+                Input.HoldKey(KeyCode.LeftShift, shift);
+                Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(int.Parse(w[1], CultureInfo.InvariantCulture), 0, int.Parse(w[2], CultureInfo.InvariantCulture))));
+                Input.ClickMouse(w[0] == "cell" ? 0 : 1);
+                Engine.RunFrame();
+                Input.HoldKey(KeyCode.LeftShift, false);
+                break;
             default:
                 Console.WriteLine("Unknown command: " + string.Join(" ", w));
                 break;

@@ -71,8 +71,8 @@ namespace VelmeLio.ContextMenu
                         AddButton();
                     }
 
-                    m_buttons[i].GetComponentInChildren<TextMeshProUGUI>().text = m_headers[i];
                     m_buttons[i].gameObject.SetActive(true);
+                    m_buttons[i].GetComponentInChildren<TextMeshProUGUI>().text = m_headers[i];
                 }
 
                 Rescale();

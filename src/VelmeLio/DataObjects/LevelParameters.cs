@@ -30,6 +30,13 @@ namespace VelmeLio.DataObjects
 		{
 			protected override void OnEnable() {
 				base.OnEnable();
+				var rooms = CreateInstance<RoomParameters>();
+				rooms.MinRoomCount = between(3, 6);
+				rooms.MaxRoomCount = rooms.MinRoomCount + between(0, 3);
+				rooms.MinRoomSize = between(5, 8);
+				rooms.MaxRoomSize = rooms.MinRoomSize + between(0, 4);
+				Parameters = new LayerParameters[] { rooms, CreateInstance<PathParameters>() };
+				tileset = TileSetData.RandomTilesetData();
 			}
 
 			private int between(int min, int max)

@@ -27,8 +27,8 @@ namespace VelmeLio.DataObjects
 			{
 				try
 				{
-					// The order matters: clear, assign the parameters, then draw, so the spawn and
-					// the first floor exist before the player is moved.
+					// The order matters: clear, assign the parameters, then draw, so the spawn
+					// exists before the player is moved.
 					Level.Instance.Clear();
 					Level.Instance.Parameters = LevelParameters;
 					Level.Instance.Draw();
@@ -36,7 +36,7 @@ namespace VelmeLio.DataObjects
 					// The player actor is registered again because the turn order is rebuilt after
 					// the clear.
 					TurnDirector.Instance.RegisterActor(Level.Instance.PlayerEntity.Actor);
-					(Level.Instance.PlayerEntity.Actor.Controller as VelmeLio.ExplorationGame.Controller.PlayerController).Reset(Level.Instance.Map.FirstFloor);
+					(Level.Instance.PlayerEntity.Actor.Controller as VelmeLio.ExplorationGame.Controller.PlayerController).Reset(Level.Instance.PlayerEntity.PositionCell);
 
 					ClayCamera.Instance.FollowTarget.enabled = true;
 					log("Level Load completed");

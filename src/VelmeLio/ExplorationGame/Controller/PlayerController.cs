@@ -119,8 +119,7 @@ namespace VelmeLio.ExplorationGame.Controller
             if (button == ClayInput.Button.Wait)
             {
                 // Waiting queues a 10-unit sleep that runs once the current move animation ends.
-                m_action = new SleepAction(Actor, 10);
-                Actor.OnMoveEnd(m_action.Execute);
+                Actor.OnMoveEnd(new SleepAction(Actor, 10).Execute);
             }
             if(button >= ClayInput.Button.Ability1 && button <= ClayInput.Button.Ability10)
             {

@@ -1,0 +1,43 @@
+// The exploration scene: the level loader with its template and parameters, input, the following camera and the UI.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using VelmeLio;
+using VelmeLio.DataObjects;
+using VelmeLio.ExplorationGame;
+using VelmeLio.ExplorationGame.Scripts;
+using VelmeLio.ExplorationGame.Scripts.UI;
+using VelmeLio.Scripts;
+
+public static partial class Scenes
+{
+    static partial void RegisterExploration()
+    {
+        SceneManager.RegisterScene(Game.ExplorationScene, () =>
+        {
+            var level = new GameObject("Level");
+            var loader = level.AddComponent<LevelLoader>();
+            loader.characterTemplate = Resources.Load<CharacterTemplate>("Data/Characters/BruteTemplate");
+            loader.parameters = Resources.Load<LevelParameters>("Data/Levels/Dungeon");
+            var setup = level.AddComponent<SceneSetup>();
+            setup.uiScenes = new[] { "ui_fade" };
+            setup.otherScenes = new[] { "audio" };
+            level.AddComponent<ClayInput>().CursorLayerMask = LayerMask.GetMask("Floor");
+            level.AddComponent<OverlayTileDrawing>();
+            level.AddComponent<CursorInfoPrinter>();
+            level.AddComponent<Visualizer>();
+            level.AddComponent<CombatLogInit>();
+
+            var camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<ClayCamera>();
+            camera.transform.position = new Vector3(0, 12, -7);
+            camera.transform.rotation = Quaternion.Euler(60, 0, 0);
+
+            var canvas = new GameObject("_canvas", typeof(RectTransform));
+            canvas.AddComponent<Canvas>();
+            var bar = Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/ActionBar"), canvas.transform);
+            bar.name = "ActionBar";
+        });
+    }
+}

@@ -1,0 +1,289 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using VelmeLio;
+using VelmeLio.Combat;
+using VelmeLio.DataObjects;
+using VelmeLio.Entity;
+using VelmeLio.ExplorationGame;
+using VelmeLio.ExplorationGame.Controller;
+using VelmeLio.ExplorationGame.Scripts;
+using VelmeLio.ExplorationGame.Scripts.UI;
+using VelmeLio.Scripts;
+using Xunit;
+
+public class ExplorationTests
+{
+    readonly List<string> m_log = new List<string>();
+
+    static Level L => Level.Instance;
+    static Actor Player => L.PlayerEntity.Actor;
+    static Actor[] Monsters => TurnDirector.Instance.GetActorsByFaction(Faction.MONSTER);
+    static IEnumerable<Cell> Cells => L.Map.Cells.Cast<Cell>();
+
+    /// <summary>The exploration scene, up to the player's first turn; the combat log is kept.</summary>
+    void Start(bool alone = true)
+    {
+        Host.Start(Game.ExplorationScene);
+        CombatLog.Instance.AddTextChangeListener(null, m_log.Add);
+        // Monsters out of the turn order neither act nor are seen.
+        if (alone) foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
+        PlayerTurn();
+    }
+
+    /// <summary>Runs until the player waits for input: its turn, standing still.</summary>
+    static void PlayerTurn()
+    {
+        for (int i = 0; i < 900; i++)
+        {
+            Host.Frames(1);
+            if (GeneralInput.InputMode == GeneralInput.Mode.Game && Player.TargetCell == null && Player.MoveQueueSize == 0) return;
+        }
+        Assert.Fail("The player's turn never came");
+    }
+
+    static void Click(Cell cell, int button = 0)
+    {
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(cell.WorldPosition));
+        Input.ClickMouse(button);
+        Host.Frames(1);
+    }
+
+    /// <summary>A free floor cell at that walking distance from the cell, if any.</summary>
+    static Cell FloorAt(Cell from, int distance) =>
+        Cells.FirstOrDefault(c => !c.IsBlocked && !c.IsOccupied && c.TriggerCount == 0 && new Path(from, c).RemainingCells.Length == distance);
+
+    static Cell ExitCell => Cells.Single(c => c.TriggerCount > 0);
+
+    [Fact]
+    public void LevelDrawsRoomsCorridorsTilesAndMonsters()
+    {
+        Start(alone: false);
+        Assert.Same(Resources.Load<LevelParameters>("Data/Levels/Dungeon"), L.Parameters);
+        var floors = Cells.Where(c => !c.IsBlocked).ToList();
+        Assert.All(Cells.Where(c => c.Position.x == 0 || c.Position.y == 0 || c.Position.x == L.Map.Size.x - 1 || c.Position.y == L.Map.Size.y - 1),
+            c => Assert.True(c.IsBlocked));
+        // One area: every floor can be walked to from the player.
+        Assert.Equal(floors.Count, new BFS(L.Map.Cells).Search(Player.ActualPositionCell, floors.Count, c => true).Count);
+        Assert.All(floors, c => Assert.Contains(c.Tiles, t => t.GameObject != null && t.GameObject.name.StartsWith("Floor")));
+        Assert.Single(Cells, c => c.TriggerCount > 0);
+        Assert.NotNull(L.FloorCollider);
+        Assert.NotEmpty(GameObject.Find("_rooms").transform);
+        Assert.InRange(Monsters.Length, 3, 5);
+    }
+
+    [Fact]
+    public void PendingRandomLevelDraws()
+    {
+        Host.Start();
+        Game.Instance.Player.CreateCharacter(CharacterTemplate.Loader.Instance.GetData("HunterTemplate"));
+        var parameters = Game.Instance.World.CreateRandomExplorationParameters();
+        Game.Instance.LoadExplorationLevel(parameters);
+        PlayerTurn();
+        Assert.Same(parameters, L.Parameters);
+        Assert.Contains(Cells, c => !c.IsBlocked && c.Tiles.Any(t => t.GameObject != null));
+        Assert.Equal("Hunter", L.PlayerEntity.Name);
+        Assert.Same(L.PlayerEntity, Player.ActualPositionCell.Entity);
+    }
+
+    [Fact]
+    public void PlayerAndMonstersSpawnAndCameraFollows()
+    {
+        Start(alone: false);
+        var cell = Player.ActualPositionCell;
+        Assert.False(cell.IsBlocked);
+        Assert.IsType<PlayerController>(Player.Controller);
+        Assert.NotNull(Player.GetComponent<ActorStatsPrinter>());
+        Assert.NotNull(Player.GetComponent<EntityStatsPrinter>());
+        Assert.NotNull(Player.GetComponentInChildren<Light>());
+        Assert.Equal(Player.transform, Camera.main.GetComponent<CameraFollower>().Target);
+        Assert.InRange(Camera.main.transform.position.x - Player.transform.position.x, -0.5f, 0.5f);
+        Assert.All(Monsters, m => Assert.Same(m.Entity, m.ActualPositionCell.Entity));
+        Assert.All(Monsters, m => Assert.IsType<MonsterController>(m.Controller));
+        Input.PressKey(KeyCode.C);
+        Host.Frames(1);
+        Assert.False(ClayCamera.Instance.FollowTarget.enabled);
+    }
+
+    [Fact]
+    public void TurnsGoByActionTimeAndAfflictionsTick()
+    {
+        Host.Start(Game.ExplorationScene);
+        var turns = new List<(Actor actor, ulong time, Vector2Int at)>();
+        foreach (var a in TurnDirector.Instance.GetActors()) a.OnTurnStart += () => turns.Add((a, TurnDirector.TurnTime, a.Entity.Position));
+        Host.Seconds(1.5f);
+        Assert.Empty(turns);
+        PlayerTurn();
+        var ticks = new Ticks(L.PlayerEntity);
+        L.PlayerEntity.AddAffliction(ticks);
+        Input.PressKey(KeyCode.Space);
+        PlayerTurn();
+        Assert.Equal(10UL, Player.ActionTime);
+        Assert.Equal(90, ticks.Duration);
+        Assert.Equal(turns.Select(t => t.time).OrderBy(t => t), turns.Select(t => t.time));
+        // A monster that stepped between two of its turns paid its move's time units.
+        var steps = Monsters.SelectMany(m => turns.Where(t => t.actor == m).Zip(turns.Where(t => t.actor == m).Skip(1)))
+            .Where(p => p.First.at != p.Second.at).ToList();
+        Assert.NotEmpty(steps);
+        Assert.All(steps, p => Assert.Equal((ulong)p.First.actor.Entity.MoveTU, p.Second.time - p.First.time));
+    }
+
+    class Ticks : Affliction
+    {
+        public Ticks(BaseEntity e) : base(e, 100) { }
+        protected override void updateEffects(int deltaTU) { }
+        public override string Name => "Ticks";
+        public override int Magnitude => 0;
+        public override string Icon => string.Empty;
+        public override bool isNegativeEffect => false;
+        public override string Description => Name;
+    }
+
+    [Fact]
+    public void ClickWalksThePathOneStepATurn()
+    {
+        Start();
+        var target = FloorAt(Player.ActualPositionCell, 4);
+        var steps = new List<(Vector2Int, ulong)>();
+        Player.OnTurnStart += () => steps.Add((L.PlayerEntity.Position, TurnDirector.TurnTime));
+        Click(target);
+        PlayerTurn();
+        Assert.Same(target, Player.ActualPositionCell);
+        Assert.Equal(4, steps.Count);
+        Assert.All(steps.Skip(1).Zip(steps), s => Assert.Equal(1f, (s.First.Item1 - s.Second.Item1).magnitude));
+        Assert.All(steps.Skip(1).Zip(steps), s => Assert.Equal((ulong)L.PlayerEntity.MoveTU, s.First.Item2 - s.Second.Item2));
+        Host.Seconds(2);
+        Assert.InRange((target.WorldPosition - Player.transform.position).magnitude, 0, 0.1f);
+    }
+
+    [Fact]
+    public void WalkStopsForEnemyInViewUnlessShiftClickedAndBlockedCellSaysSo()
+    {
+        Start(alone: false);
+        foreach (var m in Monsters.Skip(1)) TurnDirector.Instance.UnregisterActor(m);
+        var rat = Monsters[0];
+        // A stunned monster only passes its turns.
+        rat.Entity.Stunned = true;
+        var start = Player.ActualPositionCell;
+        var walk = FloorAt(start, 4);
+        rat.Entity.Relocate(FloorAt(walk, 8).Position, Vector2.down);
+        Click(walk);
+        PlayerTurn();
+        Assert.True(rat.Mesh.activeSelf);
+        Assert.Equal(1, start.Distance(Player.ActualPositionCell));
+
+        Input.HoldKey(KeyCode.LeftShift, true);
+        var target = FloorAt(Player.ActualPositionCell, 3);
+        Click(target);
+        Input.HoldKey(KeyCode.LeftShift, false);
+        PlayerTurn();
+        Assert.Same(target, Player.ActualPositionCell);
+
+        Click(Cells.Where(c => c.IsBlocked).OrderBy(c => c.Distance(target)).First());
+        Assert.Contains(m_log, l => l.Contains("Cell is blocked"));
+    }
+
+    [Fact]
+    public void SpaceWaitsAndEscapeCancelsTheWalk()
+    {
+        Start();
+        var time = Player.ActionTime;
+        Input.PressKey(KeyCode.Space);
+        PlayerTurn();
+        Assert.Equal(time + 10, Player.ActionTime);
+
+        var start = L.PlayerEntity.Position;
+        Click(FloorAt(Player.ActualPositionCell, 4));
+        Input.PressKey(KeyCode.Escape);
+        Host.Frames(1);
+        Assert.Contains(m_log, l => l.Contains("Canceled their action"));
+        PlayerTurn();
+        Assert.Equal(1, (L.PlayerEntity.Position - start).magnitude, 3);
+    }
+
+    [Fact]
+    public void SightHidesUnseenCellsAndMonstersAndShowsThemWhenSeen()
+    {
+        Start(alone: false);
+        var hidden = Monsters.First(m => !m.Mesh.activeSelf);
+        Assert.True(Player.ActualPositionCell.CellGameObject.activeSelf);
+        Assert.False(hidden.ActualPositionCell.CellGameObject.activeSelf);
+        foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
+        L.PlayerEntity.Relocate(FloorAt(hidden.ActualPositionCell, 2).Position, Vector2.up);
+        Input.PressKey(KeyCode.Space);
+        PlayerTurn();
+        Assert.True(hidden.Mesh.activeSelf);
+        Assert.True(hidden.ActualPositionCell.CellGameObject.activeSelf);
+    }
+
+    [Fact]
+    public void MonstersWalkAndABeaconMakesThemHunt()
+    {
+        Host.Start(Game.ExplorationScene);
+        // Without the player in the turn order the monsters see no enemy and act turn after turn.
+        TurnDirector.Instance.UnregisterActor(Player);
+        var rat = Monsters[0];
+        var others = Monsters.Skip(1).ToDictionary(m => m, m => m.Entity.Position);
+        var beacon = FloorAt(rat.ActualPositionCell, 6);
+        ((MonsterController)rat.Controller).Ping(beacon, r => { });
+        for (int i = 0; i < 240 && rat.ActualPositionCell != beacon; i++) Host.Frames(1);
+        Assert.Same(beacon, rat.ActualPositionCell);
+        Assert.Contains(others, m => m.Key.Entity.Position != m.Value);
+    }
+
+    [Fact]
+    public void MonsterInSightHuntsThePlayer()
+    {
+        Start(alone: false);
+        var hunter = Monsters[0];
+        foreach (var m in Monsters.Skip(1)) TurnDirector.Instance.UnregisterActor(m);
+        hunter.Entity.Relocate(FloorAt(Player.ActualPositionCell, 4).Position, Vector2.down);
+        for (int i = 0; i < 3; i++)
+        {
+            Input.PressKey(KeyCode.Space);
+            PlayerTurn();
+        }
+        Assert.Equal(1, hunter.ActualPositionCell.Distance(Player.ActualPositionCell));
+    }
+
+    [Fact]
+    public void RightClickMenuLooksAndInteracts()
+    {
+        Start();
+        var cell = FloorAt(Player.ActualPositionCell, 1);
+        bool used = false;
+        var thing = new CellObject("Lever", new GameObject("Lever"));
+        thing.SetInteraction(() => used = true);
+        cell.AddObject(thing);
+        Click(cell, 1);
+        EventSystem.Click(EventSystem.FindByName("Look"));
+        Assert.Contains(m_log, l => l.Contains("You see: Lever"));
+        Click(cell, 1);
+        EventSystem.Click(EventSystem.FindByName("Interact"));
+        Assert.True(used);
+    }
+
+    [Fact]
+    public void ExitDrawsTheNextLevelThenGoesBackToTheWorldMap()
+    {
+        SceneManager.RegisterScene("worldmap", () => new GameObject("WorldMap"));
+        Start();
+        var first = L.Map;
+        L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);
+        Click(ExitCell);
+        PlayerTurn();
+        Assert.NotSame(first, L.Map);
+        Assert.Same(Resources.Load<LevelParameters>("Data/Levels/DungeonDeep"), L.Parameters);
+        Assert.Same(L.PlayerEntity, Player.ActualPositionCell.Entity);
+        // Sight starts from the new spawn.
+        Assert.True(Player.ActualPositionCell.CellGameObject.activeSelf);
+
+        L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);
+        Click(ExitCell);
+        Host.Frames(3);
+        Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
+        Assert.False(SceneManager.GetSceneByName(Game.ExplorationScene).isLoaded);
+    }
+}
