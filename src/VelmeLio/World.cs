@@ -136,6 +136,7 @@ namespace VelmeLio
 			{
 				m_data = data;
 				log("Node Created: "+(data == null ? "NULL DATA!" : data.Id));
+				m_type = data.nodeType;
 			}
 
 			public Type NodeType { get { return m_type; } }

@@ -269,6 +269,8 @@ namespace VelmeLio.Narrative
 
         #region Button events
         public void Cancel() {
+            onClickCancel.Invoke();
+            EncounterFinished();
         }
         #endregion
 

@@ -188,7 +188,7 @@ namespace VelmeLio.Narrative {
 			}
 
 			foreach (NarrativeData.Condition c in option.successConditionList) {
-				if (CheckPlayerCondition(c)) {
+				if (CheckPlayerCondition(c, true)) {
 					return option.successOutcome;
 				}
 			}
@@ -284,9 +284,10 @@ namespace VelmeLio.Narrative {
 
 		/// <summary>
 		/// A null condition, or a player that has not been created, passes. Traits, journal entries
-		/// and resources must all hold.
+		/// and resources must all hold. Resources marked consume are charged only when charge is
+		/// set, as when the option is chosen.
 		/// </summary>
-		public static bool CheckPlayerCondition(NarrativeData.Condition cond) {
+		public static bool CheckPlayerCondition(NarrativeData.Condition cond, bool charge = false) {
 			if (cond == null) {
 				return true;
 			}
@@ -324,14 +325,14 @@ namespace VelmeLio.Narrative {
 				foreach (NarrativeData.Condition.ResourceCheck rc in cond.requiredResources) {
 					// Each resource is checked on its own. Two checks on the same resource can
 					// both pass and then together consume more than is held.
-					if (playerData.InventoryManager.Resources[rc.resource] < rc.amount) {
+					if (playerData.InventoryManager.GetResource(rc.resource) < rc.amount) {
 						log(playerData.HumanEntity.Name + " Does not have Enough Resources: " + rc.resource.name +
 						    ": " + rc.amount +
 						    " -> FAIL", ULog.Verbose.Normal);
 						return false;
 					}
 
-					if (rc.consume) {
+					if (rc.consume && charge) {
 						resourceConsumerList.Add(() => {
 							Game.Instance.Player.InventoryManager.ConsumeResource(rc.resource, rc.amount);
 						});

@@ -16,9 +16,9 @@ namespace VelmeLio.TravelGame.Scripts {
 		}
 
 		public string DistanceString(float distance) {
-			// The unit string is put into the format, so distance 3.4 with scale 10 and unit "mi"
-			// gives "34 mi".
-			return (distance * m_scale).ToString("F0 " + m_unit);
+			// The unit follows the whole number, so distance 3.4 with scale 10 and unit "mi" gives
+			// "34 mi".
+			return (distance * m_scale).ToString("F0") + " " + m_unit;
 		}
 
 		public float Scale {
