@@ -71,7 +71,7 @@ namespace VelmeLio.ContextMenu
                         AddButton();
                     }
 
-                    m_buttons[i].GetComponentInChildren<TextMeshProUGUI>().text = m_headers[i];
+                    m_buttons[i].GetComponentInChildren<TextMeshProUGUI>(true).text = m_headers[i];
                     m_buttons[i].gameObject.SetActive(true);
                 }
 
