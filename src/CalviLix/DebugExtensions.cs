@@ -7,27 +7,21 @@ using UnityEngine;
 namespace CalviLix
 {
     /// <summary>
-    /// Named debug values. While Enabled (the game's developer mode) the shown ones are listed on
-    /// one label, "name: value" a line, under the scene's "_canvas" when there is one.
+    /// Named debug values. In the game's developer mode the shown ones are listed on one label,
+    /// "name: value" a line, under the scene's "_canvas" when there is one.
     /// </summary>
     public static class DebugExtensions
     {
         private static readonly Dictionary<string, string> m_values = new Dictionary<string, string>();
-        private static bool m_enabled;
         private static TextMeshProUGUI m_label;
 
-        public static bool Enabled
+        static DebugExtensions()
         {
-            get { return m_enabled; }
-            set
-            {
-                m_enabled = value;
-                refresh();
-            }
+            VelmeLio.Game.OnDeveloperModeChanged += on => refresh();
         }
 
         /// <summary>
-        /// show keeps the value on the label; log also logs it while Enabled.
+        /// show keeps the value on the label; log also logs it in developer mode.
         /// </summary>
         public static void Param(string label, object value, bool show = true, bool log = false)
         {
@@ -38,7 +32,7 @@ namespace CalviLix
                 m_values[label] = text;
                 refresh();
             }
-            if (log && m_enabled)
+            if (log && VelmeLio.Game.DeveloperMode)
             {
                 ULog.Log(label + ": " + text, ULog.Verbose.Debug, "Param");
             }
@@ -46,7 +40,7 @@ namespace CalviLix
 
         private static void refresh()
         {
-            if (!m_enabled || m_values.Count == 0)
+            if (!VelmeLio.Game.DeveloperMode || m_values.Count == 0)
             {
                 if (m_label != null) m_label.gameObject.SetActive(false);
                 return;

@@ -20,11 +20,6 @@ namespace CalviLix.Util
             }
         }
 
-        public void RemoveWatcher(ILifetimeWatcher watcher)
-        {
-            m_watchers.Remove(watcher);
-        }
-
         public virtual void Reset()
         {
             m_expired = false;
@@ -40,8 +35,7 @@ namespace CalviLix.Util
                 new SimpleLifetimeWatcher().Expire(gameObject);
                 return;
             }
-            // A copy, so a watcher may unregister while being told.
-            foreach (ILifetimeWatcher watcher in m_watchers.ToArray())
+            foreach (ILifetimeWatcher watcher in m_watchers)
             {
                 watcher.Expire(gameObject);
             }

@@ -64,9 +64,8 @@ namespace VelmeLio.ExplorationGame.Scripts
         public void RegisterActor(Actor actor)
         {
             if (actor == null || find(actor) != null) return;
-            // An actor from before a Clear is set back to the current time, so its next time step
-            // is not negative.
-            if (actor.ActionTime > m_turnTime) actor.SetActionTime(m_turnTime);
+            // Its time steps count from now (an actor from before a Clear is set back).
+            actor.SetActionTime(m_turnTime);
             m_entries.Add(new Entry { actor = actor, time = m_turnTime, order = m_order++ });
         }
 
