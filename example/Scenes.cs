@@ -9,9 +9,11 @@ public static partial class Scenes
         RegisterMainMenu();
         RegisterWorldMap();
         RegisterExploration();
+        RegisterGameUI();
     }
 
     static partial void RegisterMainMenu();
     static partial void RegisterWorldMap();
     static partial void RegisterExploration();
+    static partial void RegisterGameUI();
 }
