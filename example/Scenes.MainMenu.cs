@@ -1,0 +1,56 @@
+// The main menu scene and the scenes it adds: ui_fade (the fade cover and the heads-up text) and audio.
+using CalviLix.Util;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using VelmeLio.MainMenu;
+using VelmeLio.Narrative;
+using VelmeLio.Scripts;
+
+public static partial class Scenes
+{
+    static partial void RegisterMainMenu()
+    {
+        var theme = new AudioClip { name = "MainMenuTheme" };
+        SceneManager.RegisterScene(MainMenu, () =>
+        {
+            var root = new GameObject("MainMenu");
+            root.AddComponent<MainMenuInit>();
+            root.AddComponent<ULogInit>().verboseLevels = new[] { ULog.Verbose.Warning, ULog.Verbose.Error };
+            var invoker = root.AddComponent<EventInvoker>();
+            invoker.Key = "MAIN";
+            invoker.InvokeOnStart = "Menu/Open";
+            var loader = root.AddComponent<SceneLoader>();
+            loader.EventKey = "MAIN";
+            // Until character creation comes, New Game goes straight to the world map.
+            loader.events = new[] { new SceneLoader.SceneLoadEvent { sceneName = "worldmap", eventPath = "Events/NewGame" } };
+            // Character creation sets its eventId and narrative.
+            root.AddComponent<NarrativeLoader>().EventKey = "MAIN";
+            root.AddComponent<QuitEventHandler>().EventKey = "MAIN";
+            var music = root.AddComponent<PlayTrack>();
+            music.track = new MusicController.Track { clip = theme };
+            music.fade = MusicController.FadeType.Crossfade;
+            View("Prefabs/MainMenu/MainMenuCanvas");
+        });
+        SceneManager.RegisterScene("ui_fade", () =>
+        {
+            View("Prefabs/UI/ScreenFade");
+            View("Prefabs/UI/HeadsUp");
+        });
+        SceneManager.RegisterScene("audio", () =>
+        {
+            new GameObject("Sound").AddComponent<AudioSource>().playOnAwake = false;
+            var music = new GameObject("Music");
+            music.AddComponent<AudioSource>().playOnAwake = false;
+            music.AddComponent<AudioSource>().playOnAwake = false;
+        });
+    }
+
+    /// <summary>An instance of a view in the scene being built, named as the view (as a scene file names it).</summary>
+    public static GameObject View(string path)
+    {
+        var view = Resources.Load<GameObject>(path);
+        var go = Object.Instantiate(view);
+        go.name = view.name;
+        return go;
+    }
+}
