@@ -15,7 +15,7 @@ public static partial class Scenes
         {
             var root = new GameObject("MainMenu");
             root.AddComponent<MainMenuInit>();
-            root.AddComponent<ULogInit>().verboseLevels = new[] { ULog.Verbose.Warning, ULog.Verbose.Error };
+            root.AddComponent<ULogInit>().verboseLevels = new[] { ULog.Verbose.Info, ULog.Verbose.Warning, ULog.Verbose.Error };
             var invoker = root.AddComponent<EventInvoker>();
             invoker.Key = "MAIN";
             invoker.InvokeOnStart = "Menu/Open";

@@ -1,0 +1,199 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using VelmeLio;
+using VelmeLio.MainMenu;
+using VelmeLio.Scripts;
+using Xunit;
+
+public class MainMenuTests
+{
+    private static void OpenMenu()
+    {
+        Host.Start(Scenes.MainMenu);
+        Host.Seconds(1f);
+    }
+
+    private static void ClickUI(string name)
+    {
+        var go = EventSystem.FindByName(name);
+        EventSystem.Enter(go);
+        EventSystem.Click(go);
+        EventSystem.Exit(go);
+    }
+
+    private static SimpleButton Button(string label)
+    {
+        return EventSystem.FindByName(label).GetComponentInParent<SimpleButton>();
+    }
+
+    private static string[] SceneNames()
+    {
+        return Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToArray();
+    }
+
+    private static AudioSource[] Sources(string name)
+    {
+        return GameObject.Find(name).GetComponents<AudioSource>();
+    }
+
+    /// <summary>A world map that asks for one UI scene of its own.</summary>
+    private static void StandInWorldMap(params string[] uiScenes)
+    {
+        SceneManager.RegisterScene("worldmap", () =>
+        {
+            var setup = new GameObject("WorldMap").AddComponent<SceneSetup>();
+            setup.uiScenes = uiScenes;
+            setup.otherScenes = new string[0];
+        });
+        SceneManager.RegisterScene("ui_hud", () => new GameObject("Hud"));
+    }
+
+    [Fact]
+    public void StartAddsFadeAndAudioOnceFadesInAndOpensTheMenu()
+    {
+        OpenMenu();
+
+        Assert.Equal(new[] { "mainmenu", "ui_fade", "audio" }, SceneNames());
+        Assert.Equal(0f, UnityEngine.Object.FindObjectOfType<ScreenFade>().cover.alpha);
+        var labels = GameObject.Find("Buttons").GetComponentsInChildren<TMPro.TextMeshProUGUI>();
+        Assert.Equal(new[] { "New Game", "Quit" }, labels.Select(t => t.text));
+    }
+
+    [Fact]
+    public void MenuButtonAnimatesSwitchesSpritePlaysAndRaisesItsEvents()
+    {
+        OpenMenu();
+        StandInWorldMap();
+        var go = EventSystem.FindByName("New Game");
+        var button = Button("New Game");
+        var image = button.GetComponent<Image>();
+
+        EventSystem.Enter(go);
+        Host.Seconds(0.5f);
+        Assert.Equal(1.25f, button.transform.localScale.x, 3);
+        Assert.Equal("button_selected", image.sprite.name);
+
+        EventSystem.Click(go);
+        Assert.Equal("button_clicked", image.sprite.name);
+        Assert.Equal("button_click", Sources("Sound")[0].clip.name);
+        // ButtonInvokeMenuEvent's Menu/Disable reached the menu: no button takes a click now.
+        Assert.False(button.interactable);
+        Assert.False(Button("Quit").interactable);
+        // New Game reached the SceneLoader.
+        Host.Frames(1);
+        Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void NewGameSwitchesTheMainSceneAndKeepsOnlyTheUIScenesItAsksFor()
+    {
+        OpenMenu();
+        StandInWorldMap("ui_hud");
+        int loaded = 0;
+        Game.Instance.OnSceneLoaded(() => loaded++);
+
+        ClickUI("New Game");
+        Host.Frames(3);
+
+        Assert.Equal(new[] { "audio", "worldmap", "ui_hud" }, SceneNames());
+        Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, loaded);
+    }
+
+    [Theory]
+    [InlineData("ui Quit")]
+    [InlineData("ui QuitButton")]
+    public void QuitItemAndQuitButtonEndTheExample(string command)
+    {
+        Host.Start();
+        var output = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(output);
+        Console.SetIn(new StringReader("wait 1\n" + command + "\nshow\n"));
+        try
+        {
+            Program.Main();
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+
+        Assert.True(Application.QuitRequested);
+        Assert.Equal("The game quit.", output.ToString().Trim());
+    }
+
+    [Fact]
+    public void TitleMovesAndTurnsToItsNextStateOnEachOfItsEvents()
+    {
+        OpenMenu();
+        var title = (RectTransform)GameObject.Find("Title").transform;
+        var text = GameObject.Find("TitleText").transform;
+        Host.Seconds(2.5f);
+        Assert.Equal(300f, title.anchoredPosition3D.y);
+        Assert.Equal(10f, text.eulerAngles.z, 2);
+
+        MenuEventHandler.InvokeEvent("MAIN", "Menu/Close");
+        Host.Seconds(0.25f);
+        Assert.InRange(title.anchoredPosition3D.y, 301f, 699f);
+        Host.Seconds(2.5f);
+        Assert.Equal(700f, title.anchoredPosition3D.y);
+        Assert.Equal(0f, Quaternion.Angle(text.rotation, Quaternion.identity), 2);
+    }
+
+    [Fact]
+    public void MenuMusicCrossfadesInAndAClickSoundIsSkippedWhileAnotherPlays()
+    {
+        Host.Start(Scenes.MainMenu);
+        Host.Seconds(1.5f);
+        var music = Sources("Music");
+        Assert.Equal("MainMenuTheme", music[1].clip.name);
+        Assert.InRange(music[1].volume, 0.1f, 0.9f);
+        Host.Seconds(1f);
+        Assert.Equal(1f, music[1].volume);
+        Assert.False(music[0].isPlaying);
+
+        var voice = new AudioClip { name = "voice" };
+        SoundPlayer.Instance.PlayClip(voice);
+        ClickUI("QuitButton");
+        Assert.Same(voice, Sources("Sound")[0].clip);
+    }
+
+    [Fact]
+    public void ADisabledMenuItemRaisesNothingUntilTheMenuIsEnabled()
+    {
+        OpenMenu();
+        MenuEventHandler.InvokeEvent("MAIN", "Menu/Disable");
+        ClickUI("Quit");
+        Assert.False(Application.QuitRequested);
+
+        MenuEventHandler.InvokeEvent("MAIN", "Menu/Enable");
+        ClickUI("Quit");
+        Assert.True(Application.QuitRequested);
+    }
+
+    [Fact]
+    public void GameOverBringsTheMenuBackWithTheFadeSceneKeptAndTheReasonShown()
+    {
+        OpenMenu();
+        StandInWorldMap("ui_fade", "ui_hud");
+        var cover = UnityEngine.Object.FindObjectOfType<ScreenFade>();
+        // The SceneLoader's match ignores case and surrounding spaces.
+        MenuEventHandler.InvokeEvent("MAIN", " events/NEWGAME ");
+        Host.Frames(3);
+        Assert.Contains("ui_hud", SceneNames());
+
+        Game.Instance.GameOver(Game.GameOverCause.Starvation);
+        Host.Seconds(1f);
+
+        Assert.Equal(new[] { "ui_fade", "audio", "mainmenu" }, SceneNames());
+        Assert.Same(cover, UnityEngine.Object.FindObjectOfType<ScreenFade>());
+        Assert.Equal("Game over: you starved to death.", GameObject.Find("HeadsUp/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.NotNull(EventSystem.FindByName("New Game"));
+    }
+}
