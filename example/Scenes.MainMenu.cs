@@ -21,10 +21,12 @@ public static partial class Scenes
             invoker.InvokeOnStart = "Menu/Open";
             var loader = root.AddComponent<SceneLoader>();
             loader.EventKey = "MAIN";
-            // Until character creation comes, New Game goes straight to the world map.
-            loader.events = new[] { new SceneLoader.SceneLoadEvent { sceneName = "worldmap", eventPath = "Events/NewGame" } };
-            // Character creation sets its eventId and narrative.
-            root.AddComponent<NarrativeLoader>().EventKey = "MAIN";
+            loader.events = new SceneLoader.SceneLoadEvent[0];
+            // New Game starts character creation.
+            var chargen = root.AddComponent<NarrativeLoader>();
+            chargen.EventKey = "MAIN";
+            chargen.eventId = "Events/NewGame";
+            chargen.data = Resources.Load<NarrativeData>("NarrativeData/Chargen/Chargen");
             root.AddComponent<QuitEventHandler>().EventKey = "MAIN";
             var music = root.AddComponent<PlayTrack>();
             music.track = new MusicController.Track { clip = theme };

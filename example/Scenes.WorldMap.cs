@@ -1,4 +1,4 @@
-// The world map scene and the full-screen narrative scene: their start components, and the views they instantiate.
+// The world map scene (its heads-up text is the one of ui_fade) and the full-screen narrative scene.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using VelmeLio.DataObjects;
@@ -21,12 +21,10 @@ public static partial class Scenes
             setup.uiScenes = new[] { "ui_fade" };
             setup.otherScenes = new string[0];
             go.AddComponent<TravelInput>();
-            foreach (string view in new[] { "prefab_Map", "prefab_PlayerMarker", "prefab_WorldMapCanvas" })
-            {
-                Object.Instantiate(Resources.Load<GameObject>("WorldMapPrefabs/" + view));
-            }
+            View("WorldMapPrefabs/prefab_Map");
+            View("WorldMapPrefabs/prefab_PlayerMarker");
+            View("WorldMapPrefabs/prefab_WorldMapCanvas");
         });
-        SceneManager.RegisterScene(NarrativeManager.FullscreenScene,
-            () => Object.Instantiate(Resources.Load<GameObject>("NarrativePrefabs/prefab_EncounterPanel")));
+        SceneManager.RegisterScene(NarrativeManager.FullscreenScene, () => View("NarrativePrefabs/prefab_EncounterPanel"));
     }
 }

@@ -41,9 +41,10 @@ public class MainMenuTests
         return GameObject.Find(name).GetComponents<AudioSource>();
     }
 
-    /// <summary>A world map that asks for one UI scene of its own.</summary>
+    /// <summary>A world map that asks for one UI scene of its own, which New Game loads through the SceneLoader.</summary>
     private static void StandInWorldMap(params string[] uiScenes)
     {
+        UnityEngine.Object.FindObjectOfType<SceneLoader>().events = new[] { new SceneLoader.SceneLoadEvent { sceneName = "worldmap", eventPath = "Events/NewGame" } };
         SceneManager.RegisterScene("worldmap", () =>
         {
             var setup = new GameObject("WorldMap").AddComponent<SceneSetup>();

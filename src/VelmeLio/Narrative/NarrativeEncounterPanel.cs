@@ -285,6 +285,8 @@ namespace VelmeLio.Narrative
             NarrativeManager.instance_.narrativeData = null;
             narrativeData = null;
             GeneralInput.InputMode = GeneralInput.Mode.Game;
+            // The UI that a full-screen encounter hid comes back, whatever scene comes next.
+            GeneralInput.ShowUI(true);
         }
         
         #region Canvas
