@@ -104,6 +104,7 @@ public class WorldMapTests
         // 10 units of 10 mi at 1.25 mph: 80 hours, and a few seconds spent standing.
         Assert.StartsWith("3283/04/10 08:00", date.text);
         Assert.Equal(7, Amount("resource/food"));
+        Assert.Equal("34 mi", Game.Instance.World.MapUnit.DistanceString(3.4f));
     }
 
     [Fact]
@@ -165,7 +166,7 @@ public class WorldMapTests
         Assert.DoesNotContain("[Keen]", text);
         Assert.DoesNotContain("[Trusted]", text);
         Assert.DoesNotContain("[Camp visited]", text);
-        Assert.Equal(new[] { "Trade clay for food\n3 clay", "Leave" }, Options);
+        Assert.Equal(new[] { "Trade clay for food\n3 clay", "Clear the rats from the cellars", "Leave" }, Options);
         Assert.Equal(5, Amount("resource/clay"));
 
         int food = Amount("resource/food");
@@ -182,7 +183,7 @@ public class WorldMapTests
         Ui(EventSystem.FindByName("Enter"));
         Assert.Contains("[Trusted]", Panel.descriptionTextRight_.text);
         Assert.Contains("[Camp visited]", Panel.descriptionTextRight_.text);
-        Assert.Equal(new[] { "Leave" }, Options);
+        Assert.Equal(new[] { "Clear the rats from the cellars", "Leave" }, Options);
         int cancels = 0;
         Panel.onClickCancel.AddListener(() => cancels++);
         Ui(Panel.cornerXCancel_.gameObject);
