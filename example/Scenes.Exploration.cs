@@ -17,7 +17,7 @@ public static partial class Scenes
             var level = new GameObject("Level");
             var loader = level.AddComponent<LevelLoader>();
             loader.characterTemplate = Resources.Load<CharacterTemplate>("Data/Characters/BruteTemplate");
-            loader.parameters = Resources.Load<LevelParameters>("Data/Levels/Dungeon");
+            loader.parameters = Resources.Load<LevelParameters>("Data/Levels/Ruins");
             var setup = level.AddComponent<SceneSetup>();
             setup.uiScenes = new[] { "ui_fade" };
             setup.otherScenes = new[] { "audio" };

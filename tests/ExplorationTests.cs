@@ -61,7 +61,7 @@ public class ExplorationTests
     public void LevelDrawsRoomsCorridorsTilesAndMonsters()
     {
         Start(alone: false);
-        Assert.Same(Resources.Load<LevelParameters>("Data/Levels/Dungeon"), L.Parameters);
+        Assert.Same(Resources.Load<LevelParameters>("Data/Levels/Ruins"), L.Parameters);
         var floors = Cells.Where(c => !c.IsBlocked).ToList();
         Assert.All(Cells.Where(c => c.Position.x == 0 || c.Position.y == 0 || c.Position.x == L.Map.Size.x - 1 || c.Position.y == L.Map.Size.y - 1),
             c => Assert.True(c.IsBlocked));
@@ -275,7 +275,7 @@ public class ExplorationTests
         Click(ExitCell);
         PlayerTurn();
         Assert.NotSame(first, L.Map);
-        Assert.Same(Resources.Load<LevelParameters>("Data/Levels/DungeonDeep"), L.Parameters);
+        Assert.Same(Resources.Load<LevelParameters>("Data/Levels/Cellars"), L.Parameters);
         Assert.Same(L.PlayerEntity, Player.ActualPositionCell.Entity);
         // Sight starts from the new spawn.
         Assert.True(Player.ActualPositionCell.CellGameObject.activeSelf);

@@ -269,6 +269,8 @@ namespace VelmeLio.Narrative
 
         #region Button events
         public void Cancel() {
+            onClickCancel.Invoke();
+            EncounterFinished();
         }
         #endregion
 
@@ -283,6 +285,8 @@ namespace VelmeLio.Narrative
             NarrativeManager.instance_.narrativeData = null;
             narrativeData = null;
             GeneralInput.InputMode = GeneralInput.Mode.Game;
+            // The UI that a full-screen encounter hid comes back, whatever scene comes next.
+            GeneralInput.ShowUI(true);
         }
         
         #region Canvas
