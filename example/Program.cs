@@ -70,7 +70,10 @@ public static class Program
                 break;
             case "cell":
             case "rcell":
+                // "shift" after the cell holds Shift during the click.
+                Input.HoldKey(KeyCode.LeftShift, w.Length > 3 && w[3] == "shift");
                 ClickWorld(new Vector3(Number(w[1]), 0f, Number(w[2])), w[0] == "cell" ? 0 : 1);
+                Input.HoldKey(KeyCode.LeftShift, false);
                 break;
             case "map":
                 ClickWorld(new Vector3(Number(w[1]), Number(w[2]), 0f), 0);

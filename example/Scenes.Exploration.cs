@@ -2,6 +2,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using VelmeLio;
+using VelmeLio.ContextMenu.Scripts;
 using VelmeLio.DataObjects;
 using VelmeLio.ExplorationGame;
 using VelmeLio.ExplorationGame.Scripts;
@@ -35,9 +36,8 @@ public static partial class Scenes
             camera.transform.rotation = Quaternion.Euler(60, 0, 0);
 
             var canvas = new GameObject("_canvas", typeof(RectTransform));
-            canvas.AddComponent<Canvas>();
-            var bar = Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/ActionBar"), canvas.transform);
-            bar.name = "ActionBar";
+            canvas.AddComponent<ContextMenuConfig>().canvas = canvas.AddComponent<Canvas>();
+            View("Prefabs/UI/ActionBar").transform.SetParent(canvas.transform, false);
         });
     }
 }

@@ -266,10 +266,15 @@ public class ExplorationTests
     }
 
     [Fact]
-    public void ExitDrawsTheNextLevelThenGoesBackToTheWorldMap()
+    public void ExitsLeadToTheNextLevelThenBackToTheNode()
     {
-        SceneManager.RegisterScene("worldmap", () => new GameObject("WorldMap"));
-        Start();
+        Host.Start("worldmap");
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(14, 10, 0)));
+        Input.ClickMouse(0);
+        Host.Seconds(3);
+        EventSystem.Click(EventSystem.FindByName("Explore"));
+        PlayerTurn();
+        foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
         var first = L.Map;
         L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);
         Click(ExitCell);
@@ -280,10 +285,12 @@ public class ExplorationTests
         // Sight starts from the new spawn.
         Assert.True(Player.ActualPositionCell.CellGameObject.activeSelf);
 
+        foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
         L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);
         Click(ExitCell);
         Host.Frames(3);
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName(Game.ExplorationScene).isLoaded);
+        Assert.Equal(new Vector2(14, 10), (Vector2)Object.FindObjectOfType<VelmeLio.TravelGame.Scripts.PlayerMarker>().transform.position);
     }
 }
