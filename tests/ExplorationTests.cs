@@ -55,7 +55,11 @@ public class ExplorationTests
     static Cell FloorAt(Cell from, int distance) =>
         Cells.FirstOrDefault(c => !c.IsBlocked && !c.IsOccupied && c.TriggerCount == 0 && new Path(from, c).RemainingCells.Length == distance);
 
-    static Cell ExitCell => Cells.Single(c => c.TriggerCount > 0);
+    /// <summary>The triggers a cell fires on entry.</summary>
+    internal static IEnumerable<TriggerData> Triggers(Cell c) =>
+        ((IEnumerable<Cell.Trigger>)Host.Get(Host.Get(c, "m_data"), "m_triggers")).Select(t => (TriggerData)Host.Get(t, "m_data"));
+
+    static Cell ExitCell => Cells.Single(c => Triggers(c).Any(t => t is PlayerExitTriggerData));
 
     [Fact]
     public void LevelDrawsRoomsCorridorsTilesAndMonsters()

@@ -122,6 +122,7 @@ namespace VelmeLio.Combat
                                 // have no armor attribute.
                                 var dmg = cr.CalculateDamage((int)(m_ability.minDamage*dm), (int)(m_ability.maxDamage * dm), 0, 0.05f);
                                 damageCellObject(dmg.damage, co);
+                                complete();
                             }
                         }) ; ;
                     }

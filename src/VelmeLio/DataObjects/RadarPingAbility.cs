@@ -56,6 +56,7 @@ namespace VelmeLio.DataObjects
 					ULog.Log("TODO: Fetch Clay Objects from Level and iterate distance");
 				}
 				ULog.Log("Ping Ability found targets: " + positionsToReveal.Count);
+				m_actor.Controller.UpdateKnownCells(positionsToReveal.ToArray());
 
 				CombatLog.Log(m_actor.Entity.Name, "a", "sends a ping, finding ", "n", positionsToReveal.Count.ToString(), "t", "objects", "n");
 

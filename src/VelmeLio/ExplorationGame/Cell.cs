@@ -268,6 +268,7 @@ namespace VelmeLio.ExplorationGame
 			{
 				tile.Draw( m_parentCellGameObject.transform );
 			}
+			AddEffect( "fow", UnityEngine.Object.Instantiate( Resources.Load<GameObject>( "Prefabs/FogOfWarPlane" ), m_parentCellGameObject.transform, false ) );
 			if (IsBlocked)
 			{
 

@@ -81,10 +81,12 @@ namespace VelmeLio.ExplorationGame
 						}
 					}
 
-					// if map contains a trigger at a given position, add it to the new Cell
+					// if map contains a trigger at a given position, add it and its object to the new Cell
 					if (trigger != null && trigger.TryGetValue( x, y, out TriggerData val ))
 					{
-						cell.AddTrigger( val, val.GetCellObject( cell.WorldPosition ) );
+						CellObject obj = val.GetCellObject( cell.WorldPosition );
+						if (obj != null) cell.AddObject( obj );
+						cell.AddTrigger( val, obj );
 					}
 
 					// InvFloor and InvWall get behaviour flags but no drawable tiles. Only Wall
