@@ -18,10 +18,10 @@ public class ExplorationTests
 {
     readonly List<string> m_log = new List<string>();
 
-    static Level L => Level.Instance;
-    static Actor Player => L.PlayerEntity.Actor;
+    internal static Level L => Level.Instance;
+    internal static Actor Player => L.PlayerEntity.Actor;
     static Actor[] Monsters => TurnDirector.Instance.GetActorsByFaction(Faction.MONSTER);
-    static IEnumerable<Cell> Cells => L.Map.Cells.Cast<Cell>();
+    internal static IEnumerable<Cell> Cells => L.Map.Cells.Cast<Cell>();
 
     /// <summary>The exploration scene, up to the player's first turn; the combat log is kept.</summary>
     void Start(bool alone = true)
@@ -34,7 +34,7 @@ public class ExplorationTests
     }
 
     /// <summary>Runs until the player waits for input: its turn, standing still.</summary>
-    static void PlayerTurn()
+    internal static void PlayerTurn()
     {
         for (int i = 0; i < 900; i++)
         {
@@ -44,7 +44,7 @@ public class ExplorationTests
         Assert.Fail("The player's turn never came");
     }
 
-    static void Click(Cell cell, int button = 0)
+    internal static void Click(Cell cell, int button = 0)
     {
         Input.SetMousePosition(Camera.main.WorldToScreenPoint(cell.WorldPosition));
         Input.ClickMouse(button);
@@ -52,7 +52,7 @@ public class ExplorationTests
     }
 
     /// <summary>A free floor cell at that walking distance from the cell, if any.</summary>
-    static Cell FloorAt(Cell from, int distance) =>
+    internal static Cell FloorAt(Cell from, int distance) =>
         Cells.FirstOrDefault(c => !c.IsBlocked && !c.IsOccupied && c.TriggerCount == 0 && new Path(from, c).RemainingCells.Length == distance);
 
     /// <summary>The triggers a cell fires on entry.</summary>
