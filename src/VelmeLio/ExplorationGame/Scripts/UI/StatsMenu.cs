@@ -23,6 +23,8 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
     {
         UIPanelBase m_statusPage;
         BaseEntity m_entity;
+        KeyValueElement m_trustRow;
+        bool m_trustListened;
 
         [SerializeField]
         Color m_headingColor;
@@ -152,11 +154,11 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             m_statusPage.AddElement( go => addKeyValue( go, "Experience", "XXXXXX" ) );
 
             // The trust row is shown only if the player's resource data contains an entry with id
-            // "trust".
+            // "resource/trust".
             ResourceData resourceData = null;
             foreach ( var a in Game.Instance.Player.InventoryManager.ResourceData )
             {
-                if ( a.Id == "trust" )
+                if ( a.Id == "resource/trust" )
                 {
                     resourceData = a;
                     break;
@@ -165,12 +167,14 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             if ( resourceData != null )
             {
                 var trust = m_statusPage.AddElement( go => addKeyValue( go, "Trust", Game.Instance.Player.InventoryManager.GetResource( resourceData ).ToString() ) );
-                // A new resource change listener is registered on every rebuild and keeps writing
-                // to the element returned by AddElement.
-                Game.Instance.Player.InventoryManager.OnResourceChange( resourceData, v =>
+                // One resource change listener, registered on the first build, writes to the
+                // current trust row.
+                m_trustRow = trust.GetComponent<KeyValueElement>();
+                if ( !m_trustListened ) Game.Instance.Player.InventoryManager.OnResourceChange( resourceData, v =>
                 {
-                    trust.GetComponent<KeyValueElement>().Value = v.ToString();
+                    m_trustRow.Value = v.ToString();
                 } );
+                m_trustListened = true;
             }
 
             // Condition

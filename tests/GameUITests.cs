@@ -1,0 +1,129 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using VelmeLio;
+using VelmeLio.DataObjects;
+using VelmeLio.Entity;
+using VelmeLio.Inventory;
+using Xunit;
+
+/// <summary>The shared UI scene's panels, driven as the game drives them.</summary>
+public class GameUITests
+{
+    static BaseEntity CreatePlayer()
+    {
+        return Game.Instance.Player.CreateCharacter(Resources.Load<CharacterTemplate>("Data/Characters/BruteTemplate"));
+    }
+
+    static void Add(string resource, int amount)
+    {
+        Game.Instance.Player.InventoryManager.AddResource(ResourceData.Loader.Instance.GetData(resource), amount);
+    }
+
+    /// <summary>The object at "name/path below it".</summary>
+    static GameObject Find(string path)
+    {
+        string[] parts = path.Split('/', 2);
+        GameObject go = EventSystem.FindByName(parts[0]);
+        return parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go;
+    }
+
+    /// <summary>The texts shown under that object, in hierarchy order.</summary>
+    static string[] Texts(string path)
+    {
+        return Find(path).GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToArray();
+    }
+
+    static string Icon(string value, string icon)
+    {
+        return value + " <sprite name=\"" + icon + "\" tint=\"1\">";
+    }
+
+    [Fact]
+    public void HudIsBuiltWhenThePlayerIsCreatedAndFollowsItsChanges()
+    {
+        Host.Start(Scenes.GameUI);
+        BaseEntity player = CreatePlayer();
+        Host.Frames(1);
+        Assert.Equal("Brute", Texts("Info/Name")[0]);
+        Assert.Equal(9, Texts("CharacterStats/Attributes").Length);
+        Assert.Equal(Icon("20", "icon_fighting"), Texts("CharacterStats/Attributes")[0]);
+        Assert.Equal(new[] { Icon("6", "icon_armor"), Icon("0", "icon_clay"), Icon("0", "icon_trust") }, Texts("CharacterStats/Status"));
+        Assert.Equal(new[] { Icon("", "icon_trait_tough") }, Texts("CharacterStats/Traits"));
+
+        player.AddDamage(4);
+        Add("resource/clay", 3);
+        player.Characteristics.SetTrait("Brawler", true);
+        Host.Frames(1);
+        Assert.Equal(Icon("40", "icon_health"), Texts("CharacterStats/Health")[0]);
+        Assert.Equal(Icon("3", "icon_clay"), Texts("CharacterStats/Status")[1]);
+        Assert.Equal(2, Texts("CharacterStats/Traits").Length);
+        Assert.Equal(Icon("32", "icon_fighting"), Texts("CharacterStats/Attributes")[0]);
+    }
+
+    [Fact]
+    public void StatsMenuShowsItsPagesInOrderAndTrustFollowsItsResource()
+    {
+        Host.Start();
+        BaseEntity player = CreatePlayer();
+        SceneManagerLoad(Scenes.GameUI);
+        GameObject pages = Find("StatsMenu/Pages");
+        Assert.Equal(new[] { "Status", "Attributes", "Traits", "Abilities" }, pages.transform.Cast<Transform>().Select(t => t.name));
+        Assert.Equal("Status", Texts("StatsMenu/Title")[0]);
+        string[] status = Texts("StatsMenu/Pages/Status");
+        int trust = System.Array.IndexOf(status, "Trust");
+        Assert.Equal("0", status[trust + 1]);
+
+        Add("resource/trust", 2);
+        Assert.Equal("2", Texts("StatsMenu/Pages/Status")[trust + 1]);
+        EventSystem.Click(EventSystem.FindByName("Next"));
+        Assert.Equal("Attributes", Texts("StatsMenu/Title")[0]);
+        player.Characteristics.SetTrait("Brawler", true);
+        Assert.Equal(new[] { "Fighting", "32" }, Texts("StatsMenu/Pages/Attributes").Skip(2).Take(2));
+    }
+
+    [Fact]
+    public void StatsMenuRebuiltStatusPageLeavesItsRemovedTrustRowAlone()
+    {
+        Host.Start(Scenes.GameUI);
+        BaseEntity player = CreatePlayer();
+        Host.Frames(1);
+        TextMeshProUGUI oldTrust = Find("StatsMenu/Pages/Status").GetComponentsInChildren<TextMeshProUGUI>()[5];
+        player.AddDamage(1);
+        Host.Frames(1);
+        Add("resource/trust", 4);
+        Assert.Equal("0", oldTrust.text);
+        Assert.Equal("4", Texts("StatsMenu/Pages/Status")[5]);
+    }
+
+    [Fact]
+    public void InventoriesListTheResourcesFollowTheirAmountsAndShowTooltips()
+    {
+        Host.Start(Scenes.GameUI);
+        Transform rows = Find("Inventory/List").transform;
+        Assert.Equal(2, rows.childCount);
+        Assert.False(rows.GetChild(0).gameObject.activeSelf);
+        EventSystem.Click(Find("Inventory/Expand"));
+        Add("resource/clay", 3);
+        Assert.Equal(new[] { "3", "0" }, Texts("Inventory/List"));
+
+        Host.Frames(1);
+        Assert.Equal(new[] { "3" }, Texts("NewInventory"));
+        var slot = Find("NewInventory").GetComponentInChildren<VelmeLio.UINew.InventoryUIElement>();
+        Assert.Equal("icon_clay", slot.Icon.name);
+        Input.SetMousePosition(new Vector3(100, 100, 0));
+        EventSystem.Enter(slot.gameObject);
+        Host.Frames(1);
+        Assert.Equal(new[] { "Living clay, the golem's body." }, Texts("Tooltip"));
+        Assert.Equal(new Vector3(110, 110, 0), Find("Tooltip/Popup").transform.position);
+        EventSystem.Exit(slot.gameObject);
+        Assert.Empty(Texts("Tooltip"));
+    }
+
+    static void SceneManagerLoad(string scene)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+        Host.Frames(2);
+    }
+}
