@@ -18,7 +18,7 @@ public static partial class Scenes
             init.mapUnit = "mi";
             init.unitScale = 10f;
             var setup = go.AddComponent<SceneSetup>();
-            setup.uiScenes = new[] { "ui_fade" };
+            setup.uiScenes = new[] { "ui_fade", GameUI };
             setup.otherScenes = new string[0];
             go.AddComponent<TravelInput>();
             View("WorldMapPrefabs/prefab_Map");

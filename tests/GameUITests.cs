@@ -102,11 +102,11 @@ public class GameUITests
     {
         Host.Start(Scenes.GameUI);
         Transform rows = Find("Inventory/List").transform;
-        Assert.Equal(2, rows.childCount);
+        Assert.Equal(3, rows.childCount);
         Assert.False(rows.GetChild(0).gameObject.activeSelf);
         EventSystem.Click(Find("Inventory/Expand"));
         Add("resource/clay", 3);
-        Assert.Equal(new[] { "3", "0" }, Texts("Inventory/List"));
+        Assert.Equal(new[] { "3", "0", "0" }, Texts("Inventory/List"));
 
         Host.Frames(1);
         Assert.Equal(new[] { "3" }, Texts("NewInventory"));
@@ -115,7 +115,7 @@ public class GameUITests
         Input.SetMousePosition(new Vector3(100, 100, 0));
         EventSystem.Enter(slot.gameObject);
         Host.Frames(1);
-        Assert.Equal(new[] { "Living clay, the golem's body." }, Texts("Tooltip"));
+        Assert.Equal(new[] { "Living clay, the stuff golems are made of." }, Texts("Tooltip"));
         Assert.Equal(new Vector3(110, 110, 0), Find("Tooltip/Popup").transform.position);
         EventSystem.Exit(slot.gameObject);
         Assert.Empty(Texts("Tooltip"));
