@@ -6,6 +6,8 @@ using VelmeLio;
 using VelmeLio.DataObjects;
 using VelmeLio.Entity;
 using VelmeLio.Inventory;
+using VelmeLio.Journal;
+using VelmeLio.Narrative;
 using Xunit;
 
 /// <summary>The shared UI scene's panels, driven as the game drives them.</summary>
@@ -119,6 +121,37 @@ public class GameUITests
         Assert.Equal(new Vector3(110, 110, 0), Find("Tooltip/Popup").transform.position);
         EventSystem.Exit(slot.gameObject);
         Assert.Empty(Texts("Tooltip"));
+    }
+
+    [Fact]
+    public void JournalListsEntriesByTheirNarrativesAndOpensOnItsMenuEvent()
+    {
+        Host.Start(Scenes.GameUI);
+        foreach (string n in new[] { "Village", "VillageTrade" })
+        {
+            NarrativeManager.instance_.completeNarrative(Resources.Load<NarrativeData>("NarrativeData/Nodes/" + n));
+        }
+        Host.Frames(1);
+        var journal = JournalManager.instance_.journal;
+        Assert.Same(Find("prefab_Journal").GetComponent<Journal>(), journal);
+        Assert.Equal(0f, journal.GetComponent<CanvasGroup>().alpha);
+        Host.Ui(Find("JournalButton"));
+        Assert.Equal(1f, journal.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(new[] { "Journey", "", "" }, Texts("prefab_Journal"));
+
+        EventSystem.Click(Find("Journey"));
+        Assert.Equal(new[] { "Journey", "[COMPLETE] Elmbrook", "Journey", "Places on the road." }, Texts("prefab_Journal"));
+        EventSystem.Click(Find("[COMPLETE] Elmbrook"));
+        Assert.Equal("Elmbrook", Texts("prefab_Journal/Title")[0]);
+        Assert.Equal("The village by the road, where clay buys bread.", Texts("prefab_Journal/Content")[0]);
+        Assert.Equal("journal_elmbrook", Find("prefab_Journal/Image").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        EventSystem.Click(Find("Journey"));
+        Assert.Equal(new[] { "Journey" }, Texts("prefab_Journal/Entries"));
+        Host.Ui(Find("JournalButton"));
+        Assert.Equal(0f, journal.GetComponent<CanvasGroup>().alpha);
+
+        Host.Start();
+        Assert.Equal("prefab_Journal(Clone)", JournalManager.instance_.journal.name);
     }
 
     static void SceneManagerLoad(string scene)
