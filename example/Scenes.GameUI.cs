@@ -1,13 +1,16 @@
-// The game's shared UI scene: the HUD, stats menu, inventories, tooltip, targeting panel, journal and combat log on one canvas.
+// The game's shared UI scene (the HUD, stats menu, inventories, tooltip, targeting panel, journal and combat log on one
+// canvas) and the context menu test scene.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using VelmeLio.ContextMenu;
 using VelmeLio.ExplorationGame.Scripts.UI;
 using VelmeLio.Inventory;
 
 public static partial class Scenes
 {
     public const string GameUI = "ui_game";
+    public const string ContextMenuTest = "contextmenu_test";
 
     static readonly string[] GameUIViews =
     {
@@ -30,6 +33,16 @@ public static partial class Scenes
             // The inspector's wiring: the expand button folds the inventory list.
             var inventory = canvas.GetComponentInChildren<InventoryPanel>();
             inventory.transform.Find("Expand").GetComponent<Button>().onClick.AddListener(inventory.ToggleList);
+        });
+        // A test scene: a camera looking down on the ground, a canvas and the context menu tester.
+        SceneManager.RegisterScene(ContextMenuTest, () =>
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            camera.transform.position = new Vector3(0, 10, 0);
+            camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+            new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();
+            new GameObject("ContextMenuTester").AddComponent<ContextMenuTester>();
         });
     }
 }

@@ -3,8 +3,10 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using VelmeLio;
+using VelmeLio.Combat;
 using VelmeLio.DataObjects;
 using VelmeLio.Entity;
+using VelmeLio.ExplorationGame.Scripts.UI;
 using VelmeLio.Inventory;
 using VelmeLio.Journal;
 using VelmeLio.Narrative;
@@ -152,6 +154,40 @@ public class GameUITests
 
         Host.Start();
         Assert.Equal("prefab_Journal(Clone)", JournalManager.instance_.journal.name);
+    }
+
+    [Fact]
+    public void CombatLogReachesTheHeadsUpAndFloatingTextsFadeThenGoBackToThePool()
+    {
+        Host.Start(Scenes.GameUI);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("ui_fade", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        BaseEntity player = CreatePlayer();
+        Host.Frames(2);
+        player.AddDamage(3, headsUp: true);
+        Assert.EndsWith("Brute takes 3 Physical damage", EventSystem.FindByName("HeadsUp").GetComponentInChildren<TMP_Text>().GetParsedText());
+
+        CombatFeedback.PrintMiss(Vector3.zero);
+        var text = Find("_canvas").GetComponentInChildren<FloatingText>();
+        Assert.Equal("Miss!", text.GetComponentInChildren<TMP_Text>().GetParsedText());
+        Host.Seconds(0.5f);
+        Assert.InRange(text.GetComponentInChildren<TMP_Text>().color.a, 0.3f, 0.7f);
+        Host.Seconds(0.6f);
+        Assert.False(text.gameObject.activeSelf);
+        CombatFeedback.PrintHealDamage(2, Vector3.zero);
+        Assert.Same(text, Find("_canvas").GetComponentInChildren<FloatingText>());
+    }
+
+    [Fact]
+    public void ContextMenuTesterOpensAtTheMouseOnTheGroundAndLogsTheChoice()
+    {
+        Host.Start(Scenes.ContextMenuTest);
+        Vector3 screen = Camera.main.WorldToScreenPoint(new Vector3(2, 0, 3));
+        Input.SetMousePosition(screen);
+        Input.ClickMouse(1);
+        Host.Frames(2);
+        Assert.True(VelmeLio.ContextMenu.ContextMenu.IsActive);
+        Assert.True(Vector2.Distance(screen, Find("TestMenu").transform.parent.position) < 0.01f);
+        Assert.Contains("test2 Clicked!", Host.Output(() => EventSystem.Click(Find("test2"))));
     }
 
     static void SceneManagerLoad(string scene)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using CalviLix.Util;
 using Fungus;
 using UnityEngine;
@@ -8,16 +7,6 @@ using Xunit;
 
 public class LibraryTests
 {
-    static string Output(Action run)
-    {
-        TextWriter old = Console.Out;
-        var sw = new StringWriter();
-        Console.SetOut(sw);
-        try { run(); }
-        finally { Console.SetOut(old); }
-        return sw.ToString();
-    }
-
     [Fact]
     public void AStarGoesAroundACostlyCellAndFailsWhenTheEndIsWalledOff()
     {
@@ -35,7 +24,7 @@ public class LibraryTests
         Host.Start();
         ULog.SetVerbose(ULog.Verbose.Warning);
         ULog.SetFilter("keep");
-        string logged = Output(() =>
+        string logged = Host.Output(() =>
         {
             ULog.Log("keep me", ULog.Verbose.Warning);
             ULog.Log("keep quiet", ULog.Verbose.Debug);
@@ -44,7 +33,7 @@ public class LibraryTests
         });
         Assert.Equal("", logged);
 
-        logged = Output(() => Host.Frames(1));
+        logged = Host.Output(() => Host.Frames(1));
         Assert.Contains("keep me", logged);
         Assert.Contains("[keeper]</b> - </color>other", logged);
         Assert.DoesNotContain("quiet", logged);
@@ -63,7 +52,7 @@ public class LibraryTests
         go.SetActive(true);
         Host.Frames(1);
         init.filter = "b";
-        string logged = Output(() =>
+        string logged = Host.Output(() =>
         {
             Host.Frames(1);
             ULog.Log("b info", ULog.Verbose.Info);
