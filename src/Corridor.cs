@@ -169,7 +169,7 @@ public class Corridor {
             }
         }
         if(!north && south && west && !east) {
-            if(r2.X-r1.X-r1.Width < r1.Y-r2.Y-r2.Heigth) {
+            if(r1.X-r2.X-r2.Width < r1.Y-r2.Y-r2.Heigth) {
                 Door f = new Door();
                 f.D = Direction.South;
                 f.X = r1.Width-width-2;
@@ -188,7 +188,7 @@ public class Corridor {
             }
         }
         if(!north && south && !west && east) {
-            if(r1.X - r2.X - r2.X < r1.Y -r2.Y-r2.Heigth) {
+            if(r2.X - r1.X - r1.Width < r1.Y -r2.Y-r2.Heigth) {
                 Door f = new Door();
                 f.D = Direction.South;
                 f.X = 0;
