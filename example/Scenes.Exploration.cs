@@ -20,13 +20,12 @@ public static partial class Scenes
             loader.characterTemplate = Resources.Load<CharacterTemplate>("Data/Characters/BruteTemplate");
             loader.parameters = Resources.Load<LevelParameters>("Data/Levels/Ruins");
             var setup = level.AddComponent<SceneSetup>();
-            setup.uiScenes = new[] { "ui_fade" };
+            setup.uiScenes = new[] { "ui_fade", GameUI };
             setup.otherScenes = new[] { "audio" };
             level.AddComponent<ClayInput>().CursorLayerMask = LayerMask.GetMask("Floor");
             level.AddComponent<OverlayTileDrawing>();
             level.AddComponent<CursorInfoPrinter>();
             level.AddComponent<Visualizer>();
-            level.AddComponent<CombatLogInit>();
 
             var camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";

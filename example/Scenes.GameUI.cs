@@ -28,7 +28,7 @@ public static partial class Scenes
             canvas.AddComponent<CombatLogInit>();
             foreach (string view in GameUIViews)
             {
-                Object.Instantiate(Resources.Load<GameObject>(view), canvas.transform).name = view.Substring(view.LastIndexOf('/') + 1);
+                View(view).transform.SetParent(canvas.transform, false);
             }
             // The inspector's wiring: the expand button folds the inventory list.
             var inventory = canvas.GetComponentInChildren<InventoryPanel>();
