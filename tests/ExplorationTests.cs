@@ -34,7 +34,7 @@ public class ExplorationTests
     }
 
     /// <summary>Runs until the player waits for input: its turn, standing still.</summary>
-    static void PlayerTurn()
+    internal static void PlayerTurn()
     {
         for (int i = 0; i < 900; i++)
         {
@@ -44,7 +44,7 @@ public class ExplorationTests
         Assert.Fail("The player's turn never came");
     }
 
-    static void Click(Cell cell, int button = 0)
+    internal static void Click(Cell cell, int button = 0)
     {
         Input.SetMousePosition(Camera.main.WorldToScreenPoint(cell.WorldPosition));
         Input.ClickMouse(button);
@@ -52,7 +52,7 @@ public class ExplorationTests
     }
 
     /// <summary>A free floor cell at that walking distance from the cell, if any.</summary>
-    static Cell FloorAt(Cell from, int distance) =>
+    internal static Cell FloorAt(Cell from, int distance) =>
         Cells.FirstOrDefault(c => !c.IsBlocked && !c.IsOccupied && c.TriggerCount == 0 && new Path(from, c).RemainingCells.Length == distance);
 
     static Cell ExitCell => Cells.Single(c => c.TriggerCount > 0);

@@ -6,6 +6,9 @@ using VelmeLio;
 using VelmeLio.Combat;
 using VelmeLio.DataObjects;
 using VelmeLio.Entity;
+using VelmeLio.ExplorationGame;
+using VelmeLio.ExplorationGame.Scripts;
+using VelmeLio.ExplorationGame.Scripts.Effects;
 using VelmeLio.ExplorationGame.Scripts.UI;
 using VelmeLio.Inventory;
 using VelmeLio.Journal;
@@ -188,6 +191,141 @@ public class GameUITests
         Assert.True(VelmeLio.ContextMenu.ContextMenu.IsActive);
         Assert.True(Vector2.Distance(screen, Find("TestMenu").transform.parent.position) < 0.01f);
         Assert.Contains("test2 Clicked!", Host.Output(() => EventSystem.Click(Find("test2"))));
+    }
+
+    static Level L => Level.Instance;
+    static Actor Me => L.PlayerEntity.Actor;
+
+    /// <summary>The exploration level at the player's first turn with a rat beside the player; the other monsters, and the
+    /// rat unless it acts, are out of the turn order.</summary>
+    static Actor Explore(bool ratActs = false)
+    {
+        Host.Start(Game.ExplorationScene);
+        ExplorationTests.PlayerTurn();
+        Actor[] monsters = TurnDirector.Instance.GetActorsByFaction(Faction.MONSTER);
+        Actor rat = monsters.First(m => m.Entity.Name == "Rat");
+        foreach (var m in monsters) if (m != rat || !ratActs) TurnDirector.Instance.UnregisterActor(m);
+        rat.Entity.Relocate(ExplorationTests.FloorAt(Me.ActualPositionCell, 1).Position, Vector2.down);
+        return rat;
+    }
+
+    static void Point(Cell cell)
+    {
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(cell.WorldPosition));
+        Host.Frames(2);
+    }
+
+    static string[] Shown => Object.FindObjectsOfType<TextMeshProUGUI>().Select(t => t.text).ToArray();
+
+    [Fact]
+    public void TargetingPanelShowsThePreparedAbilityAgainstTheTargetUnderTheCursor()
+    {
+        Actor rat = Explore();
+        Input.PressKey(KeyCode.Alpha1);
+        Point(rat.ActualPositionCell);
+        string[] ability = Texts("TargetingPanel/Ability");
+        Assert.Equal(new[] { "Strike", "", Icon("10", "IconAtlasUI2_9") }, ability.Take(3));
+        Assert.Matches(@"^Hit \d+ %$", ability[3]);
+        Assert.Equal(Icon("2-6", "icon_resistance_physical"), ability[4]);
+        Assert.Matches(@"^\d+ % <sprite", ability[5]);
+        string[] enemy = Texts("TargetingPanel/Enemy");
+        Assert.Equal(new[] { "Rat", Icon("20", "icon_health"), "" }, enemy.Take(3));
+        Assert.Equal(4, enemy.Skip(3).Count(t => t.EndsWith("tint=\"1\">")));
+
+        Input.PressKey(KeyCode.Escape);
+        Host.Frames(1);
+        Assert.False(TargetingPanel.Instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DeveloperModeShowsLabelsOverlaysAndCellInfoAndTurnsOnItsDebugKeys()
+    {
+        Actor rat = Explore(ratActs: true);
+        Point(rat.ActualPositionCell);
+        Assert.DoesNotContain(Shown, t => t.StartsWith("Rat:"));
+        Input.PressKey(KeyCode.F12);
+        Point(rat.ActualPositionCell);
+        Assert.EndsWith("Developer mode Enabled", Find("HeadsUp").GetComponentInChildren<TMP_Text>().GetParsedText());
+        Assert.Contains(Shown, t => t.StartsWith("Rat:") && t.Contains("\nCondition: 100 %"));
+        Assert.Contains(Shown, t => t.StartsWith("AI Status:"));
+        Assert.Contains("You see Rat", Shown);
+
+        Cell far = ExplorationTests.FloorAt(Me.ActualPositionCell, 3);
+        Point(far);
+        Input.PressKey(KeyCode.Space);
+        ExplorationTests.PlayerTurn();
+        Cell ratCell = rat.ActualPositionCell;
+        Assert.NotNull(GameObject.Find("OverlayTile " + ratCell.Position.x + "," + ratCell.Position.y));
+        Point(Me.ActualPositionCell);
+        Input.PressKey(KeyCode.F11);
+        Host.Frames(1);
+        Point(far);
+        Input.PressKey(KeyCode.F10);
+        Host.Frames(1);
+        // The path's set: its start, two steps and its end.
+        Assert.Contains(4, Object.FindObjectsOfType<Transform>().Where(t => t.name == "OverlayTile " + far.Position.x + "," + far.Position.y)
+            .Select(t => t.parent.Cast<Transform>().Count(c => c.gameObject.activeSelf)));
+        Input.PressKey(KeyCode.F9);
+        Host.Frames(1);
+        Assert.NotEmpty(Object.FindObjectsOfType<FogOfWarBlock>());
+
+        Input.PressKey(KeyCode.F12);
+        Point(rat.ActualPositionCell);
+        Assert.EndsWith("Developer mode Disabled", Find("HeadsUp").GetComponentInChildren<TMP_Text>().GetParsedText());
+        Assert.DoesNotContain(Shown, t => t.StartsWith("Rat:"));
+    }
+
+    [Fact]
+    public void AchievementsCountHealsKillsAndLootAsTheyHappen()
+    {
+        Actor rat = Explore();
+        L.PlayerEntity.AddDamage(6);
+        L.PlayerEntity.Characteristics.AddAbility(Resources.Load<AbilityData>("Data/Abilities/Heal"));
+        Input.PressKey(KeyCode.Space);
+        ExplorationTests.PlayerTurn();
+        Input.PressKey(KeyCode.Alpha2);
+        Host.Frames(1);
+        ExplorationTests.Click(Me.ActualPositionCell);
+        ExplorationTests.PlayerTurn();
+        rat.Entity.AddDamage(100);
+        Host.Seconds(2);
+        ExplorationTests.Click(rat.ActualPositionCell, 1);
+        EventSystem.Click(Find("Interact"));
+        Assert.Equal(new[]
+        {
+            "You have healed yourself for 5 points during your quest.",
+            "Yout have slain one monster in your short life.",
+            "During your life you pillaged 1 corpses.",
+        }, AchievementManager.Instance.GetAchievements().Select(a => a.GetMessage()));
+    }
+
+    [Fact]
+    public void ActorEffectsAttachToTheMeshAndEndAndThePlayerIsOutlinedAndLit()
+    {
+        Explore();
+        Outline outline = Me.GetComponentInChildren<Outline>();
+        Assert.True(outline.enabled);
+        Assert.Equal(Outline.Mode.SilhouetteOnly, outline.OutlineMode);
+        Light light = Me.GetComponentInChildren<Light>();
+        Assert.Contains(light.color, light.GetComponent<LightColorizer>().colorList);
+
+        L.PlayerEntity.AddDamage(2);
+        L.PlayerEntity.AddAffliction(new DamageOverTimeAffliction(L.PlayerEntity, 20, 1, DamageType.Burn));
+        Host.Frames(1);
+        var mesh = Me.transform.Find("mesh").GetComponent<SkinnedMeshRenderer>();
+        var blood = Me.transform.Find("FXBloodSpray(Clone)").GetComponentInChildren<ParticleSystem>();
+        var flames = Me.transform.Find("OnFlameEffect(Clone)").GetComponentInChildren<ParticleSystem>();
+        Assert.All(new[] { blood, flames }, p => Assert.Same(mesh, p.shape.skinnedMeshRenderer));
+        Assert.True(blood.isPlaying);
+        Host.Seconds(1.1f);
+        Assert.False(blood.isPlaying);
+        for (int i = 0; i < 2; i++)
+        {
+            Input.PressKey(KeyCode.Space);
+            ExplorationTests.PlayerTurn();
+        }
+        Host.Seconds(6.1f);
+        Assert.Null(Me.transform.Find("OnFlameEffect(Clone)"));
     }
 
     static void SceneManagerLoad(string scene)
