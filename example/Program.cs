@@ -81,6 +81,22 @@ public static class Program
             case "ui":
                 ClickUI(string.Join(" ", w, 1, w.Length - 1).Trim('"'));
                 break;
+            case "over":
+                // The mouse moves onto the centre of grid cell (X, Y), without a click.
+                if (Camera.main == null)
+                {
+                    Console.WriteLine("No camera");
+                    break;
+                }
+                Vector3 over = Camera.main.WorldToScreenPoint(new Vector3(Number(w[1]), 0f, Number(w[2])));
+                Input.SetMousePosition(new Vector3(over.x, over.y, 0f));
+                Engine.RunFrame();
+                break;
+            case "enter":
+                // The pointer enters the UI object and stays on it.
+                EventSystem.Enter(EventSystem.FindByName(string.Join(" ", w, 1, w.Length - 1).Trim('"')));
+                Engine.RunFrame();
+                break;
             default:
                 Console.WriteLine("Unknown command: " + string.Join(" ", w));
                 break;
