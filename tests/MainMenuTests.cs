@@ -20,10 +20,7 @@ public class MainMenuTests
 
     private static void ClickUI(string name)
     {
-        var go = EventSystem.FindByName(name);
-        EventSystem.Enter(go);
-        EventSystem.Click(go);
-        EventSystem.Exit(go);
+        Host.Ui(EventSystem.FindByName(name));
     }
 
     private static SimpleButton Button(string label)

@@ -27,9 +27,7 @@ public class WorldMapTests
     /// <summary>The pointer moves onto the object, clicks and leaves; then a frame runs.</summary>
     private static void Ui(GameObject go)
     {
-        EventSystem.Enter(go);
-        Assert.True(EventSystem.Click(go));
-        EventSystem.Exit(go);
+        Assert.True(Host.Ui(go));
         Host.Frames(1);
     }
 
