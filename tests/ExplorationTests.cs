@@ -130,7 +130,7 @@ public class ExplorationTests
         Assert.All(steps, p => Assert.Equal((ulong)p.First.actor.Entity.MoveTU, p.Second.time - p.First.time));
     }
 
-    class Ticks : Affliction
+    internal class Ticks : Affliction
     {
         public Ticks(BaseEntity e) : base(e, 100) { }
         protected override void updateEffects(int deltaTU) { }

@@ -62,8 +62,10 @@ public class GameUITests
         player.AddDamage(4);
         Add("resource/clay", 3);
         player.Characteristics.SetTrait("Brawler", true);
+        player.AddAffliction(new ExplorationTests.Ticks(player));
         Host.Frames(1);
         Assert.Equal(Icon("40", "icon_health"), Texts("CharacterStats/Health")[0]);
+        Assert.Equal(new[] { "<sprite name=\"\">", "0", "100" }, Texts("CharacterStats/Afflictions"));
         Assert.Equal(Icon("3", "icon_clay"), Texts("CharacterStats/Status")[1]);
         Assert.Equal(2, Texts("CharacterStats/Traits").Length);
         Assert.Equal(Icon("32", "icon_fighting"), Texts("CharacterStats/Attributes")[0]);
@@ -126,6 +128,22 @@ public class GameUITests
         Assert.Equal(new Vector3(110, 110, 0), Find("Tooltip/Popup").transform.position);
         EventSystem.Exit(slot.gameObject);
         Assert.Empty(Texts("Tooltip"));
+    }
+
+    [Fact]
+    public void InventorySlotOfAnEmptiedResourceIsFreedForTheNextOne()
+    {
+        Host.Start(Scenes.GameUI);
+        Add("resource/food", 10);
+        Add("resource/clay", 3);
+        Host.Frames(1);
+        Assert.Equal(new[] { "10", "3" }, Texts("NewInventory"));
+        Add("resource/clay", -3);
+        Add("resource/trust", 2);
+        Host.Frames(1);
+        Assert.Equal(new[] { "10", "2" }, Texts("NewInventory"));
+        Add("resource/clay", 1);
+        Assert.Equal(new[] { "10", "2", "1" }, Texts("NewInventory"));
     }
 
     [Fact]
