@@ -11,6 +11,8 @@ public static class Program
 {
     public static int Main()
     {
+        // Seeded like the tests, so a session repeats.
+        UnityEngine.Random.InitState(0);
         Scenes.Register();
         SceneManager.LoadScene(Scenes.MainMenu);
         Engine.RunFrame();
