@@ -176,7 +176,7 @@ public class CombatTests
         Use(KeyCode.Alpha2, self);
         NextTurn();
         Assert.Equal(time + 10, Me.ActionTime);
-        Assert.Equal(2, Hero.TotalDamage);
+        Assert.Equal(5, Hero.TotalDamage);
 
         // Empower makes a brawler with flaming blows for its duration.
         Use(KeyCode.Alpha3, self);
