@@ -19,7 +19,7 @@ public class ExplorationTests
     readonly List<string> m_log = new List<string>();
 
     internal static Level L => Level.Instance;
-    internal static Actor Player => L.PlayerEntity.Actor;
+    static Actor Player => L.PlayerEntity.Actor;
     static Actor[] Monsters => TurnDirector.Instance.GetActorsByFaction(Faction.MONSTER);
     internal static IEnumerable<Cell> Cells => L.Map.Cells.Cast<Cell>();
 
