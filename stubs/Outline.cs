@@ -1,5 +1,5 @@
-// Stand-in for the Outline highlight component (the "Quick Outline" asset, global namespace): keeps its mode, colour
-// and width, and is switched on and off through enabled; nothing is drawn.
+// Stand-in for the Outline highlight component (the "Quick Outline" asset, global namespace): keeps its mode and colour,
+// and is switched on and off through enabled; nothing is drawn.
 using UnityEngine;
 
 public class Outline : MonoBehaviour
@@ -14,8 +14,6 @@ public class Outline : MonoBehaviour
     private Mode outlineMode = Mode.OutlineAll;
     [SerializeField]
     private Color outlineColor = Color.white;
-    [SerializeField]
-    private float outlineWidth = 2f;
 
     public Mode OutlineMode
     {
@@ -27,11 +25,5 @@ public class Outline : MonoBehaviour
     {
         get { return outlineColor; }
         set { outlineColor = value; }
-    }
-
-    public float OutlineWidth
-    {
-        get { return outlineWidth; }
-        set { outlineWidth = value; }
     }
 }

@@ -9,7 +9,6 @@ namespace DG.Tweening
     public enum LogBehaviour
     {
         Default,
-        Verbose,
         ErrorsOnly
     }
 

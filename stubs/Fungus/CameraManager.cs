@@ -12,9 +12,6 @@ namespace Fungus
         /// The texture the fade covers the screen with.
         public Texture2D ScreenFadeTexture { get; set; }
 
-        /// Stub-only: how far the screen is faded, 0 (clear) to 1 (covered).
-        public float FadeAlpha => m_fadeAlpha;
-
         public static Texture2D CreateColorTexture(Color color, int width, int height)
         {
             var texture = new Texture2D(width, height);

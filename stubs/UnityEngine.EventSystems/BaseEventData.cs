@@ -3,13 +3,8 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        private readonly EventSystem m_eventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_eventSystem = eventSystem;
         }
-
-        public GameObject selectedObject => m_eventSystem != null ? m_eventSystem.currentSelectedGameObject : null;
     }
 }

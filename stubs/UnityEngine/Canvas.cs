@@ -3,9 +3,7 @@ namespace UnityEngine
 {
     public enum RenderMode
     {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
+        ScreenSpaceOverlay
     }
 
     public class Canvas : Behaviour

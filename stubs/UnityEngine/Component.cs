@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Component (Unity engine): a part of a GameObject; forwards lookups to its object.
-using System;
 
 namespace UnityEngine
 {
@@ -11,12 +10,6 @@ namespace UnityEngine
         public GameObject gameObject => m_gameObject;
 
         public Transform transform => m_gameObject?.transform;
-
-        public string tag
-        {
-            get => m_gameObject.tag;
-            set => m_gameObject.tag = value;
-        }
 
         internal override string GetName() => m_gameObject != null ? m_gameObject.name : base.GetName();
 
@@ -32,11 +25,7 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag) => m_gameObject.CompareTag(tag);
-
         public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-
-        public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
 
         public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
 
@@ -45,13 +34,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>(bool includeInactive = false) => m_gameObject.GetComponentInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => m_gameObject.SendMessage(methodName);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => m_gameObject.SendMessage(methodName, options);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            m_gameObject.SendMessage(methodName, value, options);
 
         /// <summary>Stub hook: the component is awakened (added to, or first activated on, a live object).</summary>
         protected internal virtual void OnStubAwake()

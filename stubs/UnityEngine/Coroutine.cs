@@ -7,7 +7,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_routine;
+
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal bool m_done;
         internal object m_wait;
@@ -17,7 +17,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
-            m_routine = routine;
             m_stack.Push(routine);
         }
     }

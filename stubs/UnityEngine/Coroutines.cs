@@ -121,17 +121,6 @@ namespace UnityEngine
             c.m_stack.Clear();
         }
 
-        internal static void Stop(MonoBehaviour owner, Coroutine routine, IEnumerator enumerator)
-        {
-            foreach (Coroutine c in s_running)
-            {
-                if (ReferenceEquals(c.m_owner, owner) && ((routine != null && ReferenceEquals(c, routine)) || (enumerator != null && c.m_routine == enumerator)))
-                {
-                    Finish(c);
-                }
-            }
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in s_running)
@@ -160,31 +149,16 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public double due;
-            public float repeat;
             public int frame;
             public bool cancelled;
         }
 
         private static readonly List<Entry> s_entries = new List<Entry>();
 
-        internal static void Add(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Add(MonoBehaviour owner, string method, float time)
         {
-            s_entries.Add(new Entry { owner = owner, method = method, due = Engine.s_time + time, repeat = repeat, frame = Engine.FrameCount });
+            s_entries.Add(new Entry { owner = owner, method = method, due = Engine.s_time + time, frame = Engine.FrameCount });
         }
-
-        internal static void Cancel(MonoBehaviour owner, string method)
-        {
-            foreach (Entry e in s_entries)
-            {
-                if (ReferenceEquals(e.owner, owner) && (method == null || e.method == method))
-                {
-                    e.cancelled = true;
-                }
-            }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            s_entries.Exists(e => !e.cancelled && ReferenceEquals(e.owner, owner) && (method == null || e.method == method));
 
         /// <summary>Calls every Invoke whose time has come (not in the frame it was scheduled).</summary>
         internal static void Run()
@@ -204,14 +178,8 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (e.repeat > 0f)
-                {
-                    e.due = Engine.s_time + e.repeat;
-                }
-                else
-                {
-                    e.cancelled = true;
-                }
+                e.cancelled = true;
+
                 MethodInfo m = Messages.Find(e.owner.GetType(), e.method);
                 if (m == null)
                 {

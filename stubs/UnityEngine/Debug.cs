@@ -8,51 +8,15 @@ namespace UnityEngine
     {
         public static void Log(object message) => Write(null, message);
 
-        public static void Log(object message, Object context) => Write(null, message);
-
-        public static void LogFormat(string format, params object[] args) => Write(null, string.Format(format, args));
-
         public static void LogWarning(object message) => Write("Warning: ", message);
 
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
-
         public static void LogError(object message) => Write("Error: ", message);
-
-        public static void LogError(object message, Object context) => Write("Error: ", message);
 
         public static void LogException(Exception exception) => Write(null, Describe(exception));
 
         public static void LogException(Exception exception, Object context) => Write(null, Describe(exception));
 
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write("Error: ", "Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                Write("Error: ", "Assertion failed: " + message);
-            }
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f)
         {
         }
 

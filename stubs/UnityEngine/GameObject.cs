@@ -7,8 +7,7 @@ namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
+        RequireReceiver = 0
     }
 
     public sealed class GameObject : Object
@@ -90,10 +89,6 @@ namespace UnityEngine
             Lifecycle.ActiveChanged(this, wasActive);
         }
 
-        public Scene scene => new Scene(RootScene);
-
-        internal SceneData RootScene => transform.root.gameObject.m_scene;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type componentType) => AddComponentInternal(componentType, true);
@@ -117,12 +112,9 @@ namespace UnityEngine
             {
                 foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 {
-                    foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    if (GetComponent(req.m_Type0) == null)
                     {
-                        if (r != null && GetComponent(r) == null)
-                        {
-                            AddComponentInternal(r, true);
-                        }
+                        AddComponentInternal(req.m_Type0, true);
                     }
                 }
             }
@@ -244,10 +236,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {

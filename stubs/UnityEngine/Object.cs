@@ -22,8 +22,6 @@ namespace UnityEngine
 
         internal virtual void SetName(string value) => m_name = value;
 
-        public int GetInstanceID() => m_instanceId;
-
         public override string ToString() => (m_destroyed ? "null" : name) + " (" + GetType().FullName + ")";
 
         public override bool Equals(object other)
@@ -64,9 +62,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             ObjectCopier.Instantiate(original, null, true, (position, rotation));
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            ObjectCopier.Instantiate(original, parent, true, (position, rotation));
-
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
@@ -77,23 +72,12 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
-
         /// <summary>Destroys the object at the end of the frame (after t seconds if given).</summary>
         public static void Destroy(Object obj, float t = 0f)
         {
             if (!IsNull(obj))
             {
                 Lifecycle.QueueDestroy(obj, t);
-            }
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-            {
-                Lifecycle.DestroyNow(obj);
             }
         }
 

@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => (T)As(ResourceLoader.Load(path), typeof(T));
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
         /// <summary>Every asset under the folder, subfolders included, that is (or whose prefab has) the type.</summary>
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {

@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime => Engine.FrameTime;
 
-        public static float unscaledTime => (float)Engine.s_realtime;
-
         public static float realtimeSinceStartup => (float)Engine.s_realtime;
 
         public static int frameCount => Engine.FrameCount;

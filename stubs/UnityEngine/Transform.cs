@@ -82,12 +82,6 @@ namespace UnityEngine
             set => m_localPosition = value;
         }
 
-        public Quaternion localRotation
-        {
-            get => m_localRotation;
-            set => m_localRotation = value;
-        }
-
         public Vector3 localScale
         {
             get => m_localScale;
@@ -122,8 +116,6 @@ namespace UnityEngine
 
         public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 right => rotation * Vector3.right;
-
         public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
@@ -138,10 +130,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(m_localRotation) * (inParent - m_localPosition);
             return new Vector3(SafeDiv(v.x, m_localScale.x), SafeDiv(v.y, m_localScale.y), SafeDiv(v.z, m_localScale.z));
         }
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
         /// <summary>Moves along the object's own axes.</summary>
         public void Translate(Vector3 translation) => position += rotation * translation;
@@ -196,10 +184,6 @@ namespace UnityEngine
                 MoveInList(gameObject.m_scene.roots, gameObject, index);
             }
         }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         private List<GameObject> SiblingList() => gameObject.m_scene != null ? gameObject.m_scene.roots : new List<GameObject>();
 

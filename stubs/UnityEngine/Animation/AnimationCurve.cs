@@ -24,24 +24,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Adds a key with flat tangents; returns its index, or -1 if a key already has that time.</summary>
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < m_keys.Count && m_keys[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < m_keys.Count && m_keys[index].time == key.time)
-            {
-                return -1;
-            }
-            m_keys.Insert(index, key);
-            return index;
-        }
-
         public float Evaluate(float time)
         {
             if (m_keys.Count == 0)

@@ -11,14 +11,13 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         [SerializeField]
-        RuntimeAnimatorController m_Controller;
+        RuntimeAnimatorController m_Controller = null;
 
         public float speed = 1f;
-        public bool applyRootMotion;
 
         readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
         readonly Dictionary<string, int> m_ints = new Dictionary<string, int>();
-        readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
+
         readonly HashSet<string> m_triggers = new HashSet<string>();
         readonly Dictionary<AvatarIKGoal, Vector3> m_ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
         readonly Dictionary<AvatarIKGoal, float> m_ikWeights = new Dictionary<AvatarIKGoal, float>();
@@ -28,20 +27,10 @@ namespace UnityEngine
         [NonSerialized]
         bool m_subscribed;
 
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get => m_Controller;
-            set => m_Controller = value;
-        }
-
         public void SetTrigger(string name) => m_triggers.Add(name);
-        public void ResetTrigger(string name) => m_triggers.Remove(name);
-        public void SetBool(string name, bool value) => m_bools[name] = value;
-        public bool GetBool(string name) => m_bools.TryGetValue(name, out bool v) && v;
         public void SetFloat(string name, float value) => m_floats[name] = value;
         public float GetFloat(string name) => m_floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetInteger(string name, int value) => m_ints[name] = value;
-        public int GetInteger(string name) => m_ints.TryGetValue(name, out int v) ? v : 0;
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) => m_ikPositions[goal] = goalPosition;
         public Vector3 GetIKPosition(AvatarIKGoal goal) => m_ikPositions.TryGetValue(goal, out Vector3 v) ? v : Vector3.zero;
@@ -124,8 +113,7 @@ namespace UnityEngine
             if (!string.IsNullOrEmpty(e.parameter))
             {
                 raw = m_ints.TryGetValue(e.parameter, out int i) ? i
-                    : m_floats.TryGetValue(e.parameter, out float f) ? f
-                    : (object)GetBool(e.parameter);
+                    : m_floats.TryGetValue(e.parameter, out float f) ? f : (object)0;
             }
             Type type = ReceiverParameterType(e.message);
             object value = raw;

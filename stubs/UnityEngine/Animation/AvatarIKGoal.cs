@@ -3,9 +3,8 @@ namespace UnityEngine
 {
     public enum AvatarIKGoal
     {
-        LeftFoot = 0,
-        RightFoot = 1,
         LeftHand = 2,
+
         RightHand = 3
     }
 }

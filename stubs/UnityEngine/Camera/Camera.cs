@@ -17,7 +17,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
         public static Camera main

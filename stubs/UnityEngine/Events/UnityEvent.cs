@@ -21,11 +21,6 @@ namespace UnityEngine.Events
             Calls.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
-        }
-
         public void Invoke()
         {
             // A copy, so listeners may add or remove listeners while being called.
@@ -46,16 +41,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
         }
 
         public void Invoke(T0 arg0)

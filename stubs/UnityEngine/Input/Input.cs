@@ -33,9 +33,7 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) => GetKey(MouseKey(button));
         public static bool GetMouseButtonDown(int button) => GetKeyDown(MouseKey(button));
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(MouseKey(button));
 
-        public static bool GetButton(string buttonName) => GetKey(ButtonKey(buttonName));
         public static bool GetButtonDown(string buttonName) => GetKeyDown(ButtonKey(buttonName));
 
         public static float GetAxis(string axisName)
@@ -78,9 +76,6 @@ namespace UnityEngine
 
         /// <summary>Stub-only: mouse button 0 (left), 1 (right) or 2 (middle) is clicked in the next frame.</summary>
         public static void ClickMouse(int button) => PressKey(MouseKey(button));
-
-        /// <summary>Stub-only: holds a mouse button down or releases it.</summary>
-        public static void HoldMouse(int button, bool held) => HoldKey(MouseKey(button), held);
 
         /// <summary>Stub-only: moves the mouse to a screen point (pixels, origin bottom-left); "Mouse X/Y" give the move next frame.</summary>
         public static void SetMousePosition(Vector3 position)

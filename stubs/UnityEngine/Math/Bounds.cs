@@ -40,31 +40,6 @@ namespace UnityEngine
             SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         }
 
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        /// <summary>Grows the size by amount on each axis (the extents by half of it).</summary>
-        public void Expand(float amount)
-        {
-            m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-        }
-
-        public void Expand(Vector3 amount)
-        {
-            m_Extents += amount * 0.5f;
-        }
-
-        public bool Intersects(Bounds other)
-        {
-            Vector3 a0 = min, a1 = max, b0 = other.min, b1 = other.max;
-            return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
-        }
-
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
-
         /// <summary>
         /// Slab test. distance is along the ray to where it enters the box; it is negative when the
         /// origin is inside the box (the entry lies behind the origin).

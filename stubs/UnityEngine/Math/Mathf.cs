@@ -7,10 +7,9 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
+
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
@@ -22,21 +21,17 @@ namespace UnityEngine
         /// <summary>1 for zero or positive, -1 for negative.</summary>
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Log(float f) => (float)Math.Log(f);
+
         public static float Log(float f, float p) => (float)Math.Log(f, p);
-        public static float Sin(float f) => (float)Math.Sin(f);
-        public static float Cos(float f) => (float)Math.Cos(f);
+
         public static float Tan(float f) => (float)Math.Tan(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 
         // Unity rounds halves to the even number, as Math.Round does.
-        public static float Round(float f) => (float)Math.Round(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static float Floor(float f) => (float)Math.Floor(f);
+
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
+
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
@@ -45,10 +40,6 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-
-        public static bool Approximately(float a, float b) =>
-            Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
 
         /// <summary>2D gradient noise in [0, 1]; 0.5 on integer points; the same inputs always give the same value.</summary>
         public static float PerlinNoise(float x, float y)

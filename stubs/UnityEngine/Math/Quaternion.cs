@@ -81,47 +81,11 @@ namespace UnityEngine
             return dot > 0.999999f ? 0f : (float)(Math.Acos(dot) * 2.0) * Mathf.Rad2Deg;
         }
 
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            float sign = Dot(a, b) < 0f ? -1f : 1f;
-            Quaternion q = new Quaternion(
-                a.x + (sign * b.x - a.x) * t,
-                a.y + (sign * b.y - a.y) * t,
-                a.z + (sign * b.z - a.z) * t,
-                a.w + (sign * b.w - a.w) * t);
-            return Normalize(q);
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            float cos = Dot(a, b);
-            if (cos < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                cos = -cos;
-            }
-            if (cos > 0.9995f)
-            {
-                return LerpUnclamped(a, b, t);
-            }
-            double theta = Math.Acos(cos);
-            double sin = Math.Sin(theta);
-            float wa = (float)(Math.Sin((1 - t) * theta) / sin);
-            float wb = (float)(Math.Sin(t * theta) / sin);
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-        }
-
         public static Quaternion Normalize(Quaternion q)
         {
             float m = (float)Math.Sqrt(Dot(q, q));
             return m < 1e-5f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
-
-        public Quaternion normalized => Normalize(this);
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,

@@ -8,7 +8,6 @@ namespace UnityEngine
         internal static readonly List<Collider> s_all = new List<Collider>();
 
         public bool enabled = true;
-        public bool isTrigger;
 
         /// <summary>The world-space box around the collider.</summary>
         public Bounds bounds => WorldBounds(transform, LocalBounds());

@@ -8,7 +8,6 @@ namespace UnityEngine
         internal static readonly List<Collider2D> s_all = new List<Collider2D>();
 
         public Vector2 offset = Vector2.zero;
-        public bool isTrigger;
 
         /// <summary>The world-space box around the collider (flat in z, at the object's depth).</summary>
         public Bounds bounds

@@ -12,12 +12,6 @@ namespace UnityEngine
         [SerializeField]
         int m_Mask;
 
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
         public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
@@ -25,9 +19,6 @@ namespace UnityEngine
         /// <summary>The layer's number, or -1 for a name that is not in the table.</summary>
         public static int NameToLayer(string layerName) =>
             string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_layerNames, layerName);
-
-        public static string LayerToName(int layer) =>
-            layer >= 0 && layer < s_layerNames.Length ? s_layerNames[layer] : string.Empty;
 
         /// <summary>The mask of the named layers; unknown names are left out.</summary>
         public static int GetMask(params string[] layerNames)

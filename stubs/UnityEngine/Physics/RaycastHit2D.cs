@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.RaycastHit2D (Unity engine): where a 2D ray met a collider; false when nothing was hit.
+// Stand-in for UnityEngine.RaycastHit2D (Unity engine): where a 2D ray met a collider.
 namespace UnityEngine
 {
     public struct RaycastHit2D
@@ -7,8 +7,5 @@ namespace UnityEngine
         public Vector2 normal { get; set; }
         public float distance { get; set; }
         public Collider2D collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Mesh (Unity engine): vertex, triangle, uv, normal and colour arrays with computed normals and bounds.
+// Stand-in for UnityEngine.Mesh (Unity engine): vertex, triangle, uv and normal arrays with computed normals and bounds.
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +10,6 @@ namespace UnityEngine
         int[] m_triangles = new int[0];
         Vector3[] m_normals = new Vector3[0];
         Vector2[] m_uv = new Vector2[0];
-        Color[] m_colors = new Color[0];
 
         /// <summary>Setting the vertices recalculates the bounds.</summary>
         public Vector3[] vertices
@@ -54,25 +53,9 @@ namespace UnityEngine
             set => m_uv = (Vector2[])(value ?? new Vector2[0]).Clone();
         }
 
-        public Color[] colors
-        {
-            get => (Color[])m_colors.Clone();
-            set => m_colors = (Color[])(value ?? new Color[0]).Clone();
-        }
-
         public Bounds bounds { get; set; }
 
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-
-        public void Clear()
-        {
-            m_vertices = new Vector3[0];
-            m_triangles = new int[0];
-            m_normals = new Vector3[0];
-            m_uv = new Vector2[0];
-            m_colors = new Color[0];
-            bounds = default(Bounds);
-        }
 
         public void RecalculateBounds()
         {

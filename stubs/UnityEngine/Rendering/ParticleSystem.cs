@@ -5,10 +5,7 @@ namespace UnityEngine
 {
     public enum ParticleSystemShapeType
     {
-        Sphere,
         Cone,
-        Box,
-        Mesh,
         MeshRenderer,
         SkinnedMeshRenderer
     }
@@ -38,9 +35,6 @@ namespace UnityEngine
 
         public bool isPlaying => m_playing;
 
-        /// <summary>Seconds into the current cycle.</summary>
-        public float time => m_time;
-
         public MainModule main => new MainModule(this);
 
         public ShapeModule shape => new ShapeModule(this);
@@ -59,23 +53,6 @@ namespace UnityEngine
                     Engine.OnFrameUpdate += ps.Advance;
                     ps.m_subscribed = true;
                 }
-            }
-        }
-
-        public void Stop(bool withChildren = true)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.Halt();
-            }
-        }
-
-        /// <summary>Removes the particles: the current cycle starts over.</summary>
-        public void Clear(bool withChildren = true)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.m_time = 0f;
             }
         }
 
@@ -146,18 +123,6 @@ namespace UnityEngine
             {
                 get => m_system.m_loop;
                 set => m_system.m_loop = value;
-            }
-
-            public float duration
-            {
-                get => m_system.m_duration;
-                set => m_system.m_duration = value;
-            }
-
-            public bool playOnAwake
-            {
-                get => m_system.m_playOnAwake;
-                set => m_system.m_playOnAwake = value;
             }
         }
 

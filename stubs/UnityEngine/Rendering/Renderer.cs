@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public int sortingOrder;
 
         [SerializeField]
         Material[] m_Materials = new Material[0];
@@ -25,16 +24,6 @@ namespace UnityEngine
                     m_Materials = new Material[1];
                 }
                 m_Materials[0] = value;
-                m_ownsMaterial = false;
-            }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get => (Material[])m_Materials.Clone();
-            set
-            {
-                m_Materials = (Material[])(value ?? new Material[0]).Clone();
                 m_ownsMaterial = false;
             }
         }

@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGBA32 = 4
     }
 
     public class Texture2D : Texture

@@ -16,13 +16,7 @@ namespace UnityEngine.SceneManagement
 
         public bool isLoaded => m_data != null && m_data.loaded;
 
-        public int buildIndex => m_data != null ? m_data.buildIndex : -1;
-
         public int handle => m_data != null ? m_data.handle : 0;
-
-        public int rootCount => m_data != null ? m_data.roots.Count : 0;
-
-        public bool IsValid() => m_data != null;
 
         public GameObject[] GetRootGameObjects() => m_data != null ? m_data.roots.ToArray() : new GameObject[0];
 
