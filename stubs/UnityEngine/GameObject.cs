@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject (Unity engine): active state, layer, tag, scene, components, Find and SendMessage.
+// Stand-in for UnityEngine.GameObject (Unity engine): active state, layer, tag, components, Find and SendMessage.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Object (Unity engine): name, instance id, Unity-style null for destroyed objects, Instantiate, Destroy, Find.
+// Stand-in for UnityEngine.Object (Unity engine): name, Unity-style null for destroyed objects, Instantiate, Destroy, Find.
 using System;
 using System.Collections.Generic;
 
