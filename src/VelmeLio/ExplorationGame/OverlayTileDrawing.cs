@@ -17,7 +17,6 @@ namespace VelmeLio.ExplorationGame
         /// </summary>
         public float height = 0.02f;
         private GameObject m_tilePrefab;
-        private bool m_prefabMissing;
 
         public OverlayTile.Set CreateOverlayTileSet()
         {
@@ -26,18 +25,9 @@ namespace VelmeLio.ExplorationGame
 
         private GameObject createTileObject(Transform parent)
         {
-            if (m_tilePrefab == null && !m_prefabMissing)
-            {
-                m_tilePrefab = Resources.Load<GameObject>(TILE_PREFAB);
-                m_prefabMissing = m_tilePrefab == null;
-                if (m_prefabMissing) ULog.Log("No overlay tile prefab at " + TILE_PREFAB, ULog.Verbose.Error, "OverlayTileDrawing");
-            }
-            if (m_tilePrefab != null) return Instantiate(m_tilePrefab, parent);
+            if (m_tilePrefab == null) m_tilePrefab = Resources.Load<GameObject>(TILE_PREFAB);
+            return Instantiate(m_tilePrefab, parent);
 
-            // Without the prefab the tiles are still kept, just not seen.
-            var bare = new GameObject();
-            bare.transform.SetParent(parent, false);
-            return bare;
         }
 
         /// <summary>

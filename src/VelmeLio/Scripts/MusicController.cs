@@ -21,9 +21,7 @@ namespace VelmeLio.Scripts
 
 		public enum FadeType
 		{
-			Crossfade,
-			FadeOutIn,
-			Cut
+			Crossfade
 		}
 
 		public const string AudioScene = "audio";
@@ -59,53 +57,38 @@ namespace VelmeLio.Scripts
 			var to = m_sources[m_active];
 			ULog.Log("Play " + (clip != null ? clip.name : "nothing") + " (" + fade + ")", ULog.Verbose.Debug, "MusicController");
 
-			if (fade == FadeType.Cut || fadeSeconds <= 0f)
-			{
-				from.Stop();
-				start(to, clip, volume);
-				yield break;
-			}
-			if (fade == FadeType.FadeOutIn || from == to)
-			{
-				yield return cr_fade(from, null, 0f, 0f);
-				start(to, clip, 0f);
-				yield return cr_fade(null, to, 0f, volume);
-				yield break;
-			}
-			start(to, clip, 0f);
-			yield return cr_fade(from, to, 0f, volume);
+			start(to, clip);
+			yield return cr_fade(from, to, volume);
 		}
 
 		/// <summary>
 		/// Over fadeSeconds, out goes silent and stops, and in comes up to its volume.
 		/// </summary>
-		private IEnumerator cr_fade(AudioSource fadeOut, AudioSource fadeIn, float inFrom, float inTo)
+		private IEnumerator cr_fade(AudioSource fadeOut, AudioSource fadeIn, float volume)
 		{
-			float outFrom = fadeOut != null ? fadeOut.volume : 0f;
+			float outFrom = fadeOut.volume;
 			for (float t = 0f; t < fadeSeconds; t += Time.unscaledDeltaTime)
 			{
 				float k = t / fadeSeconds;
-				if (fadeOut != null) fadeOut.volume = Mathf.Lerp(outFrom, 0f, k);
-				if (fadeIn != null) fadeIn.volume = Mathf.Lerp(inFrom, inTo, k);
+				fadeOut.volume = Mathf.Lerp(outFrom, 0f, k);
+				fadeIn.volume = Mathf.Lerp(0f, volume, k);
 				yield return null;
 			}
-			if (fadeOut != null)
-			{
-				fadeOut.volume = 0f;
-				fadeOut.Stop();
-			}
-			if (fadeIn != null) fadeIn.volume = inTo;
+			fadeOut.volume = 0f;
+			fadeOut.Stop();
+			fadeIn.volume = volume;
 		}
 
-		private static void start(AudioSource source, AudioClip clip, float volume)
+		private static void start(AudioSource source, AudioClip clip)
 		{
 			source.Stop();
 			if (clip == null) return;
 			source.clip = clip;
 			source.loop = true;
-			source.volume = volume;
+			source.volume = 0f;
 			source.Play();
 		}
+
 
 		private bool findSources()
 		{
