@@ -94,6 +94,10 @@ public static class Program
                 Input.SetMousePosition(new Vector3(over.x, over.y, 0f));
                 Engine.RunFrame();
                 break;
+            case "scene":
+                SceneManager.LoadScene(w[1]);
+                Engine.RunFrame();
+                break;
             case "enter":
                 // The pointer enters the UI object and stays on it.
                 EventSystem.Enter(EventSystem.FindByName(string.Join(" ", w, 1, w.Length - 1).Trim('"')));

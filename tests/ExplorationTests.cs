@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using CalviLix.LevelGeneration.DataObjects;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -76,6 +77,17 @@ public class ExplorationTests
         Assert.NotNull(L.FloorCollider);
         Assert.NotEmpty(GameObject.Find("_rooms").transform);
         Assert.InRange(Monsters.Length, 3, 5);
+    }
+
+    [Fact]
+    public void CorridorLeavesARoomBySideOfTheWiderGap()
+    {
+        // The other room lies south-west, then south-east, much farther aside than below: the door faces west, then east.
+        var room = new Room(new Vector2(20, 20), 5, 5);
+        var west = Corridor.Generate(room, new Room(new Vector2(0, 15), 3, 3), new float[40, 40], 0, 0);
+        var east = Corridor.Generate(room, new Room(new Vector2(36, 15), 3, 3), new float[40, 40], 0, 0);
+        Assert.Equal(18, west[west.Count - 2].X);
+        Assert.Equal(25, east[east.Count - 2].X);
     }
 
     [Fact]
