@@ -189,6 +189,10 @@ public class WorldMapTests
         Assert.Equal(0f, Panel.canvasGroup_.alpha);
         Assert.Null(NarrativeManager.instance_.narrativeData);
         Assert.True(Node("Village").activeSelf);
+
+        Ui(EventSystem.FindByName("Enter"));
+        Choose("Clear the rats");
+        Assert.Equal(Game.ExplorationScene, SceneManager.GetActiveScene().name);
     }
 
     [Fact]
