@@ -19,10 +19,6 @@ namespace UnityEngine
         internal bool m_constructing;
         private string m_tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, (Type[])null)
         {
         }
