@@ -62,13 +62,10 @@ namespace CalviLix.LevelGeneration
         {
             foreach (BaseEntity entity in m_enemies)
             {
-                if (m_cellMap != null)
+                Cell cell = m_cellMap.GetCell(entity.Position);
+                if (cell.Entity == entity)
                 {
-                    Cell cell = m_cellMap.GetCell(entity.Position);
-                    if (cell.Entity == entity)
-                    {
-                        cell.Entity = null;
-                    }
+                    cell.Entity = null;
                 }
                 if (entity.Actor != null)
                 {

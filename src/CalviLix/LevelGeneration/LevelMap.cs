@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using CalviLix.LevelGeneration.DataObjects;
-using CalviLix.Util;
 using UnityEngine;
 using VelmeLio.DataObjects;
 
@@ -34,19 +33,9 @@ namespace CalviLix.LevelGeneration
 
         public LevelMap(LayerParameters[] parameters)
         {
-            if (parameters == null)
-            {
-                ULog.Log("No layer parameters: the level map stays empty", ULog.Verbose.Error, "LevelMap");
-                return;
-            }
             // Each layer is added as soon as it is built, so later layers find the earlier ones.
             foreach (LayerParameters layerParameters in parameters)
             {
-                if (layerParameters == null)
-                {
-                    ULog.Log("Skipping a missing layer parameter", ULog.Verbose.Warning, "LevelMap");
-                    continue;
-                }
                 m_layers.Add(layerParameters.ConstructLayer(this));
             }
         }

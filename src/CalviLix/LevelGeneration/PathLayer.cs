@@ -1,5 +1,4 @@
 using CalviLix.LevelGeneration.DataObjects;
-using CalviLix.Util;
 
 namespace CalviLix.LevelGeneration
 {
@@ -12,11 +11,6 @@ namespace CalviLix.LevelGeneration
         public PathLayer(LevelMap levelMap) : base(levelMap)
         {
             RoomLayer roomLayer = levelMap.GetFirstLayerOfType<RoomLayer>();
-            if (roomLayer == null)
-            {
-                ULog.Log("No rooms to join: a path layer must come after a room layer", ULog.Verbose.Warning, "PathLayer");
-                return;
-            }
             foreach (Room room in roomLayer.Rooms)
             {
                 Room nearest = null, second = null;

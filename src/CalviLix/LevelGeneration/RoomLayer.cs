@@ -107,22 +107,7 @@ namespace CalviLix.LevelGeneration
             {
                 foreach (PreparedRoomData data in m_params.PreparedRooms)
                 {
-                    if (data == null)
-                    {
-                        continue;
-                    }
-                    PreparedRoom room = new PreparedRoom(data);
-                    Door[] doors = room.GetDoors();
-                    if (doors != null && doors.Length == 0)
-                    {
-                        // The corridor code needs a door to leave by: such a room gets generated ones.
-                        ULog.Log("Prepared room without doorways: " + data.Id, ULog.Verbose.Warning, TAG);
-                        m_rooms.Add(new Room(new Vector2(room.X, room.Y), data.SizeX, data.SizeY) { Tolerance = room.Tolerance });
-                    }
-                    else
-                    {
-                        m_rooms.Add(room);
-                    }
+                    m_rooms.Add(new PreparedRoom(data));
                 }
             }
             while (m_rooms.Count < Mathf.Max(count, 1))
@@ -344,10 +329,6 @@ namespace CalviLix.LevelGeneration
             {
                 foreach (RoomParameters.TriggerSpawn spawn in m_params.TriggerSpawns)
                 {
-                    if (spawn == null || spawn.Trigger == null)
-                    {
-                        continue;
-                    }
                     int count = spawn.GetCount();
                     for (int i = 0; i < count; i++)
                     {

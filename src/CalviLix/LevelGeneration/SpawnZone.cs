@@ -29,10 +29,6 @@ namespace CalviLix.LevelGeneration
         /// </summary>
         public Vector2Int RetrieveRandom()
         {
-            if (m_positions.Count == 0)
-            {
-                throw new System.InvalidOperationException("The spawn zone is empty.");
-            }
             int index = UnityEngine.Random.Range(0, m_positions.Count);
             Vector2Int position = m_positions[index];
             // The last entry fills the gap, so removal does not shift the list.
