@@ -14,7 +14,7 @@ public static class Program
         // Seeded like the tests, so a session repeats.
         UnityEngine.Random.InitState(0);
         Scenes.Register();
-        SceneManager.LoadScene(Scenes.MainMenu);
+        SceneManager.LoadScene(VelmeLio.Game.MainMenuScene);
         Engine.RunFrame();
         string line;
         while (!Application.QuitRequested && (line = Console.ReadLine()) != null)

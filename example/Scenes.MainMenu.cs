@@ -11,7 +11,7 @@ public static partial class Scenes
     static partial void RegisterMainMenu()
     {
         var theme = new AudioClip { name = "MainMenuTheme" };
-        SceneManager.RegisterScene(MainMenu, () =>
+        SceneManager.RegisterScene(VelmeLio.Game.MainMenuScene, () =>
         {
             var root = new GameObject("MainMenu");
             root.AddComponent<MainMenuInit>();

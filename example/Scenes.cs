@@ -1,8 +1,6 @@
 // The scene builders: Unity scenes aren't files here, so each scene the game loads is registered with a builder.
 public static partial class Scenes
 {
-    public const string MainMenu = "mainmenu";
-
     /// <summary>Registers a builder for every scene the game loads; each part lives in its own file.</summary>
     public static void Register()
     {

@@ -14,7 +14,7 @@ public class MainMenuTests
 {
     private static void OpenMenu()
     {
-        Host.Start(Scenes.MainMenu);
+        Host.Start(Game.MainMenuScene);
         Host.Seconds(1f);
     }
 
@@ -147,7 +147,7 @@ public class MainMenuTests
     [Fact]
     public void MenuMusicCrossfadesInAndAClickSoundIsSkippedWhileAnotherPlays()
     {
-        Host.Start(Scenes.MainMenu);
+        Host.Start(Game.MainMenuScene);
         Host.Seconds(1.5f);
         var music = Sources("Music");
         Assert.Equal("MainMenuTheme", music[1].clip.name);

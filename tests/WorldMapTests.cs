@@ -55,7 +55,7 @@ public class WorldMapTests
     [Fact]
     public void NewGameCreatesTheCharacterChosenInTheNarrative()
     {
-        Host.Start(Scenes.MainMenu);
+        Host.Start(Game.MainMenuScene);
         Host.Seconds(1f);
         Ui(EventSystem.FindByName("New Game"));
         Host.Seconds(1.5f);
