@@ -60,7 +60,7 @@ namespace VelmeLio.ExplorationGame.Scripts
             if (m_aoeSet == null) m_aoeSet = OverlayTileDrawing.Instance.CreateOverlayTileSet();
             m_lineSet.ClearAll();
             m_aoeSet.ClearAll();
-            if (cell == null || cell == Cell.NULL) return;
+            if (cell == Cell.NULL) return;
 
             if (m_lineAbility != null && cell != m_lineOrigin)
             {
