@@ -148,12 +148,13 @@ public class ExplorationTests
 
     internal class Ticks : Affliction
     {
-        public Ticks(BaseEntity e) : base(e, 100) { }
+        readonly bool m_negative;
+        public Ticks(BaseEntity e, bool negative = false) : base(e, 100) { m_negative = negative; }
         protected override void updateEffects(int deltaTU) { }
         public override string Name => "Ticks";
         public override int Magnitude => 0;
         public override string Icon => string.Empty;
-        public override bool isNegativeEffect => false;
+        public override bool isNegativeEffect => m_negative;
         public override string Description => Name;
     }
 

@@ -13,6 +13,7 @@ using VelmeLio.ExplorationGame.Scripts.UI;
 using VelmeLio.Inventory;
 using VelmeLio.Journal;
 using VelmeLio.Narrative;
+using VelmeLio.UINew;
 using Xunit;
 
 /// <summary>The shared UI scene's panels, driven as the game drives them.</summary>
@@ -63,9 +64,13 @@ public class GameUITests
         Add("resource/clay", 3);
         player.Characteristics.SetTrait("Brawler", true);
         player.AddAffliction(new ExplorationTests.Ticks(player));
+        player.AddAffliction(new ExplorationTests.Ticks(player, negative: true));
         Host.Frames(1);
         Assert.Equal(Icon("40", "icon_health"), Texts("CharacterStats/Health")[0]);
-        Assert.Equal(new[] { "<sprite name=\"\">", "0", "100" }, Texts("CharacterStats/Afflictions"));
+        Assert.Equal(new[] { "<sprite name=\"\">", "0", "100" }, Texts("CharacterStats/Afflictions").Take(3));
+        // A positive and a negative affliction: each magnitude in its theme's colour.
+        Assert.Equal(new[] { Resources.Load<UIColorTheme>("Data/UI/PositiveEffect").primaryColor, Resources.Load<UIColorTheme>("Data/UI/NegativeEffect").primaryColor },
+            Find("CharacterStats/Afflictions").GetComponentsInChildren<ColorSetter>().Select(s => s.GetComponent<TextMeshProUGUI>().color));
         Assert.Equal(Icon("3", "icon_clay"), Texts("CharacterStats/Status")[1]);
         Assert.Equal(2, Texts("CharacterStats/Traits").Length);
         Assert.Equal(Icon("32", "icon_fighting"), Texts("CharacterStats/Attributes")[0]);
