@@ -60,6 +60,9 @@ public class ExplorationTests
     internal static IEnumerable<TriggerData> Triggers(Cell c) =>
         ((IEnumerable<Cell.Trigger>)Host.Get(Host.Get(c, "m_data"), "m_triggers")).Select(t => (TriggerData)Host.Get(t, "m_data"));
 
+    static IEnumerable<GameObject> SceneObjects() => SceneManager.GetSceneByName(Game.ExplorationScene).GetRootGameObjects()
+        .SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject);
+
     static Cell ExitCell => Cells.Single(c => Triggers(c).Any(t => t is PlayerExitTriggerData));
 
     [Fact]
@@ -291,12 +294,22 @@ public class ExplorationTests
         Host.Seconds(3);
         EventSystem.Click(EventSystem.FindByName("Explore"));
         PlayerTurn();
-        foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
+        var monsters = Monsters;
+        foreach (var m in monsters) TurnDirector.Instance.UnregisterActor(m);
         var first = L.Map;
+        // The ruins' cells, overlay sets, a snare laid there and their monsters' labels go with them.
+        Resources.Load<AbilityData>("Data/Abilities/Snare").GetAction(Player, FloorAt(Player.ActualPositionCell, 2)).Execute();
+        var ruins = SceneObjects().Where(o => o.name.StartsWith("Cell_") || o.name == "OverlayTileSet" || o.name == "Snare(Clone)")
+            .Concat(monsters.SelectMany(m => m.GetComponents<TextInfoPrinter>()).Select(p => (GameObject)Host.Get(p, "m_printer"))).ToList();
+        Assert.Contains(ruins, o => o.name == "OverlayTileSet");
+        Assert.Contains(ruins, o => o.name == "Snare(Clone)");
+        Assert.DoesNotContain(ruins, o => o == null);
         L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);
         Click(ExitCell);
         PlayerTurn();
         Assert.NotSame(first, L.Map);
+        Assert.All(ruins, o => Assert.True(o == null));
+        Assert.Equal(L.Map.Cells.Length, SceneObjects().Count(o => o.name.StartsWith("Cell_")));
         Assert.Same(Resources.Load<LevelParameters>("Data/Levels/Cellars"), L.Parameters);
         Assert.Same(L.PlayerEntity, Player.ActualPositionCell.Entity);
         // Sight starts from the new spawn.

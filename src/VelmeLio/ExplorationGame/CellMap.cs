@@ -341,7 +341,7 @@ namespace VelmeLio.ExplorationGame
 		}
 
 		/// <summary>
-		/// Deletes all Tile objects
+		/// Deletes all Tile objects and the cells' objects (snares, chests, corpses)
 		/// </summary>
 		internal void Purge()
 		{
@@ -358,6 +358,10 @@ namespace VelmeLio.ExplorationGame
 					foreach (var t in cell.Tiles.ToArray())
 					{
 						cell.RemoveTile( t );
+					}
+					foreach (var o in cell.GetObjects())
+					{
+						o.Destroy();
 					}
 				}
 		}

@@ -153,12 +153,17 @@ namespace VelmeLio.ExplorationGame
         #endregion
 
         /// <summary>
-        /// Tears down the map, turn order, rooms, enemies and floor collider; the level map itself
-        /// is kept until the next Draw replaces it.
+        /// Tears down the map, the objects under the level object (cells, overlay sets), turn order,
+        /// rooms, enemies and floor collider; the level map itself is kept until the next Draw
+        /// replaces it.
         /// </summary>
         public void Clear()
         {
             Map.Purge();
+            foreach (Transform child in LevelLoader.LevelObject)
+            {
+                GameObject.Destroy(child.gameObject);
+            }
 
             TurnDirector.Clear();
 

@@ -6,8 +6,8 @@ namespace VelmeLio.ExplorationGame
 {
     /// <summary>
     /// Draws coloured quads over cells. Callers keep sets of them (cursor, path, targets, ...);
-    /// each set draws at most one quad a cell and lives in the scene that is active when it
-    /// first draws.
+    /// each set draws at most one quad a cell and lives under the level object, so it goes
+    /// with its level.
     /// </summary>
     public class OverlayTileDrawing : Singleton<OverlayTileDrawing>
     {
@@ -137,7 +137,7 @@ namespace VelmeLio.ExplorationGame
                 }
 
                 /// <summary>
-                /// The holder of the quads; made again when its scene is gone, with the quads.
+                /// The holder of the quads; made again when its level is gone, with the quads.
                 /// </summary>
                 private Transform getRoot()
                 {
@@ -145,6 +145,7 @@ namespace VelmeLio.ExplorationGame
                     {
                         m_tiles.Clear();
                         m_root = new GameObject("OverlayTileSet");
+                        m_root.transform.SetParent(Scripts.LevelLoader.LevelObject, false);
                         if (m_layer >= 0) m_root.layer = m_layer;
                         m_root.SetActive(m_enabled);
                     }

@@ -98,6 +98,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         private void OnDestroy()
         {
             Game.OnDeveloperModeChanged -= OnDeveloperModeChange;
+            Destroy( m_printer );
         }
     }
 
