@@ -1,4 +1,4 @@
-// The exploration scene: the level loader with its template and parameters, input, the following camera and the UI.
+// The exploration scene: the level loader with its template, input, the following camera and the UI.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using VelmeLio;
@@ -18,7 +18,6 @@ public static partial class Scenes
             var level = new GameObject("Level");
             var loader = level.AddComponent<LevelLoader>();
             loader.characterTemplate = Resources.Load<CharacterTemplate>("Data/Characters/BruteTemplate");
-            loader.parameters = Resources.Load<LevelParameters>("Data/Levels/Ruins");
             var setup = level.AddComponent<SceneSetup>();
             setup.uiScenes = new[] { "ui_fade", GameUI };
             setup.otherScenes = new[] { "audio" };

@@ -68,15 +68,16 @@ public class ExplorationTests
     [Fact]
     public void LevelDrawsRoomsCorridorsTilesAndMonsters()
     {
+        // The scene started alone plays a random level.
         Start(alone: false);
-        Assert.Same(Resources.Load<LevelParameters>("Data/Levels/Ruins"), L.Parameters);
+        Assert.IsType<LevelParameters.Random>(L.Parameters);
         var floors = Cells.Where(c => !c.IsBlocked).ToList();
         Assert.All(Cells.Where(c => c.Position.x == 0 || c.Position.y == 0 || c.Position.x == L.Map.Size.x - 1 || c.Position.y == L.Map.Size.y - 1),
             c => Assert.True(c.IsBlocked));
         // One area: every floor can be walked to from the player.
         Assert.Equal(floors.Count, new BFS(L.Map.Cells).Search(Player.ActualPositionCell, floors.Count, c => true).Count);
         Assert.All(floors, c => Assert.Contains(c.Tiles, t => t.GameObject != null && t.GameObject.name.StartsWith("Floor")));
-        Assert.Single(Cells, c => c.TriggerCount > 0);
+        Assert.Same(ExitCell, Cells.Single(c => c.TriggerCount > 0));
         Assert.NotNull(L.FloorCollider);
         Assert.NotEmpty(GameObject.Find("_rooms").transform);
         Assert.InRange(Monsters.Length, 3, 5);
@@ -141,12 +142,17 @@ public class ExplorationTests
         PlayerTurn();
         Assert.Equal(10UL, Player.ActionTime);
         Assert.Equal(90, ticks.Duration);
+        for (int i = 0; i < 2; i++)
+        {
+            Input.PressKey(KeyCode.Space);
+            PlayerTurn();
+        }
         Assert.Equal(turns.Select(t => t.time).OrderBy(t => t), turns.Select(t => t.time));
-        // A monster that stepped between two of its turns paid its move's time units.
-        var steps = Monsters.SelectMany(m => turns.Where(t => t.actor == m).Zip(turns.Where(t => t.actor == m).Skip(1)))
-            .Where(p => p.First.at != p.Second.at).ToList();
+        // A monster that stepped in a turn (seen after its controller acted) paid its move's time units by its next turn.
+        var steps = Monsters.Select(m => turns.Where(t => t.actor == m).ToList()).SelectMany(ts => ts.Zip(ts.Skip(1), ts.Skip(2)))
+            .Where(t => t.First.at != t.Second.at).ToList();
         Assert.NotEmpty(steps);
-        Assert.All(steps, p => Assert.Equal((ulong)p.First.actor.Entity.MoveTU, p.Second.time - p.First.time));
+        Assert.All(steps, t => Assert.Equal((ulong)t.First.actor.Entity.MoveTU, t.Third.time - t.Second.time));
     }
 
     internal class Ticks : Affliction

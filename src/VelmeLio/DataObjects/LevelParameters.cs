@@ -30,12 +30,12 @@ namespace VelmeLio.DataObjects
 		{
 			protected override void OnEnable() {
 				base.OnEnable();
-				var rooms = CreateInstance<RoomParameters>();
+				var rooms = Instantiate(Resources.Load<RoomParameters>("Data/Levels/Rooms"));
 				rooms.MinRoomCount = between(3, 6);
 				rooms.MaxRoomCount = rooms.MinRoomCount + between(0, 3);
 				rooms.MinRoomSize = between(5, 8);
 				rooms.MaxRoomSize = rooms.MinRoomSize + between(0, 4);
-				Parameters = new LayerParameters[] { rooms, CreateInstance<PathParameters>() };
+				Parameters = new LayerParameters[] { rooms, CreateInstance<PathParameters>(), Resources.Load<LayerParameters>("Data/Levels/Enemies") };
 				tileset = TileSetData.RandomTilesetData();
 			}
 
