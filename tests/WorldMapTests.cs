@@ -168,7 +168,8 @@ public class WorldMapTests
         Assert.Equal(5, Amount("resource/clay"));
 
         int food = Amount("resource/food");
-        Choose("Trade clay for food");
+        // The example's `ui` finds the two-line choice by its first line.
+        Ui(EventSystem.FindByName("Trade clay for food"));
         Assert.Equal("A fair trade", Panel.titleText_.text);
         Assert.Equal(2, Amount("resource/clay"));
         Assert.Equal(food + 5, Amount("resource/food"));

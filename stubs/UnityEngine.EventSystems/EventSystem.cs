@@ -89,7 +89,7 @@ namespace UnityEngine.EventSystems
         // ---- Stub-only: the pointer actions of the example's `ui NAME` ----
 
         /// The active object of that name, else the object of the first active text component showing exactly
-        /// that text (rich-text tags aside), else null.
+        /// that text or that first line (rich-text tags aside), else null.
         public static GameObject FindByName(string name)
         {
             var go = GameObject.Find(name);
@@ -99,7 +99,7 @@ namespace UnityEngine.EventSystems
             }
             foreach (var text in FindObjectsOfType<TMPro.TMP_Text>())
             {
-                if (text.isActiveAndEnabled && text.GetParsedText().Trim() == name)
+                if (text.isActiveAndEnabled && text.GetParsedText().Trim().Split('\n')[0].Trim() == name)
                 {
                     return text.gameObject;
                 }
