@@ -1,32 +1,22 @@
 // Stand-in for UnityEngine.Bounds (Unity engine): an axis-aligned box kept as a center and extents (half its size).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
-        Vector3 m_Center;
-        Vector3 m_Extents;
-
         public Bounds(Vector3 center, Vector3 size)
         {
-            m_Center = center;
-            m_Extents = size * 0.5f;
+            this.center = center;
+            extents = size * 0.5f;
         }
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
-
-        public void SetMinMax(Vector3 min, Vector3 max)
-        {
-            m_Extents = (max - min) * 0.5f;
-            m_Center = min + m_Extents;
-        }
+        public Vector3 center { get; private set; }
+        public Vector3 extents { get; private set; }
+        public Vector3 size => extents * 2f;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
 
         /// <summary>True if the point is inside or on the box.</summary>
         public bool Contains(Vector3 point)
@@ -35,9 +25,12 @@ namespace UnityEngine
             return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
         }
 
+        /// <summary>Grows the box to take in the point.</summary>
         public void Encapsulate(Vector3 point)
         {
-            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+            Vector3 lo = Vector3.Min(min, point), hi = Vector3.Max(max, point);
+            extents = (hi - lo) * 0.5f;
+            center = lo + extents;
         }
 
         /// <summary>
@@ -77,15 +70,5 @@ namespace UnityEngine
             distance = float.IsNegativeInfinity(tNear) ? 0f : tNear;
             return true;
         }
-
-        public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-
-        public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
-        public override bool Equals(object other) => other is Bounds b && Equals(b);
-        public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture,
-            "Center: {0}, Extents: {1}", m_Center, m_Extents);
     }
 }

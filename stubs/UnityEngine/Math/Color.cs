@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Color (Unity engine): an RGBA colour of floats in [0, 1].
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -29,23 +28,7 @@ namespace UnityEngine
         public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
-        public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
+        public static Color yellow => new Color(1f, 1f, 0f, 1f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        // Tolerant, like Unity's (compared as a 4D vector).
-        public static bool operator ==(Color a, Color b)
-        {
-            float dr = a.r - b.r, dg = a.g - b.g, db = a.b - b.b, da = a.a - b.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944e-11f;
-        }
-
-        public static bool operator !=(Color a, Color b) => !(a == b);
-
-        public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
-        public override bool Equals(object other) => other is Color c && Equals(c);
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Color32 (Unity engine): an RGBA colour of bytes, converting to and from Color.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -24,7 +23,5 @@ namespace UnityEngine
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 
         static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
 }

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Quaternion (Unity engine): a rotation; Euler angles in degrees applied Z, then X, then Y, as Unity does.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -74,11 +73,13 @@ namespace UnityEngine
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-        /// <summary>Angle in degrees between two rotations.</summary>
+        /// <summary>Angle in degrees of the turn from one rotation to the other.</summary>
         public static float Angle(Quaternion a, Quaternion b)
         {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 0.999999f ? 0f : (float)(Math.Acos(dot) * 2.0) * Mathf.Rad2Deg;
+            // The turn a^-1 * b turns by twice the angle whose sine is its axis part's length and cosine its w.
+            Quaternion d = Inverse(a) * b;
+            double sin = Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
+            return (float)(2.0 * Math.Atan2(sin, Math.Abs(d.w))) * Mathf.Rad2Deg;
         }
 
         public static Quaternion Normalize(Quaternion q)
@@ -100,16 +101,6 @@ namespace UnityEngine
             Vector3 t = Vector3.Cross(u, v) * 2f;
             return v + t * q.w + Vector3.Cross(u, t);
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-        public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
-        public override bool Equals(object other) => other is Quaternion q && Equals(q);
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
 
         // Quaternion of the rotation matrix whose columns are the axes r, u, f.
         static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)

@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.Vector2 (Unity engine): a 2D float vector with Unity's operators and tolerant equality.
+// Stand-in for UnityEngine.Vector2 (Unity engine): a 2D float vector with the operators src uses; == compares exactly.
 using System;
 using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x;
         public float y;
@@ -25,12 +25,11 @@ namespace UnityEngine
 
         public float this[int index]
         {
-            get => index == 0 ? x : index == 1 ? y : throw new IndexOutOfRangeException("Invalid Vector2 index!");
+            get => index == 0 ? x : y;
             set
             {
                 if (index == 0) x = value;
-                else if (index == 1) y = value;
-                else throw new IndexOutOfRangeException("Invalid Vector2 index!");
+                else y = value;
             }
         }
 
@@ -66,16 +65,11 @@ namespace UnityEngine
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 
-        /// <summary>Unsigned angle in degrees (0..180).</summary>
+        /// <summary>Unsigned angle in degrees (0..180); 0 when either vector is zero.</summary>
         public static float Angle(Vector2 from, Vector2 to)
         {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < 1e-15f)
-            {
-                return 0f;
-            }
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+            float lengths = from.magnitude * to.magnitude;
+            return lengths == 0f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / lengths, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
@@ -84,17 +78,15 @@ namespace UnityEngine
 
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
 
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944e-11f;
+        public static bool operator ==(Vector2 a, Vector2 b) => a.x == b.x && a.y == b.y;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
-        public bool Equals(Vector2 other) => x.Equals(other.x) && y.Equals(other.y);
-        public override bool Equals(object other) => other is Vector2 v && Equals(v);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
+        public override bool Equals(object other) => other is Vector2 v && this == v;
+        public override int GetHashCode() => HashCode.Combine(x, y);
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }

@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine.Vector3 (Unity engine): a 3D float vector with Unity's operators and tolerant equality.
+// Stand-in for UnityEngine.Vector3 (Unity engine): a 3D float vector with the operators src uses; == compares exactly.
 using System;
 using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
         public float x;
         public float y;
@@ -35,19 +35,12 @@ namespace UnityEngine
 
         public float this[int index]
         {
-            get => index switch
-            {
-                0 => x,
-                1 => y,
-                2 => z,
-                _ => throw new IndexOutOfRangeException("Invalid Vector3 index!")
-            };
+            get => index == 0 ? x : index == 1 ? y : z;
             set
             {
                 if (index == 0) x = value;
                 else if (index == 1) y = value;
-                else if (index == 2) z = value;
-                else throw new IndexOutOfRangeException("Invalid Vector3 index!");
+                else z = value;
             }
         }
 
@@ -71,16 +64,11 @@ namespace UnityEngine
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
             new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 
-        /// <summary>Unsigned angle in degrees (0..180).</summary>
+        /// <summary>Unsigned angle in degrees (0..180); 0 when either vector is zero.</summary>
         public static float Angle(Vector3 from, Vector3 to)
         {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < 1e-15f)
-            {
-                return 0f;
-            }
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
+            float lengths = from.magnitude * to.magnitude;
+            return lengths == 0f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / lengths, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
         public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
@@ -92,12 +80,11 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944e-11f;
+        public static bool operator ==(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
-        public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
-        public override bool Equals(object other) => other is Vector3 v && Equals(v);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
+        public override bool Equals(object other) => other is Vector3 v && this == v;
+        public override int GetHashCode() => HashCode.Combine(x, y, z);
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
