@@ -35,10 +35,7 @@ namespace UnityEngine
             {
                 if (!m_ownsMaterial)
                 {
-                    Material shared = sharedMaterial;
-                    Material copy = shared != null ? new Material(shared) : new Material { name = "Default-Material" };
-                    copy.name += " (Instance)";
-                    sharedMaterial = copy;
+                    sharedMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material();
                     m_ownsMaterial = true;
                 }
                 return sharedMaterial;
@@ -47,17 +44,6 @@ namespace UnityEngine
             {
                 sharedMaterial = value;
                 m_ownsMaterial = true;
-            }
-        }
-
-        /// <summary>The world box around what it draws: its mesh's vertices, else a point at the object.</summary>
-        public virtual Bounds bounds
-        {
-            get
-            {
-                MeshFilter filter = GetComponent<MeshFilter>();
-                Mesh mesh = filter != null ? filter.sharedMesh : null;
-                return mesh != null ? Collider.WorldBounds(transform, mesh.bounds) : new Bounds(transform.position, Vector3.zero);
             }
         }
     }

@@ -4,8 +4,5 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-
-        public override Bounds bounds =>
-            sprite != null ? Collider.WorldBounds(transform, sprite.bounds) : new Bounds(transform.position, Vector3.zero);
     }
 }

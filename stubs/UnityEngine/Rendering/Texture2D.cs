@@ -10,8 +10,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        readonly int m_width;
-        readonly int m_height;
         Color[] m_pixels;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
@@ -24,16 +22,16 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Texture2D size must not be negative.");
             }
-            m_width = width;
-            m_height = height;
+            this.width = width;
+            this.height = height;
             format = textureFormat;
             m_pixels = new Color[width * height];
         }
 
         public TextureFormat format { get; }
 
-        public override int width => m_width;
-        public override int height => m_height;
+        public int width { get; }
+        public int height { get; }
 
         /// <summary>Coordinates outside the texture wrap or clamp as wrapMode says.</summary>
         public Color GetPixel(int x, int y)
@@ -44,23 +42,23 @@ namespace UnityEngine
             }
             if (wrapMode == TextureWrapMode.Clamp)
             {
-                x = Mathf.Clamp(x, 0, m_width - 1);
-                y = Mathf.Clamp(y, 0, m_height - 1);
+                x = Mathf.Clamp(x, 0, width - 1);
+                y = Mathf.Clamp(y, 0, height - 1);
             }
             else
             {
-                x = ((x % m_width) + m_width) % m_width;
-                y = ((y % m_height) + m_height) % m_height;
+                x = ((x % width) + width) % width;
+                y = ((y % height) + height) % height;
             }
-            return m_pixels[y * m_width + x];
+            return m_pixels[y * width + x];
         }
 
         /// <summary>Writes outside the texture are ignored.</summary>
         public void SetPixel(int x, int y, Color color)
         {
-            if (x >= 0 && x < m_width && y >= 0 && y < m_height)
+            if (x >= 0 && x < width && y >= 0 && y < height)
             {
-                m_pixels[y * m_width + x] = color;
+                m_pixels[y * width + x] = color;
             }
         }
 
@@ -75,7 +73,9 @@ namespace UnityEngine
             m_pixels = (Color[])colors.Clone();
         }
 
-        /// <summary>Nothing to upload headless; counts the update.</summary>
-        public void Apply() => updateCount++;
+        /// <summary>Nothing to upload headless.</summary>
+        public void Apply()
+        {
+        }
     }
 }
