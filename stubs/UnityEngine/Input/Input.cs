@@ -1,19 +1,15 @@
 // Stand-in for UnityEngine.Input (Unity engine): keys, mouse buttons, mouse position and axes, set by the host one frame at a time.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Input
     {
-        // The Input Manager's default sensitivity for the mouse axes: 0.1 per pixel or per wheel notch.
+        // The mouse axes count 0.1 per pixel moved or per wheel notch.
         const float MouseAxisSensitivity = 0.1f;
 
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-        // Keys pressed for a single frame: released (up) the frame after.
-        static readonly HashSet<KeyCode> s_tapped = new HashSet<KeyCode>();
         static Vector3 s_mousePosition;
         static Vector3 s_lastMousePosition;
         static Vector2 s_scroll;
@@ -29,13 +25,14 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => s_held.Contains(key) || s_down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_up.Contains(key);
 
         public static bool GetMouseButton(int button) => GetKey(MouseKey(button));
         public static bool GetMouseButtonDown(int button) => GetKeyDown(MouseKey(button));
 
-        public static bool GetButtonDown(string buttonName) => GetKeyDown(ButtonKey(buttonName));
+        /// <summary>The only button src asks for is "Cancel", on Escape.</summary>
+        public static bool GetButtonDown(string buttonName) => buttonName == "Cancel" && GetKeyDown(KeyCode.Escape);
 
+        /// <summary>"Mouse X" and "Mouse Y": the mouse's move since the last frame; "Mouse ScrollWheel": the wheel's turn.</summary>
         public static float GetAxis(string axisName)
         {
             switch (axisName)
@@ -47,34 +44,33 @@ namespace UnityEngine
                 case "Mouse ScrollWheel":
                     return s_scroll.y * MouseAxisSensitivity;
                 default:
-                    throw new ArgumentException("Input Axis " + axisName + " is not setup.");
+                    return 0f;
             }
         }
 
-        /// <summary>Stub-only: the key is down for the next frame (GetKeyDown and GetKey true), up the frame after.</summary>
+        /// <summary>Stub-only: the key is down for the next frame (GetKeyDown and GetKey true).</summary>
         public static void PressKey(KeyCode key)
         {
             if (!s_held.Contains(key))
             {
                 s_down.Add(key);
-                s_tapped.Add(key);
             }
         }
 
-        /// <summary>Stub-only: holds the key down from the next frame on, or releases it (GetKeyUp the next frame).</summary>
+        /// <summary>Stub-only: holds the key down from the next frame on, or releases it.</summary>
         public static void HoldKey(KeyCode key, bool held)
         {
             if (held && s_held.Add(key))
             {
                 s_down.Add(key);
             }
-            else if (!held && s_held.Remove(key))
+            else if (!held)
             {
-                s_up.Add(key);
+                s_held.Remove(key);
             }
         }
 
-        /// <summary>Stub-only: mouse button 0 (left), 1 (right) or 2 (middle) is clicked in the next frame.</summary>
+        /// <summary>Stub-only: mouse button 0 (left) or 1 (right) is clicked in the next frame.</summary>
         public static void ClickMouse(int button) => PressKey(MouseKey(button));
 
         /// <summary>Stub-only: moves the mouse to a screen point (pixels, origin bottom-left); "Mouse X/Y" give the move next frame.</summary>
@@ -89,37 +85,11 @@ namespace UnityEngine
             s_scroll = new Vector2(0f, notches);
         }
 
-        static KeyCode MouseKey(int button)
-        {
-            if (button < 0 || button > 6)
-            {
-                throw new ArgumentException("Invalid mouse button index " + button);
-            }
-            return KeyCode.Mouse0 + button;
-        }
-
-        static KeyCode ButtonKey(string buttonName)
-        {
-            switch (buttonName)
-            {
-                case "Cancel":
-                    return KeyCode.Escape;
-                case "Submit":
-                    return KeyCode.Return;
-                default:
-                    throw new ArgumentException("Input Button " + buttonName + " is not setup.");
-            }
-        }
+        static KeyCode MouseKey(int button) => KeyCode.Mouse0 + button;
 
         static void EndFrame()
         {
             s_down.Clear();
-            s_up.Clear();
-            foreach (KeyCode key in s_tapped)
-            {
-                s_up.Add(key);
-            }
-            s_tapped.Clear();
             s_scroll = Vector2.zero;
             s_lastMousePosition = s_mousePosition;
         }
@@ -128,8 +98,6 @@ namespace UnityEngine
         {
             s_held.Clear();
             s_down.Clear();
-            s_up.Clear();
-            s_tapped.Clear();
             s_scroll = Vector2.zero;
             s_mousePosition = Vector3.zero;
             s_lastMousePosition = Vector3.zero;

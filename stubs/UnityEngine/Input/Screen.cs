@@ -1,22 +1,9 @@
-// Stand-in for UnityEngine.Screen (Unity engine): the size of a headless screen, 1920x1080 unless set.
+// Stand-in for UnityEngine.Screen (Unity engine): the size of a headless screen, 1920x1080.
 namespace UnityEngine
 {
     public static class Screen
     {
-        static Screen()
-        {
-            Engine.OnReset += () => SetResolution(1920, 1080, true);
-        }
-
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
+        public static int width => 1920;
+        public static int height => 1080;
     }
 }

@@ -6,15 +6,15 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        // Stub-only table of the project's layers: Unity's built-ins, then the layers src names, from 8 on.
-        static readonly string[] s_layerNames = CreateLayerNames();
+        // Stub-only: the layers src names, by number; layer 0, where every object starts, has no name here.
+        static readonly string[] s_layerNames = { string.Empty, "Floor", "Obstacle", "cursor" };
 
         [SerializeField]
-        int m_Mask;
+        int m_bits;
 
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator int(LayerMask mask) => mask.m_bits;
 
-        public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
+        public static implicit operator LayerMask(int mask) => new LayerMask { m_bits = mask };
 
         /// <summary>The layer's number, or -1 for a name that is not in the table.</summary>
         public static int NameToLayer(string layerName) =>
@@ -33,21 +33,6 @@ namespace UnityEngine
                 }
             }
             return mask;
-        }
-
-        static string[] CreateLayerNames()
-        {
-            string[] names = new string[32];
-            Array.Fill(names, string.Empty);
-            names[0] = "Default";
-            names[1] = "TransparentFX";
-            names[2] = "Ignore Raycast";
-            names[4] = "Water";
-            names[5] = "UI";
-            names[8] = "Floor";
-            names[9] = "Obstacle";
-            names[10] = "cursor";
-            return names;
         }
     }
 }

@@ -3,10 +3,7 @@ namespace UnityEngine
 {
     public static class Physics
     {
-        /// <summary>Every layer but "Ignore Raycast" (2).</summary>
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = ~0)
         {
             hitInfo = default(RaycastHit);
             float nearest = 0f;
@@ -37,10 +34,10 @@ namespace UnityEngine
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+            int layerMask = ~0) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 
         /// <summary>True if a collider lies on the line from start to end.</summary>
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) =>
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = ~0) =>
             Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
 
         /// <summary>The outward normal of the box face the point lies on (the face the ray entered for a flat box).</summary>

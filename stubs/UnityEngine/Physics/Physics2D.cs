@@ -5,10 +5,8 @@ namespace UnityEngine
 {
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
         /// <summary>The collider at the point nearest the viewer (lowest z), or null.</summary>
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~0)
         {
             Collider2D found = null;
             float foundZ = 0f;
@@ -27,7 +25,7 @@ namespace UnityEngine
 
         /// <summary>Every collider the ray meets within distance, nearest first; those holding the origin come first at distance 0.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers)
+            int layerMask = ~0)
         {
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
             Vector2 dir = direction.normalized;
