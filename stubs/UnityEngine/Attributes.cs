@@ -12,12 +12,12 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
+            RequiredType = requiredComponent;
         }
+
+        internal Type RequiredType { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -39,48 +39,32 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class TooltipAttribute : Attribute
     {
-        public readonly string tooltip;
-
         public TooltipAttribute(string tooltip)
         {
-            this.tooltip = tooltip;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min;
-        public readonly float max;
-
         public RangeAttribute(float min, float max)
         {
-            this.min = min;
-            this.max = max;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class TextAreaAttribute : Attribute
     {
-        public readonly int minLines;
-        public readonly int maxLines;
-
         public TextAreaAttribute(int minLines, int maxLines)
         {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
         }
     }
 }

@@ -108,9 +108,9 @@ namespace UnityEngine
             {
                 foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 {
-                    if (GetComponent(req.m_Type0) == null)
+                    if (GetComponent(req.RequiredType) == null)
                     {
-                        AddComponentInternal(req.m_Type0, true);
+                        AddComponentInternal(req.RequiredType, true);
                     }
                 }
             }

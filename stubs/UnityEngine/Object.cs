@@ -81,20 +81,8 @@ namespace UnityEngine
             }
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target is Component c ? c.gameObject : target as GameObject;
-            if (IsNull(go))
-            {
-                return;
-            }
-            if (go.transform.parent != null)
-            {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-                return;
-            }
-            SceneManagement.SceneManager.MoveToDontDestroyOnLoad(go);
-        }
+        public static void DontDestroyOnLoad(Object target) =>
+            SceneManagement.SceneManager.MoveToDontDestroyOnLoad(target is Component c ? c.gameObject : (GameObject)target);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
