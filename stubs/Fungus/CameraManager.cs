@@ -9,8 +9,11 @@ namespace Fungus
     {
         private float m_fadeAlpha;
 
-        /// The texture the fade covers the screen with.
-        public Texture2D ScreenFadeTexture { get; set; }
+        /// The texture the fade would cover the screen with; nothing is drawn, so it is not kept.
+        public Texture2D ScreenFadeTexture
+        {
+            set { }
+        }
 
         public static Texture2D CreateColorTexture(Color color, int width, int height)
         {
