@@ -5,6 +5,7 @@ namespace UnityEngine
     {
         internal bool m_enabled = true;
         internal bool m_enableCalled;
+        bool m_ticking;
 
         public bool enabled
         {
@@ -29,6 +30,34 @@ namespace UnityEngine
         /// <summary>Stub hook: called where a MonoBehaviour would get OnDisable.</summary>
         protected internal virtual void OnStubDisable()
         {
+        }
+
+        /// <summary>Stub-only: from now until the component is destroyed, OnStubFrame runs each frame (on Engine.OnFrameUpdate)
+        /// while it is active and enabled; for the stand-ins that play on their own (Animator, AudioSource).</summary>
+        internal void RunEachFrame()
+        {
+            if (!m_ticking)
+            {
+                Engine.OnFrameUpdate += Tick;
+                m_ticking = true;
+            }
+        }
+
+        /// <summary>Stub hook: one frame of a stand-in that called RunEachFrame.</summary>
+        internal virtual void OnStubFrame()
+        {
+        }
+
+        void Tick()
+        {
+            if (!this)
+            {
+                Engine.OnFrameUpdate -= Tick;
+            }
+            else if (isActiveAndEnabled)
+            {
+                OnStubFrame();
+            }
         }
     }
 }

@@ -24,8 +24,6 @@ namespace UnityEngine
         // Clip events waiting to be sent, with the clip seconds left before each.
         readonly List<KeyValuePair<RuntimeAnimatorController.ClipEvent, float>> m_pending =
             new List<KeyValuePair<RuntimeAnimatorController.ClipEvent, float>>();
-        [NonSerialized]
-        bool m_subscribed;
 
         public void SetTrigger(string name) => m_triggers.Add(name);
         public void SetFloat(string name, float value) => m_floats[name] = value;
@@ -40,31 +38,11 @@ namespace UnityEngine
         protected internal override void OnStubAwake()
         {
             base.OnStubAwake();
-            if (!m_subscribed)
-            {
-                Engine.OnFrameUpdate += Advance;
-                m_subscribed = true;
-            }
+            RunEachFrame();
         }
 
-        protected internal override void OnStubDestroy()
+        internal override void OnStubFrame()
         {
-            Engine.OnFrameUpdate -= Advance;
-            m_subscribed = false;
-            base.OnStubDestroy();
-        }
-
-        void Advance()
-        {
-            if (!this)
-            {
-                Engine.OnFrameUpdate -= Advance;
-                return;
-            }
-            if (!isActiveAndEnabled)
-            {
-                return;
-            }
             float step = Time.deltaTime * speed;
             for (int i = 0; i < m_pending.Count; i++)
             {

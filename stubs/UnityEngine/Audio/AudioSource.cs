@@ -16,8 +16,6 @@ namespace UnityEngine
         bool m_playing;
         [NonSerialized]
         float m_time;
-        [NonSerialized]
-        bool m_subscribed;
 
         /// <summary>True while the clip sounds.</summary>
         public bool isPlaying => m_playing;
@@ -26,7 +24,7 @@ namespace UnityEngine
         {
             m_playing = clip != null;
             m_time = 0f;
-            Subscribe();
+            RunEachFrame();
         }
 
         public void Stop()
@@ -47,32 +45,12 @@ namespace UnityEngine
         protected internal override void OnStubDestroy()
         {
             Stop();
-            Engine.OnFrameUpdate -= Advance;
-            m_subscribed = false;
             base.OnStubDestroy();
         }
 
-        void Subscribe()
-        {
-            if (!m_subscribed)
-            {
-                Engine.OnFrameUpdate += Advance;
-                m_subscribed = true;
-            }
-        }
-
         /// <summary>Sound runs on unscaled time, faster or slower with pitch.</summary>
-        void Advance()
+        internal override void OnStubFrame()
         {
-            if (!this)
-            {
-                Engine.OnFrameUpdate -= Advance;
-                return;
-            }
-            if (!isActiveAndEnabled)
-            {
-                return;
-            }
             float step = Time.unscaledDeltaTime * Mathf.Abs(pitch);
             if (m_playing)
             {

@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine.Physics (Unity engine): ray and line casts against the world boxes of active, enabled 3D colliders.
+using System.Linq;
+
 namespace UnityEngine
 {
     public static class Physics
@@ -8,7 +10,7 @@ namespace UnityEngine
             hitInfo = default(RaycastHit);
             float nearest = 0f;
             bool found = false;
-            foreach (Collider c in Collider.s_all.ToArray())
+            foreach (Collider c in ColliderBase.s_awake.OfType<Collider>().ToArray())
             {
                 if (!c || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
                 {

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics2D (Unity engine): point and ray queries against the x/y boxes of active, enabled 2D colliders.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -44,8 +45,8 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        static List<Collider2D> Live(int layerMask) => Collider2D.s_all.FindAll(c =>
-            c && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0);
+        static List<Collider2D> Live(int layerMask) => ColliderBase.s_awake.OfType<Collider2D>().Where(c =>
+            c && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0).ToList();
 
         /// <summary>Slab test in x/y: t is where the ray enters the box, 0 if it starts inside.</summary>
         static bool Enter(Bounds b, Vector2 o, Vector2 d, out float t)
