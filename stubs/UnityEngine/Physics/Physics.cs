@@ -1,17 +1,16 @@
 // Stand-in for UnityEngine.Physics (Unity engine): ray and line casts against the world boxes of active, enabled 3D colliders.
+using System.Linq;
+
 namespace UnityEngine
 {
     public static class Physics
     {
-        /// <summary>Every layer but "Ignore Raycast" (2).</summary>
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = ~0)
         {
             hitInfo = default(RaycastHit);
             float nearest = 0f;
             bool found = false;
-            foreach (Collider c in Collider.s_all.ToArray())
+            foreach (Collider c in ColliderBase.s_awake.OfType<Collider>().ToArray())
             {
                 if (!c || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0)
                 {
@@ -37,10 +36,10 @@ namespace UnityEngine
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+            int layerMask = ~0) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 
         /// <summary>True if a collider lies on the line from start to end.</summary>
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) =>
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = ~0) =>
             Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
 
         /// <summary>The outward normal of the box face the point lies on (the face the ray entered for a flat box).</summary>

@@ -1,14 +1,13 @@
 // Stand-in for UnityEngine.Physics2D (Unity engine): point and ray queries against the x/y boxes of active, enabled 2D colliders.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
-
         /// <summary>The collider at the point nearest the viewer (lowest z), or null.</summary>
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~0)
         {
             Collider2D found = null;
             float foundZ = 0f;
@@ -27,7 +26,7 @@ namespace UnityEngine
 
         /// <summary>Every collider the ray meets within distance, nearest first; those holding the origin come first at distance 0.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers)
+            int layerMask = ~0)
         {
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
             Vector2 dir = direction.normalized;
@@ -46,8 +45,8 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        static List<Collider2D> Live(int layerMask) => Collider2D.s_all.FindAll(c =>
-            c && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0);
+        static List<Collider2D> Live(int layerMask) => ColliderBase.s_awake.OfType<Collider2D>().Where(c =>
+            c && c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0).ToList();
 
         /// <summary>Slab test in x/y: t is where the ray enters the box, 0 if it starts inside.</summary>
         static bool Enter(Bounds b, Vector2 o, Vector2 d, out float t)
