@@ -41,7 +41,6 @@ namespace CalviLix.LevelGeneration
                 carve(room.X, room.Y, room.Width, room.Heigth);
             }
             joinRooms();
-            removeUnreachable();
             placeTriggersAndZones();
         }
 
@@ -263,49 +262,6 @@ namespace CalviLix.LevelGeneration
         }
 
         /// <summary>
-        /// Walls any floor that the start room cannot reach and drops the rooms there, so that all
-        /// floors are one area.
-        /// </summary>
-        private void removeUnreachable()
-        {
-            bool[,] reached = new bool[Map.Width, Map.Heigth];
-            Queue<Vector2Int> queue = new Queue<Vector2Int>();
-            queue.Enqueue(new Vector2Int(m_startRoom.X, m_startRoom.Y));
-            reached[m_startRoom.X, m_startRoom.Y] = true;
-            Vector2Int[] steps = { Vector2Int.up, Vector2Int.down, Vector2Int.left, Vector2Int.right };
-            while (queue.Count > 0)
-            {
-                Vector2Int cell = queue.Dequeue();
-                foreach (Vector2Int step in steps)
-                {
-                    Vector2Int next = cell + step;
-                    if (Map.GetTile(next).TileType == TileType.Floor && !reached[next.x, next.y])
-                    {
-                        reached[next.x, next.y] = true;
-                        queue.Enqueue(next);
-                    }
-                }
-            }
-            for (int x = 0; x < Map.Width; x++)
-            {
-                for (int y = 0; y < Map.Heigth; y++)
-                {
-                    LevelMap.Tile tile = Map.GetTile(x, y);
-                    if (tile.TileType == TileType.Floor && !reached[x, y])
-                    {
-                        tile.TileType = TileType.Wall;
-                        tile.TileSet = null;
-                    }
-                }
-            }
-            int removed = m_rooms.RemoveAll(room => !reached[room.X, room.Y]);
-            if (removed > 0)
-            {
-                ULog.Log(removed + " rooms were cut off and removed", ULog.Verbose.Warning, TAG);
-            }
-        }
-
-        /// <summary>
         /// The start room is the player's zone. The triggers go to the other rooms, whose free cells
         /// make the random room zone. A lone room is split: its left part is the player's.
         /// </summary>
@@ -332,11 +288,6 @@ namespace CalviLix.LevelGeneration
                     int count = spawn.GetCount();
                     for (int i = 0; i < count; i++)
                     {
-                        if (otherCells.Count == 0)
-                        {
-                            ULog.Log("No room cell left for trigger " + spawn.Trigger.Id, ULog.Verbose.Warning, TAG);
-                            break;
-                        }
                         int index = UnityEngine.Random.Range(0, otherCells.Count);
                         Vector2Int cell = otherCells[index];
                         otherCells.RemoveAt(index);
