@@ -4,9 +4,7 @@ using UnityEngine.SceneManagement;
 using VelmeLio;
 using VelmeLio.ContextMenu.Scripts;
 using VelmeLio.DataObjects;
-using VelmeLio.ExplorationGame;
 using VelmeLio.ExplorationGame.Scripts;
-using VelmeLio.ExplorationGame.Scripts.UI;
 using VelmeLio.Scripts;
 
 public static partial class Scenes
@@ -23,14 +21,10 @@ public static partial class Scenes
             setup.uiScenes = new[] { "ui_fade", GameUI };
             setup.otherScenes = new[] { "audio" };
             level.AddComponent<ClayInput>().CursorLayerMask = LayerMask.GetMask("Floor");
-            level.AddComponent<OverlayTileDrawing>();
-            level.AddComponent<CursorInfoPrinter>();
-            level.AddComponent<Visualizer>();
 
             var camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
-            camera.AddComponent<ClayCamera>();
             camera.transform.position = new Vector3(0, 12, -7);
             camera.transform.rotation = Quaternion.Euler(60, 0, 0);
 
