@@ -19,9 +19,6 @@ public static partial class Scenes
             var invoker = root.AddComponent<EventInvoker>();
             invoker.Key = "MAIN";
             invoker.InvokeOnStart = "Menu/Open";
-            var loader = root.AddComponent<SceneLoader>();
-            loader.EventKey = "MAIN";
-            loader.events = new SceneLoader.SceneLoadEvent[0];
             // New Game starts character creation.
             var chargen = root.AddComponent<NarrativeLoader>();
             chargen.EventKey = "MAIN";

@@ -7,6 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VelmeLio;
 using VelmeLio.MainMenu;
+using VelmeLio.Narrative;
 using VelmeLio.Scripts;
 using Xunit;
 
@@ -38,19 +39,6 @@ public class MainMenuTests
         return GameObject.Find(name).GetComponents<AudioSource>();
     }
 
-    /// <summary>A world map that asks for one UI scene of its own, which New Game loads through the SceneLoader.</summary>
-    private static void StandInWorldMap(params string[] uiScenes)
-    {
-        UnityEngine.Object.FindObjectOfType<SceneLoader>().events = new[] { new SceneLoader.SceneLoadEvent { sceneName = "worldmap", eventPath = "Events/NewGame" } };
-        SceneManager.RegisterScene("worldmap", () =>
-        {
-            var setup = new GameObject("WorldMap").AddComponent<SceneSetup>();
-            setup.uiScenes = uiScenes;
-            setup.otherScenes = new string[0];
-        });
-        SceneManager.RegisterScene("ui_hud", () => new GameObject("Hud"));
-    }
-
     [Fact]
     public void StartAddsFadeAndAudioOnceFadesInAndOpensTheMenu()
     {
@@ -66,7 +54,6 @@ public class MainMenuTests
     public void MenuButtonAnimatesSwitchesSpritePlaysAndRaisesItsEvents()
     {
         OpenMenu();
-        StandInWorldMap();
         var go = EventSystem.FindByName("New Game");
         var button = Button("New Game");
         var image = button.GetComponent<Image>();
@@ -82,25 +69,39 @@ public class MainMenuTests
         // ButtonInvokeMenuEvent's Menu/Disable reached the menu: no button takes a click now.
         Assert.False(button.interactable);
         Assert.False(Button("Quit").interactable);
-        // New Game reached the SceneLoader.
-        Host.Frames(1);
-        Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
+        // New Game reached the NarrativeLoader: character creation opens.
+        Host.Seconds(1.5f);
+        Assert.Equal(NarrativeManager.FullscreenScene, SceneManager.GetActiveScene().name);
     }
 
     [Fact]
-    public void NewGameSwitchesTheMainSceneAndKeepsOnlyTheUIScenesItAsksFor()
+    public void NewGameAndGameOverSwitchTheMainSceneKeepingOnlyTheUIScenesAskedFor()
     {
         OpenMenu();
-        StandInWorldMap("ui_hud");
+        var cover = UnityEngine.Object.FindObjectOfType<ScreenFade>();
         int loaded = 0;
         Game.Instance.OnSceneLoaded(() => loaded++);
 
+        // New Game, character creation's first choice and Set out: the world map.
         ClickUI("New Game");
-        Host.Frames(3);
-
-        Assert.Equal(new[] { "audio", "worldmap", "ui_hud" }, SceneNames());
+        Host.Seconds(1.5f);
+        foreach (string option in new[] { "A brute, strong of arm", "Set out" })
+        {
+            ClickUI(option);
+            Host.Frames(2);
+        }
+        Assert.Equal(new[] { "ui_fade", "audio", "worldmap", Scenes.GameUI }, SceneNames());
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.Equal(1, loaded);
+
+        Host.Seconds(1f);
+        Game.Instance.GameOver(Game.GameOverCause.Starvation);
+        Host.Seconds(1f);
+
+        Assert.Equal(new[] { "ui_fade", "audio", "mainmenu" }, SceneNames());
+        Assert.Same(cover, UnityEngine.Object.FindObjectOfType<ScreenFade>());
+        Assert.Equal("Game over: you starved to death.", GameObject.Find("HeadsUp/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.NotNull(EventSystem.FindByName("New Game"));
     }
 
     [Theory]
@@ -173,25 +174,5 @@ public class MainMenuTests
         MenuEventHandler.InvokeEvent("MAIN", "Menu/Enable");
         ClickUI("Quit");
         Assert.True(Application.QuitRequested);
-    }
-
-    [Fact]
-    public void GameOverBringsTheMenuBackWithTheFadeSceneKeptAndTheReasonShown()
-    {
-        OpenMenu();
-        StandInWorldMap("ui_fade", "ui_hud");
-        var cover = UnityEngine.Object.FindObjectOfType<ScreenFade>();
-        // The SceneLoader's match ignores case and surrounding spaces.
-        MenuEventHandler.InvokeEvent("MAIN", " events/NEWGAME ");
-        Host.Frames(3);
-        Assert.Contains("ui_hud", SceneNames());
-
-        Game.Instance.GameOver(Game.GameOverCause.Starvation);
-        Host.Seconds(1f);
-
-        Assert.Equal(new[] { "ui_fade", "audio", "mainmenu" }, SceneNames());
-        Assert.Same(cover, UnityEngine.Object.FindObjectOfType<ScreenFade>());
-        Assert.Equal("Game over: you starved to death.", GameObject.Find("HeadsUp/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
-        Assert.NotNull(EventSystem.FindByName("New Game"));
     }
 }
