@@ -192,7 +192,7 @@ public class CombatTests
         Assert.False(Hero.Characteristics.HasTrait("Brawler"));
         Assert.Equal("Strike", Hero.Characteristics.GetAbility("Strike").ShortDesc);
 
-        // A snare on the next cell, for two clay; a strike on it is a full turn.
+        // A snare on the next cell, for two clay.
         Cell next = FloorAt(self, 1);
         int clay = Inventory.GetResource("resource/clay");
         time = Me.ActionTime;
@@ -202,10 +202,18 @@ public class CombatTests
         Assert.Equal(clay - 2, Inventory.GetResource("resource/clay"));
         Assert.StartsWith("Snare", next.GetObjects().Single().ToString());
         Assert.Equal(1, next.TriggerCount);
-        time = Me.ActionTime;
-        Use(KeyCode.Alpha1, next);
+        // A second snare there: a strike on both is one full turn, ended once.
+        Use(KeyCode.Alpha4, next);
         NextTurn();
+        Assert.Equal(2, next.GetObjects().Length);
+        time = Me.ActionTime;
+        string output = Host.Output(() =>
+        {
+            Use(KeyCode.Alpha1, next);
+            NextTurn();
+        });
         Assert.Equal(time + 10, Me.ActionTime);
+        Assert.DoesNotContain("out of turn", output);
 
         // A ping answers from the monsters in its radius and marks their cells.
         var near = m_monsters.Take(2).ToArray();

@@ -106,8 +106,8 @@ namespace VelmeLio.Combat
                 // Try to attack the cell itself
                 if (target.CellObjectsHaveProperty(CellObject.Property.Destructible))
                 {
-                    // Each object gets its own roll and its own animation with its own callback,
-                    // so a cell with two objects plays the attack twice.
+                    // Each object gets its own roll and its own animation with its own callback;
+                    // the action completes once, when the attack animation ends.
                     foreach (CellObject co in target.GetObjects())
                     {
                         var cr= CombatSolver.ResolveAttack(m_actor.Entity.Characteristics.GetAttribute(m_ability.GetAttackAttributeId()).Value.Integer,0, m_actor.Entity.Characteristics.GetAttribute("attribute/accuracy").Value.Integer);
@@ -122,10 +122,10 @@ namespace VelmeLio.Combat
                                 // have no armor attribute.
                                 var dmg = cr.CalculateDamage((int)(m_ability.minDamage*dm), (int)(m_ability.maxDamage * dm), 0, 0.05f);
                                 damageCellObject(dmg.damage, co);
-                                complete();
                             }
                         }) ; ;
                     }
+                    m_actor.OnAnimationComplete(m_ability.AttackAnimType, (t) => complete());
                 } else
                 {
                     miss();
