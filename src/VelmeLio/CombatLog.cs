@@ -65,7 +65,6 @@ namespace VelmeLio
 		/// </summary>
 		public static string FormatVerbose(string template, object value, string actor)
 		{
-			if (template == null) return string.Empty;
 			return template.Replace("%v", Convert.ToString(value)).Replace("%a", actor);
 		}
 

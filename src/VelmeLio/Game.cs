@@ -55,8 +55,7 @@ namespace VelmeLio
 						OnDeveloperModeChanged -= handler;
 						continue;
 					}
-					try { handler(value); }
-					catch (Exception e) { ULog.LogException(e); }
+					handler(value);
 				}
 			}
 		}
@@ -223,7 +222,6 @@ namespace VelmeLio
 			if (m_uiScenes.TryGetValue(scene.name, out info))
 			{
 				info.scene = scene;
-				GeneralInput.OnUISceneLoaded(scene);
 			}
 			if (scene.name != m_loadingMain && mode != LoadSceneMode.Single) return;
 
@@ -249,8 +247,7 @@ namespace VelmeLio
 			m_onSceneLoaded.Clear();
 			foreach (var callback in callbacks)
 			{
-				try { callback(); }
-				catch (Exception e) { ULog.LogException(e); }
+				callback();
 			}
 		}
 	}

@@ -57,7 +57,7 @@ namespace VelmeLio
 
 		private void show()
 		{
-			if (text != null) text.text = m_text.TrimEnd('\n');
+			text.text = m_text.TrimEnd('\n');
 		}
 	}
 }

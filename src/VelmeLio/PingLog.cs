@@ -31,7 +31,7 @@ namespace VelmeLio
 		/// </summary>
 		public void AddEntry(PingResponse response)
 		{
-			if (response == null || m_entries.Exists(e => e.Id == response.Id)) return;
+			if (m_entries.Exists(e => e.Id == response.Id)) return;
 			m_entries.Add(response);
 			CombatLog.Log("Ping", "n", response.Id, "v", "at " + response.Distance.ToString("F1"), "n",
 				response.Hackable ? "hackable" : "not hackable", response.Hackable ? "t" : "n");

@@ -16,18 +16,16 @@ namespace VelmeLio.Scripts
 			Narrative
 		}
 
-		private static bool m_uiVisible = true;
 		private static readonly List<Canvas> m_hidden = new List<Canvas>();
 
 		public static Mode InputMode { get; set; } = Mode.None;
 
 		/// <summary>
-		/// Shows or hides the canvases of the UI scenes; UI scenes that load while hidden are hidden
-		/// too. Showing brings back only the canvases that hiding switched off.
+		/// Shows or hides the canvases of the UI scenes. Showing brings back only the canvases that
+		/// hiding switched off.
 		/// </summary>
 		public static void ShowUI(bool show)
 		{
-			m_uiVisible = show;
 			if (show)
 			{
 				foreach (var canvas in m_hidden)
@@ -41,11 +39,6 @@ namespace VelmeLio.Scripts
 			{
 				hide(scene);
 			}
-		}
-
-		internal static void OnUISceneLoaded(Scene scene)
-		{
-			if (!m_uiVisible) hide(scene);
 		}
 
 		private static void hide(Scene scene)
@@ -69,10 +62,7 @@ namespace VelmeLio.Scripts
 			get
 			{
 				var cam = Camera.main;
-				if (cam == null) return Vector3.zero;
 				Ray ray = cam.ScreenPointToRay(Input.mousePosition);
-				// A ray parallel to the ground never meets it; its origin is the best answer.
-				if (Mathf.Abs(ray.direction.y) < 1e-6f) return ray.origin;
 				return ray.origin + ray.direction * (-ray.origin.y / ray.direction.y);
 			}
 		}

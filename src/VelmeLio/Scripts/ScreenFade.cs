@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CalviLix.Util;
 using UnityEngine;
 
 namespace VelmeLio.Scripts
@@ -78,21 +77,14 @@ namespace VelmeLio.Scripts
 
 		private IEnumerator cr_fade(float seconds)
 		{
-			if (cover == null)
+			float from = cover.alpha;
+			for (float t = 0f; t < seconds; t += Time.unscaledDeltaTime)
 			{
-				ULog.Log("No cover to fade", ULog.Verbose.Warning, "ScreenFade");
+				cover.alpha = Mathf.Lerp(from, 0f, t / seconds);
+				yield return null;
 			}
-			else
-			{
-				float from = cover.alpha;
-				for (float t = 0f; t < seconds; t += Time.unscaledDeltaTime)
-				{
-					cover.alpha = Mathf.Lerp(from, 0f, t / seconds);
-					yield return null;
-				}
-				cover.alpha = 0f;
-				cover.blocksRaycasts = false;
-			}
+			cover.alpha = 0f;
+			cover.blocksRaycasts = false;
 			var done = m_waiting.ToArray();
 			m_waiting.Clear();
 			foreach (var handle in done)

@@ -19,10 +19,6 @@ namespace VelmeLio.UINew
 		private void Awake()
 		{
 			m_instance = this;
-			if (m_popup == null)
-				m_popup = GetComponentInChildren<UIPopupToggler>();
-			if (m_tooltip == null)
-				m_tooltip = GetComponentInChildren<TooltipUIElement>();
 			m_popup.EnablePopup(false, false);
 		}
 

@@ -77,8 +77,7 @@ namespace VelmeLio.ExplorationGame.Scripts
         /// </summary>
         private void drawLine(AbilityData ability, Cell origin, Cell target)
         {
-            var combat = ability as CombatAbilityData;
-            float range = combat != null ? combat.range : 100f;
+            float range = ((CombatAbilityData)ability).range;
             Color color = ability.UsableFor(origin, target) ? lineColor : blockedColor;
             foreach (Cell c in origin.LineCastAll(target.Position, x => !x.IsBlockingLOS, range, true))
             {
@@ -88,13 +87,7 @@ namespace VelmeLio.ExplorationGame.Scripts
 
         private void drawArea(AbilityData ability, Cell origin, Cell target)
         {
-            var combat = ability as CombatAbilityData;
-            if (combat == null)
-            {
-                m_aoeSet.Draw(target, aoeColor);
-                return;
-            }
-            foreach (Cell c in combat.GetAreaEffectCells(target, origin))
+            foreach (Cell c in ((CombatAbilityData)ability).GetAreaEffectCells(target, origin))
             {
                 m_aoeSet.Draw(c, aoeColor);
             }
