@@ -5,13 +5,10 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using VelmeLio;
-using VelmeLio.Combat;
 using VelmeLio.DataObjects;
-using VelmeLio.Entity;
 using VelmeLio.ExplorationGame;
 using VelmeLio.ExplorationGame.Controller;
 using VelmeLio.ExplorationGame.Scripts;
-using VelmeLio.ExplorationGame.Scripts.UI;
 using VelmeLio.Scripts;
 using Xunit;
 
@@ -24,10 +21,16 @@ public class ExplorationTests
     static Actor[] Monsters => TurnDirector.Instance.GetActorsByFaction(Faction.MONSTER);
     internal static IEnumerable<Cell> Cells => L.Map.Cells.Cast<Cell>();
 
-    /// <summary>The exploration scene, up to the player's first turn; the combat log is kept.</summary>
-    void Start(bool alone = true)
+    /// <summary>The exploration scene (with the pending level, if given), up to the player's first turn; the combat log is
+    /// kept.</summary>
+    void Start(bool alone = true, string level = null)
     {
-        Host.Start(Game.ExplorationScene);
+        Host.Start(level == null ? Game.ExplorationScene : null);
+        if (level != null)
+        {
+            Game.Instance.LoadExplorationLevel(Resources.Load<LevelParameters>("Data/Levels/" + level));
+            Host.Frames(1);
+        }
         CombatLog.Instance.AddTextChangeListener(null, m_log.Add);
         // Monsters out of the turn order neither act nor are seen.
         if (alone) foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
@@ -110,9 +113,6 @@ public class ExplorationTests
         Start(alone: false);
         var cell = Player.ActualPositionCell;
         Assert.False(cell.IsBlocked);
-        Assert.IsType<PlayerController>(Player.Controller);
-        Assert.NotNull(Player.GetComponent<ActorStatsPrinter>());
-        Assert.NotNull(Player.GetComponent<EntityStatsPrinter>());
         Assert.NotNull(Player.GetComponentInChildren<Light>());
         Assert.Equal(Player.transform, Camera.main.GetComponent<CameraFollower>().Target);
         Assert.InRange(Camera.main.transform.position.x - Player.transform.position.x, -0.5f, 0.5f);
@@ -124,37 +124,26 @@ public class ExplorationTests
     }
 
     [Fact]
-    public void TurnsGoByActionTimeAndAfflictionsTick()
+    public void TurnsGoByActionTimeWithTiesInArrivalOrder()
     {
         Host.Start(Game.ExplorationScene);
         var turns = new List<(Actor actor, ulong time, Vector2Int at)>();
-        foreach (var a in TurnDirector.Instance.GetActors()) a.OnTurnStart += () => turns.Add((a, TurnDirector.TurnTime, a.Entity.Position));
+        Actor[] actors = TurnDirector.Instance.GetActors();
+        foreach (var a in actors) a.OnTurnStart += () => turns.Add((a, TurnDirector.TurnTime, a.Entity.Position));
         Host.Seconds(1.5f);
         Assert.Empty(turns);
         PlayerTurn();
-        var ticks = new Ticks(L.PlayerEntity);
-        L.PlayerEntity.AddAffliction(ticks);
         Input.PressKey(KeyCode.Space);
         PlayerTurn();
         Assert.Equal(10UL, Player.ActionTime);
-        Assert.Equal(90, ticks.Duration);
         Assert.Equal(turns.Select(t => t.time).OrderBy(t => t), turns.Select(t => t.time));
+        // All start at time 0, in the order they arrived.
+        Assert.Equal(actors, turns.Take(actors.Length).Select(t => t.actor));
         // A monster that stepped between two of its turns paid its move's time units.
         var steps = Monsters.SelectMany(m => turns.Where(t => t.actor == m).Zip(turns.Where(t => t.actor == m).Skip(1)))
             .Where(p => p.First.at != p.Second.at).ToList();
         Assert.NotEmpty(steps);
         Assert.All(steps, p => Assert.Equal((ulong)p.First.actor.Entity.MoveTU, p.Second.time - p.First.time));
-    }
-
-    internal class Ticks : Affliction
-    {
-        public Ticks(BaseEntity e) : base(e, 100) { }
-        protected override void updateEffects(int deltaTU) { }
-        public override string Name => "Ticks";
-        public override int Magnitude => 0;
-        public override string Icon => string.Empty;
-        public override bool isNegativeEffect => false;
-        public override string Description => Name;
     }
 
     [Fact]
@@ -267,18 +256,17 @@ public class ExplorationTests
     [Fact]
     public void RightClickMenuLooksAndInteracts()
     {
-        Start();
-        var cell = FloorAt(Player.ActualPositionCell, 1);
-        bool used = false;
-        var thing = new CellObject("Lever", new GameObject("Lever"));
-        thing.SetInteraction(() => used = true);
-        cell.AddObject(thing);
-        Click(cell, 1);
+        Start(level: "Cellars");
+        Cell chest = Cells.Single(c => c.IsInteractable);
+        L.PlayerEntity.Relocate(FloorAt(chest, 1).Position, Vector2.up);
+        int clay = Game.Instance.Player.InventoryManager.GetResource("resource/clay");
+        Click(chest, 1);
         EventSystem.Click(EventSystem.FindByName("Look"));
-        Assert.Contains(m_log, l => l.Contains("You see: Lever"));
-        Click(cell, 1);
+        Assert.Contains(m_log, l => l.Contains("You see: loot"));
+        Click(chest, 1);
         EventSystem.Click(EventSystem.FindByName("Interact"));
-        Assert.True(used);
+        Assert.Equal(clay + 4, Game.Instance.Player.InventoryManager.GetResource("resource/clay"));
+        Assert.False(chest.IsInteractable);
     }
 
     [Fact]

@@ -62,10 +62,8 @@ public class GameUITests
         player.AddDamage(4);
         Add("resource/clay", 3);
         player.Characteristics.SetTrait("Brawler", true);
-        player.AddAffliction(new ExplorationTests.Ticks(player));
         Host.Frames(1);
         Assert.Equal(Icon("40", "icon_health"), Texts("CharacterStats/Health")[0]);
-        Assert.Equal(new[] { "<sprite name=\"\">", "0", "100" }, Texts("CharacterStats/Afflictions"));
         Assert.Equal(Icon("3", "icon_clay"), Texts("CharacterStats/Status")[1]);
         Assert.Equal(2, Texts("CharacterStats/Traits").Length);
         Assert.Equal(Icon("32", "icon_fighting"), Texts("CharacterStats/Attributes")[0]);
@@ -214,11 +212,16 @@ public class GameUITests
     static Level L => Level.Instance;
     static Actor Me => L.PlayerEntity.Actor;
 
-    /// <summary>The exploration level at the player's first turn with a rat beside the player; the other monsters, and the
-    /// rat unless it acts, are out of the turn order.</summary>
-    static Actor Explore(bool ratActs = false)
+    /// <summary>The exploration level at the player's first turn (the template's character, made as the world map makes one,
+    /// if given) with a rat beside the player; the other monsters, and the rat unless it acts, are out of the turn order.</summary>
+    static Actor Explore(bool ratActs = false, string template = null)
     {
-        Host.Start(Game.ExplorationScene);
+        Host.Start(template == null ? Game.ExplorationScene : null);
+        if (template != null)
+        {
+            Game.Instance.Player.CreateCharacter(CharacterTemplate.Loader.Instance.GetData(template));
+            Game.Instance.LoadExplorationLevel(Resources.Load<LevelParameters>("Data/Levels/Ruins"));
+        }
         ExplorationTests.PlayerTurn();
         Actor[] monsters = TurnDirector.Instance.GetActorsByFaction(Faction.MONSTER);
         Actor rat = monsters.First(m => m.Entity.Name == "Rat");
@@ -296,12 +299,9 @@ public class GameUITests
     [Fact]
     public void AchievementsCountHealsKillsAndLootAsTheyHappen()
     {
-        Actor rat = Explore();
+        Actor rat = Explore(template: "MageTemplate");
         L.PlayerEntity.AddDamage(6);
-        L.PlayerEntity.Characteristics.AddAbility(Resources.Load<AbilityData>("Data/Abilities/Heal"));
-        Input.PressKey(KeyCode.Space);
-        ExplorationTests.PlayerTurn();
-        Input.PressKey(KeyCode.Alpha3);
+        Input.PressKey(KeyCode.Alpha2);
         Host.Frames(1);
         ExplorationTests.Click(Me.ActualPositionCell);
         ExplorationTests.PlayerTurn();
@@ -330,6 +330,8 @@ public class GameUITests
         L.PlayerEntity.AddDamage(2);
         L.PlayerEntity.AddAffliction(new DamageOverTimeAffliction(L.PlayerEntity, 20, 1, DamageType.Burn));
         Host.Frames(1);
+        // The HUD shows it: icon, magnitude and duration.
+        Assert.Equal(new[] { "<sprite name=\"IconAtlasUI2_42\">", "1", "20" }, Texts("CharacterStats/Afflictions"));
         var mesh = Me.transform.Find("mesh").GetComponent<SkinnedMeshRenderer>();
         var blood = Me.transform.Find("FXBloodSpray(Clone)").GetComponentInChildren<ParticleSystem>();
         var flames = Me.transform.Find("OnFlameEffect(Clone)").GetComponentInChildren<ParticleSystem>();
