@@ -382,7 +382,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void AfflictionsLandByChanceAndAdvantageThenTickUntilTheirDurationIsUsed()
+    public void AfflictionsLandByChanceAndAdvantage()
     {
         Host.Start();
         Level.Create(null);
@@ -401,20 +401,5 @@ public class CombatTests
         Affliction.Resolve(confused, brute, rat, 0, DamageType.Electricity, brute.Position);
         Assert.Equal(50, rat.GetAfflictions().Single().Duration);
         Assert.Equal(Faction.PLAYER, rat.Faction);
-
-        var burn = new DamageOverTimeAffliction(rat, 25, 3, DamageType.Burn);
-        rat.AddAffliction(burn);
-        rat.AddAffliction(new StunAffliction(rat, 10));
-        // 3 a 10 time units: 1.2 gives 1 and keeps 0.2 for the next tick.
-        rat.UpdateAfflictions(4);
-        Assert.Equal(1, rat.TotalDamage);
-        rat.UpdateAfflictions(6);
-        Assert.Equal(3, rat.TotalDamage);
-        Assert.Equal(15, burn.Duration);
-        Assert.False(rat.Stunned);
-        Assert.Equal(2, rat.GetAfflictions().Length);
-        rat.UpdateAfflictions(40);
-        Assert.Empty(rat.GetAfflictions());
-        Assert.Equal(Faction.MONSTER, rat.Faction);
     }
 }

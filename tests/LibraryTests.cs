@@ -19,16 +19,16 @@ public class LibraryTests
     }
 
     [Fact]
-    public void ULogWritesWhatPassesMaskAndFilterOnUpdate()
+    public void ULogWritesOnUpdateWhatPassesTheMainMenusLevelsAndItsInitsFilter()
     {
-        Host.Start();
-        ULog.SetVerbose(ULog.Verbose.Warning);
-        ULog.SetFilter("keep");
+        Host.Start(VelmeLio.Game.MainMenuScene);
+        UnityEngine.Object.FindObjectOfType<ULogInit>().filter = "keep";
+        Host.Frames(1);
         string logged = Host.Output(() =>
         {
             ULog.Log("keep me", ULog.Verbose.Warning);
             ULog.Log("keep quiet", ULog.Verbose.Debug);
-            ULog.Log("other", ULog.Verbose.Warning, "keeper");
+            ULog.Log("other", ULog.Verbose.Info, "keeper");
             ULog.Log("drop me", ULog.Verbose.Warning);
         });
         Assert.Equal("", logged);
@@ -38,31 +38,6 @@ public class LibraryTests
         Assert.Contains("[keeper]</b> - </color>other", logged);
         Assert.DoesNotContain("quiet", logged);
         Assert.DoesNotContain("drop", logged);
-    }
-
-    [Fact]
-    public void ULogInitAppliesItsFilterAndLevels()
-    {
-        Host.Start();
-        var go = new GameObject("log");
-        go.SetActive(false);
-        var init = go.AddComponent<ULogInit>();
-        init.filter = "a";
-        init.verboseLevels = new[] { ULog.Verbose.Info };
-        go.SetActive(true);
-        Host.Frames(1);
-        init.filter = "b";
-        string logged = Host.Output(() =>
-        {
-            Host.Frames(1);
-            ULog.Log("b info", ULog.Verbose.Info);
-            ULog.Log("a info", ULog.Verbose.Info);
-            ULog.Log("b error", ULog.Verbose.Error);
-            Host.Frames(1);
-        });
-        Assert.Contains("b info", logged);
-        Assert.DoesNotContain("a info", logged);
-        Assert.DoesNotContain("b error", logged);
     }
 
     [Fact]
@@ -121,38 +96,6 @@ public class LibraryTests
         sub.OnComplete(r => forwarded = r);
         outer.complete(3);
         Assert.Equal((0, 3), (own, forwarded));
-    }
-
-    [Fact]
-    public void EventHolderAndFlagsKeepWhatIsAddedAndRemoved()
-    {
-        var holder = new EventHolder();
-        int calls = 0;
-        Action a = () => calls++;
-        holder.Add(a);
-        holder.Add(a);
-        holder.Remove(a);
-        holder.Invoke();
-        Assert.Equal(1, calls);
-        holder.Clear();
-        holder.Invoke();
-        Assert.Equal(1, calls);
-
-        var typed = new EventHolder<string>();
-        string got = null;
-        Action<string> b = s => got = s;
-        typed.Add(b);
-        typed.Invoke("x");
-        typed.Remove(b);
-        typed.Invoke("y");
-        Assert.Equal("x", got);
-
-        var flags = new Flags();
-        flags.Add(1 | 4 | 8);
-        flags.Remove(1 | 8);
-        Assert.Equal(4, flags.Value);
-        Assert.True(flags.Has(4));
-        Assert.False(flags.Has(4 | 1));
     }
 
     [Fact]

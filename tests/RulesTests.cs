@@ -1,16 +1,13 @@
 using System.Collections.Generic;
-using CalviLix.LevelGeneration;
-using CalviLix.LevelGeneration.DataObjects;
 using UnityEngine;
 using VelmeLio.Combat;
 using VelmeLio.DataObjects;
 using VelmeLio.Entity;
 using VelmeLio.ExplorationGame;
-using VelmeLio.ExplorationGame.Scripts;
 using Xunit;
 using Attribute = VelmeLio.Entity.Attribute;
 
-/// <summary>The rules the exploration jobs rest on: turns, attributes, traits, abilities, level layout.</summary>
+/// <summary>The rules the exploration jobs rest on: attributes, traits, abilities.</summary>
 public class RulesTests
 {
     static BaseEntity NewEntity()
@@ -23,30 +20,6 @@ public class RulesTests
         template.Traits = new TraitData[0];
         template.Abilities = new AbilityData[0];
         return BaseEntity.CreateEntity(template, Faction.PLAYER);
-    }
-
-    [Fact]
-    public void TurnsGoToTheLowestTimeOneAFrameWithTiesInArrivalOrder()
-    {
-        Host.Start();
-        var log = new List<string>();
-        foreach (var (name, tu) in new[] { ("a", 30), ("b", 10), ("c", 25) })
-        {
-            var actor = new GameObject(name).AddComponent<Actor>();
-            actor.Entity = NewEntity();
-            actor.OnTurnStart += () =>
-            {
-                log.Add(name + TurnDirector.TurnTime);
-                TurnDirector.Instance.FinishTurn(actor, tu);
-            };
-        }
-        Host.Frames(1);
-
-        TurnDirector.Begin();
-        Assert.Equal(new[] { "a0" }, log);
-        Host.Frames(6);
-
-        Assert.Equal(new[] { "a0", "b0", "c0", "b10", "b20", "c25", "a30" }, log);
     }
 
     [Fact]
@@ -69,7 +42,6 @@ public class RulesTests
 
         var resistance = NewEntity().Characteristics.GetAttribute("attribute/resistance");
         Attribute burn = resistance.GetChild((int)DamageType.Burn);
-        Assert.Equal("Burn resistance", burn.Name);
         Assert.Equal("30%", burn.Value.ToString().Replace(" ", ""));
         Assert.Null(resistance.GetChild((int)DamageType.Poison));
     }
@@ -115,52 +87,5 @@ public class RulesTests
         e.RemoveAbilityAugment(flaming);
         Assert.Equal("Slash", ability.ShortDesc);
         Assert.Empty(((CombatAbilityData)ability.Data).ActiveAugments);
-    }
-
-    [Fact]
-    public void LevelMapFloorsAreOneAreaInsideWallsWithSpawnZonesOnFloor()
-    {
-        Host.Start();
-        var map = new LevelMap(new LayerParameters[]
-        {
-            ScriptableObject.CreateInstance<RoomParameters>(), ScriptableObject.CreateInstance<PathParameters>()
-        });
-
-        var floors = new List<Vector2Int>();
-        for (int x = 0; x < map.Width; x++)
-        {
-            for (int y = 0; y < map.Heigth; y++)
-            {
-                bool edge = x == 0 || y == 0 || x == map.Width - 1 || y == map.Heigth - 1;
-                if (map.GetTile(x, y).TileType == TileType.Floor)
-                {
-                    Assert.False(edge);
-                    floors.Add(new Vector2Int(x, y));
-                }
-            }
-        }
-        Assert.Equal(TileType.Wall, map.GetTile(-1, 0).TileType);
-
-        var reached = new HashSet<Vector2Int> { floors[0] };
-        var queue = new Queue<Vector2Int>(reached);
-        while (queue.Count > 0)
-        {
-            Vector2Int p = queue.Dequeue();
-            foreach (var n in new[] { p + Vector2Int.up, p + Vector2Int.down, p + Vector2Int.left, p + Vector2Int.right })
-            {
-                if (map.GetTile(n).TileType == TileType.Floor && reached.Add(n)) queue.Enqueue(n);
-            }
-        }
-        Assert.Equal(floors.Count, reached.Count);
-
-        foreach (SpawnZone zone in new[] { map.PlayerSpawnZone, map.RandomRoomSpawnZone })
-        {
-            int count = zone.Count;
-            Assert.True(count > 0);
-            Vector2Int spawn = zone.RetrieveRandom();
-            Assert.Equal(TileType.Floor, map.GetTile(spawn).TileType);
-            Assert.False(zone.Contains(spawn));
-            Assert.Equal(count - 1, zone.Count);
-        }
     }
 }

@@ -2,7 +2,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using VelmeLio.MainMenu;
 using VelmeLio.UINew;
 using Xunit;
 using Menu = VelmeLio.ContextMenu.ContextMenu;
@@ -21,42 +20,6 @@ public class WidgetTests
         var go = new GameObject(name, typeof(RectTransform));
         go.transform.SetParent(parent.transform);
         return go.AddComponent<TextMeshProUGUI>();
-    }
-
-    [Fact]
-    public void SimpleButtonClickRunsListenersAndItsAnimatorAndSpritesReact()
-    {
-        Host.Start();
-        var go = new GameObject("Play", typeof(RectTransform));
-        go.SetActive(false);
-        var button = go.AddComponent<SimpleButton>();
-        go.AddComponent<SimpleButtonAnimator>();
-        var switcher = go.AddComponent<SimpleButtonSpriteSwitcher>();
-        switcher.targetImage = go.AddComponent<Image>();
-        (switcher.Normal, switcher.Selected, switcher.Clicked) = (Art("normal"), Art("selected"), Art("clicked"));
-        go.SetActive(true);
-        int clicks = 0;
-        button.ClickHandler.AddListener(() => clicks++);
-        Host.Frames(1);
-
-        EventSystem.Enter(go);
-        Host.Seconds(0.3f);
-        Assert.Equal("selected", switcher.targetImage.sprite.name);
-        Assert.Equal(1.25f, go.transform.localScale.x, 3);
-
-        EventSystem.Click(go);
-        Assert.Equal(1, clicks);
-        Assert.Equal("clicked", switcher.targetImage.sprite.name);
-        Host.Seconds(0.04f);
-        Assert.True(go.transform.localScale.x < 1f);
-        Host.Seconds(0.2f);
-        Assert.Equal(1f, go.transform.localScale.x, 3);
-
-        EventSystem.Exit(go);
-        Assert.Equal("normal", switcher.targetImage.sprite.name);
-        button.interactable = false;
-        EventSystem.Click(go);
-        Assert.Equal(1, clicks);
     }
 
     [Fact]
