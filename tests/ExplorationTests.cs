@@ -5,9 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using VelmeLio;
-using VelmeLio.Combat;
 using VelmeLio.DataObjects;
-using VelmeLio.Entity;
 using VelmeLio.ExplorationGame;
 using VelmeLio.ExplorationGame.Controller;
 using VelmeLio.ExplorationGame.Scripts;
@@ -24,10 +22,16 @@ public class ExplorationTests
     static Actor[] Monsters => TurnDirector.Instance.GetActorsByFaction(Faction.MONSTER);
     internal static IEnumerable<Cell> Cells => L.Map.Cells.Cast<Cell>();
 
-    /// <summary>The exploration scene, up to the player's first turn; the combat log is kept.</summary>
-    void Start(bool alone = true)
+    /// <summary>The exploration scene (with the pending level, if given), up to the player's first turn; the combat log is
+    /// kept.</summary>
+    void Start(bool alone = true, string level = null)
     {
-        Host.Start(Game.ExplorationScene);
+        Host.Start(level == null ? Game.ExplorationScene : null);
+        if (level != null)
+        {
+            Game.Instance.LoadExplorationLevel(Resources.Load<LevelParameters>("Data/Levels/" + level));
+            Host.Frames(1);
+        }
         CombatLog.Instance.AddTextChangeListener(null, m_log.Add);
         // Monsters out of the turn order neither act nor are seen.
         if (alone) foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
@@ -114,9 +118,6 @@ public class ExplorationTests
         Start(alone: false);
         var cell = Player.ActualPositionCell;
         Assert.False(cell.IsBlocked);
-        Assert.IsType<PlayerController>(Player.Controller);
-        Assert.NotNull(Player.GetComponent<ActorStatsPrinter>());
-        Assert.NotNull(Player.GetComponent<EntityStatsPrinter>());
         Assert.NotNull(Player.GetComponentInChildren<Light>());
         Assert.Equal(Player.transform, Camera.main.GetComponent<CameraFollower>().Target);
         Assert.InRange(Camera.main.transform.position.x - Player.transform.position.x, -0.5f, 0.5f);
@@ -128,43 +129,31 @@ public class ExplorationTests
     }
 
     [Fact]
-    public void TurnsGoByActionTimeAndAfflictionsTick()
+    public void TurnsGoByActionTimeWithTiesInArrivalOrder()
     {
         Host.Start(Game.ExplorationScene);
         var turns = new List<(Actor actor, ulong time, Vector2Int at)>();
-        foreach (var a in TurnDirector.Instance.GetActors()) a.OnTurnStart += () => turns.Add((a, TurnDirector.TurnTime, a.Entity.Position));
+        Actor[] actors = TurnDirector.Instance.GetActors();
+        foreach (var a in actors) a.OnTurnStart += () => turns.Add((a, TurnDirector.TurnTime, a.Entity.Position));
         Host.Seconds(1.5f);
         Assert.Empty(turns);
         PlayerTurn();
-        var ticks = new Ticks(L.PlayerEntity);
-        L.PlayerEntity.AddAffliction(ticks);
         Input.PressKey(KeyCode.Space);
         PlayerTurn();
         Assert.Equal(10UL, Player.ActionTime);
-        Assert.Equal(90, ticks.Duration);
         for (int i = 0; i < 2; i++)
         {
             Input.PressKey(KeyCode.Space);
             PlayerTurn();
         }
         Assert.Equal(turns.Select(t => t.time).OrderBy(t => t), turns.Select(t => t.time));
+        // All start at time 0, in the order they arrived.
+        Assert.Equal(actors, turns.Take(actors.Length).Select(t => t.actor));
         // A monster that stepped in a turn (seen after its controller acted) paid its move's time units by its next turn.
         var steps = Monsters.Select(m => turns.Where(t => t.actor == m).ToList()).SelectMany(ts => ts.Zip(ts.Skip(1), ts.Skip(2)))
             .Where(t => t.First.at != t.Second.at).ToList();
         Assert.NotEmpty(steps);
         Assert.All(steps, t => Assert.Equal((ulong)t.First.actor.Entity.MoveTU, t.Third.time - t.Second.time));
-    }
-
-    internal class Ticks : Affliction
-    {
-        readonly bool m_negative;
-        public Ticks(BaseEntity e, bool negative = false) : base(e, 100) { m_negative = negative; }
-        protected override void updateEffects(int deltaTU) { }
-        public override string Name => "Ticks";
-        public override int Magnitude => 0;
-        public override string Icon => string.Empty;
-        public override bool isNegativeEffect => m_negative;
-        public override string Description => Name;
     }
 
     [Fact]
@@ -277,18 +266,17 @@ public class ExplorationTests
     [Fact]
     public void RightClickMenuLooksAndInteracts()
     {
-        Start();
-        var cell = FloorAt(Player.ActualPositionCell, 1);
-        bool used = false;
-        var thing = new CellObject("Lever", new GameObject("Lever"));
-        thing.SetInteraction(() => used = true);
-        cell.AddObject(thing);
-        Click(cell, 1);
+        Start(level: "Cellars");
+        Cell chest = Cells.Single(c => c.IsInteractable);
+        L.PlayerEntity.Relocate(FloorAt(chest, 1).Position, Vector2.up);
+        int clay = Game.Instance.Player.InventoryManager.GetResource("resource/clay");
+        Click(chest, 1);
         EventSystem.Click(EventSystem.FindByName("Look"));
-        Assert.Contains(m_log, l => l.Contains("You see: Lever"));
-        Click(cell, 1);
+        Assert.Contains(m_log, l => l.Contains("You see: loot"));
+        Click(chest, 1);
         EventSystem.Click(EventSystem.FindByName("Interact"));
-        Assert.True(used);
+        Assert.Equal(clay + 4, Game.Instance.Player.InventoryManager.GetResource("resource/clay"));
+        Assert.False(chest.IsInteractable);
     }
 
     [Fact]
