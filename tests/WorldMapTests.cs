@@ -70,7 +70,8 @@ public class WorldMapTests
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.Equal("Hunter", Game.Instance.Player.HumanEntity.Name);
         Assert.True(Game.Instance.Player.HumanEntity.Characteristics.HasTrait("Keen"));
-        Assert.Equal(0, Amount("resource/food"));
+        Assert.Equal(10, Amount("resource/food"));
+        Assert.Equal(5, Amount("resource/clay"));
         // The UI that the full-screen narrative hid is back.
         Assert.True(Object.FindObjectOfType<HeadsUp>().GetComponentInParent<Canvas>().enabled);
     }
