@@ -74,6 +74,17 @@ public class WorldMapTests
         Assert.Equal(5, Amount("resource/clay"));
         // The UI that the full-screen narrative hid is back.
         Assert.True(Object.FindObjectOfType<HeadsUp>().GetComponentInParent<Canvas>().enabled);
+
+        // After a game over the next run's choice stands: the narratives of the first run don't count.
+        Game.Instance.GameOver(Game.GameOverCause.Starvation);
+        Host.Seconds(1f);
+        Ui(EventSystem.FindByName("New Game"));
+        Host.Seconds(1.5f);
+        Choose("A mage");
+        Choose("Set out");
+        Host.Frames(2);
+        Assert.Equal("Mage", Game.Instance.Player.HumanEntity.Name);
+        Assert.Equal(10, Amount("resource/food"));
     }
 
     [Fact]

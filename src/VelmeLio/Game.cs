@@ -192,7 +192,8 @@ namespace VelmeLio
 		}
 
 		/// <summary>
-		/// Ends the run: says why, and the main menu comes back with a new Player and World.
+		/// Ends the run: says why, and the main menu comes back with a new run: a new Player and World,
+		/// no narrative completed, no achievement counted.
 		/// </summary>
 		public void GameOver(GameOverCause cause)
 		{
@@ -207,6 +208,8 @@ namespace VelmeLio
 			{
 				m_player = new Player();
 				m_world = new World();
+				Narrative.NarrativeManager.instance_.completedNarrativeObjects.Clear();
+				AchievementManager.Instance.Clear();
 				m_gameOver = false;
 			});
 		}
