@@ -294,7 +294,7 @@ public class GameUITests
     }
 
     [Fact]
-    public void AchievementsCountHealsKillsAndLootAsTheyHappen()
+    public void AchievementsCountHealsKillsAndLootAndTheGameOverShowsThem()
     {
         Actor rat = Explore();
         L.PlayerEntity.AddDamage(6);
@@ -309,12 +309,17 @@ public class GameUITests
         Host.Seconds(2);
         ExplorationTests.Click(rat.ActualPositionCell, 1);
         EventSystem.Click(Find("Interact"));
+        Game.Instance.GameOver(Game.GameOverCause.DiedInCombat);
         Assert.Equal(new[]
         {
+            "Game over: you died in combat.",
             "You have healed yourself for 5 points during your quest.",
             "Yout have slain one monster in your short life.",
             "During your life you pillaged 1 corpses.",
-        }, AchievementManager.Instance.GetAchievements().Select(a => a.GetMessage()));
+        }, Object.FindObjectOfType<HeadsUp>().text.text.Split('\n'));
+        // The next run counts anew.
+        Host.Frames(2);
+        Assert.Empty(AchievementManager.Instance.GetAchievements());
     }
 
     [Fact]

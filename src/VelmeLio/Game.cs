@@ -192,8 +192,8 @@ namespace VelmeLio
 		}
 
 		/// <summary>
-		/// Ends the run: says why, and the main menu comes back with a new run: a new Player and World,
-		/// no narrative completed, no achievement counted.
+		/// Ends the run: says why and what the run achieved, and the main menu comes back with a new
+		/// run: a new Player and World, no narrative completed, no achievement counted.
 		/// </summary>
 		public void GameOver(GameOverCause cause)
 		{
@@ -202,6 +202,10 @@ namespace VelmeLio
 			string reason = cause == GameOverCause.Starvation ? "you starved to death." : "you died in combat.";
 			ULog.Log("Game over: " + cause, ULog.Verbose.Normal, "Game");
 			HeadsUp.Write("Game over: " + reason, clear: true);
+			foreach (var achievement in AchievementManager.Instance.GetAchievements())
+			{
+				HeadsUp.Write(achievement.GetMessage());
+			}
 			m_pendingLevel = null;
 			SetMainScene(MainMenuScene);
 			OnSceneLoaded(() =>
