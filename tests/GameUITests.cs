@@ -186,6 +186,11 @@ public class GameUITests
         Host.Frames(2);
         player.AddDamage(3, headsUp: true);
         Assert.EndsWith("Brute takes 3 Physical damage", EventSystem.FindByName("HeadsUp").GetComponentInChildren<TMP_Text>().GetParsedText());
+        // Past the 50th log line too, a new line comes after the heads-up's own lines.
+        for (int i = 0; i < 50; i++) CombatLog.Log("line " + i);
+        Game.DeveloperMode = true;
+        CombatLog.Log("last");
+        Assert.EndsWith("Developer mode Enabled\nlast", EventSystem.FindByName("HeadsUp").GetComponentInChildren<TMP_Text>().GetParsedText());
 
         CombatFeedback.PrintMiss(Vector3.zero);
         var text = Find("_canvas").GetComponentInChildren<FloatingText>();

@@ -11,8 +11,6 @@ namespace VelmeLio
 	/// </summary>
 	public class CombatLog
 	{
-		public const int MaxLines = 50;
-
 		/// <summary>
 		/// Style codes: a actor, n normal, v value, t highlight, w warning.
 		/// </summary>
@@ -27,8 +25,6 @@ namespace VelmeLio
 
 		private static CombatLog m_instance;
 
-		private readonly List<string> m_lines = new List<string>();
-		private readonly List<Action<string>> m_onReplace = new List<Action<string>>();
 		private readonly List<Action<string>> m_onAdd = new List<Action<string>>();
 
 		public static CombatLog Instance
@@ -39,8 +35,6 @@ namespace VelmeLio
 				return m_instance;
 			}
 		}
-
-		private string Text { get { return string.Join("\n", m_lines); } }
 
 		/// <summary>
 		/// Pairs of text and style code, e.g. Log(name, "a", "takes", "n", "5", "v"); a text without a
@@ -70,26 +64,17 @@ namespace VelmeLio
 		}
 
 		/// <summary>
-		/// onAdd gets each new line; onReplace gets the whole text when old lines had to go.
+		/// onAdd gets each new line. The log never replaces its text (a listener such as the heads-up
+		/// keeps lines of its own), so onReplace is never called.
 		/// </summary>
 		public void AddTextChangeListener(Action<string> onReplace, Action<string> onAdd)
 		{
-			if (onReplace != null) m_onReplace.Add(onReplace);
 			if (onAdd != null) m_onAdd.Add(onAdd);
 		}
 
 		private void add(string line)
 		{
-			m_lines.Add(line);
-			if (m_lines.Count > MaxLines)
-			{
-				m_lines.RemoveRange(0, m_lines.Count - MaxLines);
-				tell(m_onReplace, Text);
-			}
-			else
-			{
-				tell(m_onAdd, line);
-			}
+			tell(m_onAdd, line);
 		}
 
 		private static void tell(List<Action<string>> listeners, string text)
