@@ -1,6 +1,7 @@
 // The world map scene (its heads-up text is the one of ui_fade) and the full-screen narrative scene.
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using VelmeLio;
 using VelmeLio.DataObjects;
 using VelmeLio.Narrative;
 using VelmeLio.Scripts;
@@ -25,6 +26,15 @@ public static partial class Scenes
             View("WorldMapPrefabs/prefab_PlayerMarker");
             View("WorldMapPrefabs/prefab_WorldMapCanvas");
         });
-        SceneManager.RegisterScene(NarrativeManager.FullscreenScene, () => View("NarrativePrefabs/prefab_EncounterPanel"));
+        SceneManager.RegisterScene(NarrativeManager.FullscreenScene, () =>
+        {
+            // The inspector's wiring: X in character creation (no character yet) goes back to the main menu; a node's
+            // encounter goes back to the map when it finishes.
+            var panel = View("NarrativePrefabs/prefab_EncounterPanel").GetComponent<NarrativeEncounterPanel>();
+            panel.onClickCancel.AddListener(() =>
+            {
+                if (!Game.Instance.Player.IsCreated) Game.Instance.BackToMainMenu();
+            });
+        });
     }
 }

@@ -62,6 +62,13 @@ public class WorldMapTests
         Assert.Equal(NarrativeManager.FullscreenScene, SceneManager.GetActiveScene().name);
         Assert.StartsWith("You wake on a cold shore", Panel.descriptionTextRight_.text);
         Assert.Equal(new[] { "A brute, strong of arm", "A hunter, quick of eye", "A mage, sharp of mind" }, Options);
+        // X goes back to the main menu, and the choice made before it doesn't count.
+        Choose("A brute");
+        Ui(Panel.cornerXCancel_.gameObject);
+        Host.Seconds(1f);
+        Assert.Equal(Game.MainMenuScene, SceneManager.GetActiveScene().name);
+        Ui(EventSystem.FindByName("New Game"));
+        Host.Seconds(1.5f);
 
         Choose("A hunter");
         Assert.Equal("You are the hunter. No track in the land escapes your eye.", Panel.descriptionTextRight_.text);

@@ -192,8 +192,7 @@ namespace VelmeLio
 		}
 
 		/// <summary>
-		/// Ends the run: says why and what the run achieved, and the main menu comes back with a new
-		/// run: a new Player and World, no narrative completed, no achievement counted.
+		/// Ends the run: says why and what the run achieved, and the main menu comes back.
 		/// </summary>
 		public void GameOver(GameOverCause cause)
 		{
@@ -206,6 +205,15 @@ namespace VelmeLio
 			{
 				HeadsUp.Write(achievement.GetMessage());
 			}
+			BackToMainMenu();
+		}
+
+		/// <summary>
+		/// The main menu comes back with a new run: a new Player and World, no narrative completed, no
+		/// achievement counted.
+		/// </summary>
+		public void BackToMainMenu()
+		{
 			m_pendingLevel = null;
 			SetMainScene(MainMenuScene);
 			OnSceneLoaded(() =>
