@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using VelmeLio.ContextMenu;
 using VelmeLio.ExplorationGame.Scripts.UI;
 using VelmeLio.Inventory;
+using VelmeLio.UINew;
 
 public static partial class Scenes
 {
@@ -33,6 +34,8 @@ public static partial class Scenes
             // The inspector's wiring: the expand button folds the inventory list.
             var inventory = canvas.GetComponentInChildren<InventoryPanel>();
             inventory.transform.Find("Expand").GetComponent<Button>().onClick.AddListener(inventory.ToggleList);
+            // The HUD's portrait hides and shows the stats menu.
+            canvas.transform.Find("CharacterStats/Info/Portrait").GetComponent<Button>().onClick.AddListener(canvas.GetComponentInChildren<CanvasHideToggler>().ToggleHide);
         });
         // A test scene: a camera looking down on the ground, a canvas and the context menu tester.
         SceneManager.RegisterScene(ContextMenuTest, () =>

@@ -90,6 +90,15 @@ public class GameUITests
         Assert.Equal("Attributes", Texts("StatsMenu/Title")[0]);
         player.Characteristics.SetTrait("Brawler", true);
         Assert.Equal(new[] { "Fighting", "32" }, Texts("StatsMenu/Pages/Attributes").Skip(2).Take(2));
+
+        // The HUD's portrait hides the menu, and a second click shows it again.
+        var menu = Find("StatsMenu").GetComponent<CanvasGroup>();
+        Host.Ui(Find("Portrait"));
+        Host.Seconds(1f);
+        Assert.Equal(0f, menu.alpha);
+        Host.Ui(Find("Portrait"));
+        Host.Seconds(1f);
+        Assert.Equal(1f, menu.alpha);
     }
 
     [Fact]
