@@ -6,6 +6,8 @@ using UnityEngine.UI;
 using VelmeLio.ContextMenu;
 using VelmeLio.ExplorationGame.Scripts.UI;
 using VelmeLio.Inventory;
+using VelmeLio.Journal;
+using VelmeLio.MainMenu;
 using VelmeLio.UINew;
 
 public static partial class Scenes
@@ -36,6 +38,8 @@ public static partial class Scenes
             inventory.transform.Find("Expand").GetComponent<Button>().onClick.AddListener(inventory.ToggleList);
             // The HUD's portrait hides and shows the stats menu.
             canvas.transform.Find("CharacterStats/Info/Portrait").GetComponent<Button>().onClick.AddListener(canvas.GetComponentInChildren<CanvasHideToggler>().ToggleHide);
+            // Opening the journal brings its entries up to the narratives completed so far.
+            canvas.transform.Find("JournalButton").GetComponent<SimpleButton>().ClickHandler.AddListener(canvas.GetComponentInChildren<Journal>().UpdateJournal);
         });
         // A test scene: a camera looking down on the ground, a canvas and the context menu tester.
         SceneManager.RegisterScene(ContextMenuTest, () =>

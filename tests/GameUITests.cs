@@ -156,13 +156,9 @@ public class GameUITests
     }
 
     [Fact]
-    public void JournalListsEntriesByTheirNarrativesAndOpensOnItsMenuEvent()
+    public void JournalListsEntriesByTheirNarrativesFollowsTheStoryAndOpensOnItsMenuEvent()
     {
         Host.Start(Scenes.GameUI);
-        foreach (string n in new[] { "Village", "VillageTrade" })
-        {
-            NarrativeManager.instance_.completeNarrative(Resources.Load<NarrativeData>("NarrativeData/Nodes/" + n));
-        }
         Host.Frames(1);
         var journal = JournalManager.instance_.journal;
         Assert.Same(Find("prefab_Journal").GetComponent<Journal>(), journal);
@@ -170,9 +166,16 @@ public class GameUITests
         Host.Ui(Find("JournalButton"));
         Assert.Equal(1f, journal.GetComponent<CanvasGroup>().alpha);
         Assert.Equal(new[] { "Journey", "", "" }, Texts("prefab_Journal"));
-
         EventSystem.Click(Find("Journey"));
-        Assert.Equal(new[] { "Journey", "[COMPLETE] Elmbrook", "Journey", "Places on the road." }, Texts("prefab_Journal"));
+        Host.Ui(Find("JournalButton"));
+
+        // The camp and the village's trade go by; opening the journal again shows their entries.
+        foreach (string n in new[] { "Camp", "VillageTrade" })
+        {
+            NarrativeManager.instance_.StartNarrative(Resources.Load<NarrativeData>("NarrativeData/Nodes/" + n));
+        }
+        Host.Ui(Find("JournalButton"));
+        Assert.Equal(new[] { "Journey", "[COMPLETE] Elmbrook", "The old camp", "Journey", "Places on the road." }, Texts("prefab_Journal"));
         EventSystem.Click(Find("[COMPLETE] Elmbrook"));
         Assert.Equal("Elmbrook", Texts("prefab_Journal/Title")[0]);
         Assert.Equal("The village by the road, where clay buys bread.", Texts("prefab_Journal/Content")[0]);
