@@ -67,8 +67,8 @@ namespace VelmeLio.TravelGame.Scripts
 				else
 				{
 					log("Player Character not created, using default template from scene...", ULog.Verbose.Debug);
-					// Starting rewards are granted only on the fallback path that uses the scene's
-					// template, never for a story-selected character.
+					// Starting rewards are granted here only on the fallback path that uses the scene's
+					// template; a story-selected character gets them from its narrative's scene result.
 					addstarting = true;
 				}
 				//create the player character
