@@ -89,6 +89,15 @@ public class GameUITests
         Assert.Equal("Attributes", Texts("StatsMenu/Title")[0]);
         player.Characteristics.SetTrait("Brawler", true);
         Assert.Equal(new[] { "Fighting", "32" }, Texts("StatsMenu/Pages/Attributes").Skip(2).Take(2));
+
+        // The HUD's portrait hides the menu, and a second click shows it again.
+        var menu = Find("StatsMenu").GetComponent<CanvasGroup>();
+        Host.Ui(Find("Portrait"));
+        Host.Seconds(1f);
+        Assert.Equal(0f, menu.alpha);
+        Host.Ui(Find("Portrait"));
+        Host.Seconds(1f);
+        Assert.Equal(1f, menu.alpha);
     }
 
     [Fact]
@@ -146,13 +155,9 @@ public class GameUITests
     }
 
     [Fact]
-    public void JournalListsEntriesByTheirNarrativesAndOpensOnItsMenuEvent()
+    public void JournalListsEntriesByTheirNarrativesFollowsTheStoryAndOpensOnItsMenuEvent()
     {
         Host.Start(Scenes.GameUI);
-        foreach (string n in new[] { "Village", "VillageTrade" })
-        {
-            NarrativeManager.instance_.completeNarrative(Resources.Load<NarrativeData>("NarrativeData/Nodes/" + n));
-        }
         Host.Frames(1);
         var journal = JournalManager.instance_.journal;
         Assert.Same(Find("prefab_Journal").GetComponent<Journal>(), journal);
@@ -160,9 +165,16 @@ public class GameUITests
         Host.Ui(Find("JournalButton"));
         Assert.Equal(1f, journal.GetComponent<CanvasGroup>().alpha);
         Assert.Equal(new[] { "Journey", "", "" }, Texts("prefab_Journal"));
-
         EventSystem.Click(Find("Journey"));
-        Assert.Equal(new[] { "Journey", "[COMPLETE] Elmbrook", "Journey", "Places on the road." }, Texts("prefab_Journal"));
+        Host.Ui(Find("JournalButton"));
+
+        // The camp and the village's trade go by; opening the journal again shows their entries.
+        foreach (string n in new[] { "Camp", "VillageTrade" })
+        {
+            NarrativeManager.instance_.StartNarrative(Resources.Load<NarrativeData>("NarrativeData/Nodes/" + n));
+        }
+        Host.Ui(Find("JournalButton"));
+        Assert.Equal(new[] { "Journey", "[COMPLETE] Elmbrook", "The old camp", "Journey", "Places on the road." }, Texts("prefab_Journal"));
         EventSystem.Click(Find("[COMPLETE] Elmbrook"));
         Assert.Equal("Elmbrook", Texts("prefab_Journal/Title")[0]);
         Assert.Equal("The village by the road, where clay buys bread.", Texts("prefab_Journal/Content")[0]);
@@ -185,6 +197,11 @@ public class GameUITests
         Host.Frames(2);
         player.AddDamage(3, headsUp: true);
         Assert.EndsWith("Brute takes 3 Physical damage", EventSystem.FindByName("HeadsUp").GetComponentInChildren<TMP_Text>().GetParsedText());
+        // Past the 50th log line too, a new line comes after the heads-up's own lines.
+        for (int i = 0; i < 50; i++) CombatLog.Log("line " + i);
+        Game.DeveloperMode = true;
+        CombatLog.Log("last");
+        Assert.EndsWith("Developer mode Enabled\nlast", EventSystem.FindByName("HeadsUp").GetComponentInChildren<TMP_Text>().GetParsedText());
 
         CombatFeedback.PrintMiss(Vector3.zero);
         var text = Find("_canvas").GetComponentInChildren<FloatingText>();
@@ -298,7 +315,7 @@ public class GameUITests
     }
 
     [Fact]
-    public void AchievementsCountHealsKillsAndLootAsTheyHappen()
+    public void AchievementsCountHealsKillsAndLootAndTheGameOverShowsThem()
     {
         Actor rat = Explore(template: "MageTemplate");
         L.PlayerEntity.AddDamage(6);
@@ -310,12 +327,17 @@ public class GameUITests
         Host.Seconds(2);
         ExplorationTests.Click(rat.ActualPositionCell, 1);
         EventSystem.Click(Find("Interact"));
+        Game.Instance.GameOver(Game.GameOverCause.DiedInCombat);
         Assert.Equal(new[]
         {
+            "Game over: you died in combat.",
             "You have healed yourself for 5 points during your quest.",
             "Yout have slain one monster in your short life.",
             "During your life you pillaged 1 corpses.",
-        }, AchievementManager.Instance.GetAchievements().Select(a => a.GetMessage()));
+        }, Object.FindObjectOfType<HeadsUp>().text.text.Split('\n'));
+        // The next run counts anew.
+        Host.Frames(2);
+        Assert.Empty(AchievementManager.Instance.GetAchievements());
     }
 
     [Fact]

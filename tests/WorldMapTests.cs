@@ -62,6 +62,13 @@ public class WorldMapTests
         Assert.Equal(NarrativeManager.FullscreenScene, SceneManager.GetActiveScene().name);
         Assert.StartsWith("You wake on a cold shore", Panel.descriptionTextRight_.text);
         Assert.Equal(new[] { "A brute, strong of arm", "A hunter, quick of eye", "A mage, sharp of mind" }, Options);
+        // X goes back to the main menu, and the choice made before it doesn't count.
+        Choose("A brute");
+        Ui(Panel.cornerXCancel_.gameObject);
+        Host.Seconds(1f);
+        Assert.Equal(Game.MainMenuScene, SceneManager.GetActiveScene().name);
+        Ui(EventSystem.FindByName("New Game"));
+        Host.Seconds(1.5f);
 
         Choose("A hunter");
         Assert.Equal("You are the hunter. No track in the land escapes your eye.", Panel.descriptionTextRight_.text);
@@ -70,9 +77,21 @@ public class WorldMapTests
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.Equal("Hunter", Game.Instance.Player.HumanEntity.Name);
         Assert.True(Game.Instance.Player.HumanEntity.Characteristics.HasTrait("Keen"));
-        Assert.Equal(0, Amount("resource/food"));
+        Assert.Equal(10, Amount("resource/food"));
+        Assert.Equal(5, Amount("resource/clay"));
         // The UI that the full-screen narrative hid is back.
         Assert.True(Object.FindObjectOfType<HeadsUp>().GetComponentInParent<Canvas>().enabled);
+
+        // After a game over the next run's choice stands: the narratives of the first run don't count.
+        Game.Instance.GameOver(Game.GameOverCause.Starvation);
+        Host.Seconds(1f);
+        Ui(EventSystem.FindByName("New Game"));
+        Host.Seconds(1.5f);
+        Choose("A mage");
+        Choose("Set out");
+        Host.Frames(2);
+        Assert.Equal("Mage", Game.Instance.Player.HumanEntity.Name);
+        Assert.Equal(10, Amount("resource/food"));
     }
 
     [Fact]

@@ -191,7 +191,7 @@ namespace VelmeLio
 		}
 
 		/// <summary>
-		/// Ends the run: says why, and the main menu comes back with a new Player and World.
+		/// Ends the run: says why and what the run achieved, and the main menu comes back.
 		/// </summary>
 		public void GameOver(GameOverCause cause)
 		{
@@ -200,12 +200,27 @@ namespace VelmeLio
 			string reason = cause == GameOverCause.Starvation ? "you starved to death." : "you died in combat.";
 			ULog.Log("Game over: " + cause, ULog.Verbose.Normal, "Game");
 			HeadsUp.Write("Game over: " + reason, clear: true);
+			foreach (var achievement in AchievementManager.Instance.GetAchievements())
+			{
+				HeadsUp.Write(achievement.GetMessage());
+			}
+			BackToMainMenu();
+		}
+
+		/// <summary>
+		/// The main menu comes back with a new run: a new Player and World, no narrative completed, no
+		/// achievement counted.
+		/// </summary>
+		public void BackToMainMenu()
+		{
 			m_pendingLevel = null;
 			SetMainScene(MainMenuScene);
 			OnSceneLoaded(() =>
 			{
 				m_player = new Player();
 				m_world = new World();
+				Narrative.NarrativeManager.instance_.completedNarrativeObjects.Clear();
+				AchievementManager.Instance.Clear();
 				m_gameOver = false;
 			});
 		}
