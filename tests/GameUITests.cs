@@ -239,6 +239,10 @@ public class GameUITests
     public void TargetingPanelShowsThePreparedAbilityAgainstTheTargetUnderTheCursor()
     {
         Actor rat = Explore();
+        // The brute learns Hex and Empower (slots 3 and 4); its action bar takes them at its next turn.
+        foreach (string a in new[] { "Hex", "Empower" }) L.PlayerEntity.Characteristics.AddAbility(Resources.Load<AbilityData>("Data/Abilities/" + a));
+        Input.PressKey(KeyCode.Space);
+        ExplorationTests.PlayerTurn();
         Input.PressKey(KeyCode.Alpha1);
         Point(rat.ActualPositionCell);
         string[] ability = Texts("TargetingPanel/Ability");
@@ -249,6 +253,13 @@ public class GameUITests
         string[] enemy = Texts("TargetingPanel/Enemy");
         Assert.Equal(new[] { "Rat", Icon("20", "icon_health"), "" }, enemy.Take(3));
         Assert.Equal(4, enemy.Skip(3).Count(t => t.EndsWith("tint=\"1\">")));
+
+        // A spell deals its own damage.
+        Input.PressKey(KeyCode.Alpha3);
+        Host.Frames(1);
+        ability = Texts("TargetingPanel/Ability");
+        Assert.Equal("Hex", ability[0]);
+        Assert.StartsWith("1-2 ", ability[4]);
 
         Input.PressKey(KeyCode.Escape);
         Host.Frames(1);

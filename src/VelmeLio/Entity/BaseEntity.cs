@@ -302,7 +302,7 @@ namespace VelmeLio.Entity
             //Damage type data
             Characteristics.SetAttribute("attribute/damage/melee", new Attribute(AttributeData.Loader.Instance.GetData("attribute/damage/melee"), 1, RoundableFloat.RoundingMode.Normal, 0, RoundableFloat.DefaultFormat.Percentage));
             Characteristics.SetAttribute("attribute/damage/ranged", new Attribute(AttributeData.Loader.Instance.GetData("attribute/damage/ranged"), 1, RoundableFloat.RoundingMode.Normal, 0, RoundableFloat.DefaultFormat.Percentage));
-            Characteristics.SetAttribute("attribute/damage/spell", new Attribute(AttributeData.Loader.Instance.GetData("attribute/damage/spell"), 0, RoundableFloat.RoundingMode.Normal, 0, RoundableFloat.DefaultFormat.Percentage));
+            Characteristics.SetAttribute("attribute/damage/spell", new Attribute(AttributeData.Loader.Instance.GetData("attribute/damage/spell"), 1, RoundableFloat.RoundingMode.Normal, 0, RoundableFloat.DefaultFormat.Percentage));
             var resistance = Characteristics.SetAttribute("attribute/resistance", new Attribute(AttributeData.Loader.Instance.GetData("attribute/resistance")));
             var resistanceData = AttributeData.Loader.Instance.GetData("attribute/resistance");
             foreach(var res in a.Resistances)
