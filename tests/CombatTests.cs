@@ -154,6 +154,9 @@ public class CombatTests
         PlayerTurn();
         Assert.True(Me.ActionTime >= time + 20);
         Assert.Empty(Hero.GetAfflictions());
+        // The bleed's effect goes with the bleed, once its particles have faded.
+        Host.Seconds(20.1f);
+        Assert.Null(Me.transform.Find("FXBleeding(Clone)"));
 
         Cell chest = Cells.Single(c => c.IsInteractable);
         Hero.Relocate(FloorAt(chest, 1).Position, Vector2.up);

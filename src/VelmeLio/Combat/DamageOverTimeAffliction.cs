@@ -129,10 +129,6 @@ namespace VelmeLio.Combat
             return Adjective+"\nDuration:"+Duration+"\nDamage: "+m_damage;
          }
       }
-      /// <summary>
-      /// Only the burn effect is removed here; the bleed effect added in createEffects stays on the
-      /// actor.
-      /// </summary>
       public override void Clear()
       {
          base.Clear();
@@ -140,6 +136,10 @@ namespace VelmeLio.Combat
          {
             case DamageType.Burn:
                Entity.Actor.RemoveEffect(ActorEffect.Type.BurnEffect);
+            break;
+
+            case DamageType.Physical:
+               Entity.Actor.RemoveEffect(ActorEffect.Type.BleedEffect);
             break;
          }
       }
