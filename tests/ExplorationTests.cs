@@ -268,6 +268,12 @@ public class ExplorationTests
     public void RightClickMenuLooksAndInteracts()
     {
         Start();
+        // Off the map there is no cursor square and no menu.
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(-5, 0, -5)));
+        Input.ClickMouse(1);
+        Host.Frames(1);
+        Assert.Null(GameObject.Find("OverlayTile -1,-1"));
+        Assert.False(VelmeLio.ContextMenu.ContextMenu.IsActive);
         var cell = FloorAt(Player.ActualPositionCell, 1);
         bool used = false;
         var thing = new CellObject("Lever", new GameObject("Lever"));

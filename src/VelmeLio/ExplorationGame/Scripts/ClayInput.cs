@@ -49,7 +49,7 @@ namespace VelmeLio.ExplorationGame.Scripts
             {
                 case GeneralInput.Mode.Game:
                     var cell = GetCellOnCursor();
-                    if (cell != null)
+                    if (cell != Cell.NULL)
                     {
                         DrawCursor(cell);
                         HandleMouseClicks(cell);
