@@ -274,6 +274,22 @@ public class CombatTests
         var hits = Hits(m_log, "Rat").ToArray();
         Assert.Equal(2, hits.Length);
         Assert.True(hits[1] < hits[0]);
+
+        // A throw at an empty cell rolls from accuracy too: with no fighting and 200 more accuracy it lands there, critically.
+        Hero.Characteristics.GetAttribute("attribute/fighting").UpdateModifier(new Attribute.Modifier(0, 0));
+        Hero.Characteristics.GetAttribute("attribute/accuracy").UpdateModifier(new Attribute.Modifier(1, 200));
+        Cell empty = Cells.First(c => !c.IsBlocked && !c.IsOccupied && c.Distance(beside) == 1 && c.Distance(self) > 2 && self.HasLineOfSight(c, 6));
+        string output = Host.Output(() =>
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                Use(KeyCode.Alpha3, empty);
+                Assert.Equal(empty.WorldPosition, Object.FindObjectsOfType<Projectile>().Single(p => p.enabled).Target);
+                NextTurn();
+            }
+        });
+        Assert.Contains("Critical Damage", output);
+        Assert.DoesNotContain("Normal Damage", output);
     }
 
     [Fact]

@@ -134,7 +134,7 @@ namespace VelmeLio.Combat
             else
             {
                 // Ranged Attack
-                var attUnarmed = m_actor.Entity.Characteristics.GetAttribute("attribute/fighting").Value;
+                var attUnarmed = m_actor.Entity.Characteristics.GetAttribute(m_ability.GetAttackAttributeId()).Value;
                 // Attack Count
                 int attBonus = attUnarmed.Integer +m_ability.attackMod;
                 int defBonus = 0;
@@ -142,7 +142,7 @@ namespace VelmeLio.Combat
                 int targetRange = target.Distance(m_actor.ActualPositionCell);
                 int rangeModifier = m_ability.GetRangeHitPenalty(targetRange);
 
-                CombatResult cr = CombatSolver.ResolveAttack(attBonus - rangeModifier, defBonus, 0);
+                CombatResult cr = CombatSolver.ResolveAttack(attBonus - rangeModifier, defBonus, m_actor.Entity.Characteristics.GetAttribute("attribute/accuracy").Value.Integer);
                 handleProjectileAttack(cr, target);
             }
         }
