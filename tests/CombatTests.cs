@@ -86,6 +86,17 @@ public class CombatTests
         Assert.Equal(damage, foe.Entity.TotalDamage);
         Assert.Contains(Object.FindObjectsOfType<FloatingText>(), t => t.Text.Contains(">" + Hits(m_log, foe.Entity.Name).Last() + "<"));
 
+        // The log names the entities: a critical hit (every hit, with 200 more accuracy), then the foe missing an evasive brute.
+        foe.Entity.RemoveDamage(100, DamageType.Physical);
+        Hero.Characteristics.GetAttribute("attribute/accuracy").UpdateModifier(new Attribute.Modifier(1, 200));
+        Hero.Characteristics.GetAttribute("attribute/evasion").UpdateModifier(new Attribute.Modifier(1, 200));
+        for (int i = 0; i < 10 && !m_log.Any(l => l.Contains("critically")); i++)
+        {
+            Click(cell);
+            Click(cell);
+            NextTurn();
+        }
+        Assert.Contains(m_log, l => l.Contains(Hero.Name + " critically hits " + foe.Entity.Name + " for "));
         int seen = m_log.Count;
         TurnDirector.Instance.RegisterActor(foe);
         for (int i = 0; i < 5 && !m_log.Skip(seen).Any(l => l.Contains(foe.Entity.Name) && l.Contains(Hero.Name)); i++)
@@ -93,7 +104,7 @@ public class CombatTests
             Input.PressKey(KeyCode.Space);
             NextTurn();
         }
-        Assert.Contains(m_log.Skip(seen), l => l.Contains(foe.Entity.Name) && (l.Contains("hits " + Hero.Name) || l.Contains("at " + Hero.Name)));
+        Assert.Contains(m_log.Skip(seen), l => l.Contains(foe.Entity.Name + " swings at " + Hero.Name + ", but misses"));
     }
 
     [Fact]

@@ -166,7 +166,7 @@ namespace VelmeLio.Combat
                 {
                     // The critical line is logged in addition to the normal hit line that
                     // applyDamage writes.
-                    CombatLog.Log(formatVerbose(m_ability.criticalHitDescription, damage.damage.ToString(),m_actor.name, target.Name), "t");
+                    CombatLog.Log(formatVerbose(m_ability.criticalHitDescription, damage.damage.ToString(),m_actor.Entity.Name, target.Name), "t");
                 }
                 
                 applyDamage(damage, target);
@@ -475,7 +475,7 @@ namespace VelmeLio.Combat
         {
             if (actor == null)
             {
-                actor = m_actor.name;
+                actor = m_actor.Entity.Name;
             }
             if (target == null)
             {
