@@ -346,6 +346,7 @@ public class CombatTests
         Assert.True(burned >= 6);
         Assert.Empty(a.Entity.GetAfflictions());
         Assert.Equal(Faction.MONSTER, a.Entity.Faction);
+        Assert.DoesNotContain("Hunting " + b.Entity.Name, a.Controller.printStatus());
         Assert.True(flame == null);
     }
 

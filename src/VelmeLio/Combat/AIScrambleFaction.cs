@@ -68,6 +68,8 @@ namespace VelmeLio.Combat
       {
          base.Clear();
          Entity.Faction = m_original;
+         if(Entity.Actor.Controller is MonsterController)
+            ((MonsterController)Entity.Actor.Controller).ClearTarget();
       }
       protected override void updateEffects(int deltaTU)
       {
