@@ -393,6 +393,10 @@ public class CombatTests
         Assert.Equal(16, hit.CalculateSimpleDamage(10, 4).damage);
         // 10 halves to 5, then 2.5 rounds to 2.
         Assert.Equal(2, hit.CalculateFalloffDamage(10, 2));
+        // A projectile's roll takes in both ends of its range.
+        var shoot = Resources.Load<CombatAbilityData>("Data/Abilities/Shoot");
+        var rolls = Enumerable.Range(0, 200).Select(i => shoot.RandomDamage).ToList();
+        Assert.Equal((shoot.minDamage, shoot.maxDamage), (rolls.Min(), rolls.Max()));
 
         // The brute resists a fifth of physical damage, truncated, and none of a burn; its armour is 6.
         var brute = Entity("BruteTemplate");

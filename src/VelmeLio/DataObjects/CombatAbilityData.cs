@@ -121,11 +121,7 @@ namespace VelmeLio.DataObjects
         }
 
         public override bool RequirePreparation => prepareTU > 0;
-        /// <summary>
-        /// The int overload of Random.Range excludes its upper bound, so maxDamage itself is never
-        /// rolled. If min and max are equal, it always returns min.
-        /// </summary>
-        public int RandomDamage => Random.Range(minDamage, maxDamage);
+        public int RandomDamage => Random.Range(minDamage, maxDamage + 1);
 
         public CombatAbilityAugment[] ActiveAugments => m_activeAugments.ToArray();
 
