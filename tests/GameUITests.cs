@@ -326,6 +326,9 @@ public class GameUITests
             "Yout have slain one monster in your short life.",
             "During your life you pillaged 1 corpses.",
         }, AchievementManager.Instance.GetAchievements().Select(a => a.GetMessage()));
+        // The player's own death is no kill.
+        L.PlayerEntity.AddDamage(100);
+        Assert.Contains("Yout have slain one monster in your short life.", AchievementManager.Instance.GetAchievements().Select(a => a.GetMessage()));
     }
 
     [Fact]

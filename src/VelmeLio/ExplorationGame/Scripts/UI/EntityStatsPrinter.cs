@@ -31,7 +31,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
                 {
                     StopAllCoroutines();
                     RefreshString();
-                    AchievementManager.Instance.Update(Achievement.Type.KILL);
+                    if (e != Game.Instance.Player.HumanEntity) AchievementManager.Instance.Update(Achievement.Type.KILL);
                 };
             }
             else
