@@ -254,12 +254,18 @@ public class GameUITests
         Assert.Equal(new[] { "Rat", Icon("20", "icon_health"), "" }, enemy.Take(3));
         Assert.Equal(4, enemy.Skip(3).Count(t => t.EndsWith("tint=\"1\">")));
 
-        // A spell deals its own damage.
+        // A spell deals its own damage; an ability without damage takes the panel over too, and the spell's line goes.
         Input.PressKey(KeyCode.Alpha3);
         Host.Frames(1);
         ability = Texts("TargetingPanel/Ability");
         Assert.Equal("Hex", ability[0]);
         Assert.StartsWith("1-2 ", ability[4]);
+        var line = (System.Collections.IDictionary)Host.Get(Host.Get(Visualizer.Instance, "m_lineSet"), "m_tiles");
+        Assert.NotEmpty(line);
+        Input.PressKey(KeyCode.Alpha4);
+        Host.Frames(1);
+        Assert.Equal("Empower", Texts("TargetingPanel/Ability")[0]);
+        Assert.Empty(line);
 
         Input.PressKey(KeyCode.Escape);
         Host.Frames(1);

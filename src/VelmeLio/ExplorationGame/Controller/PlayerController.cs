@@ -358,6 +358,7 @@ namespace VelmeLio.ExplorationGame.Controller
             }
 
             m_targetOverlay.ClearAll();
+            Visualizer.Instance.StopAllVisualization();
 
             var targets = ability.GetPossibleTargetCells(Actor.ActualPositionCell);
             if(targets != null) foreach (var i in targets) m_targetOverlay.Draw(i, COLOR_TARGETED);
@@ -369,10 +370,10 @@ namespace VelmeLio.ExplorationGame.Controller
                     Visualizer.Instance.VisualizeAoe(ability.Data, Actor.ActualPositionCell);
                 
                 Visualizer.Instance.VisualizeTargetLine(ability.Data, Actor.ActualPositionCell);
-
-                CursorInfoPrinter.Instance.SetAbility(ability);
-                CursorInfoPrinter.Instance.Mode = CursorInfoPrinter.InfoMode.HitChance;
             }
+
+            CursorInfoPrinter.Instance.SetAbility(ability);
+            CursorInfoPrinter.Instance.Mode = CursorInfoPrinter.InfoMode.HitChance;
 
             int timeUnits = ability.GetTimeUnits();
 
