@@ -87,7 +87,7 @@ public class MoveTest
             Cell[,] cells = Level.Instance.Map.Cells;
             PathFinding finder = new PathFinding(cells);
         
-            List<Cell> startPath = finder.AStarEuclid(_start, _end);
+            List<Cell> startPath = finder.AStarManhattan(_start, _end);
             Debug.Log("result " + ((startPath != null) ? string.Empty + startPath.Count : "null"));
             DrawPath(startPath);
         }

@@ -39,7 +39,7 @@ public class PathFinding {
         _open = new HashSet<Cell>() { start };
         _from = new Dictionary<Cell, Cell>();
         _cost = new Dictionary<Cell, int>() { { start, 0 } };
-        // Only the start's estimate is doubled; later cells are ranked by the heuristic alone.
+        // Only the start's estimate is doubled; later cells are ranked by cost plus estimate.
         _dist = new Dictionary<Cell, int>() { { start, 2 * fun(start, end) } };
 
         while (0 < _open.Count) {
@@ -60,7 +60,7 @@ public class PathFinding {
                 if (!_cost.TryGetValue(neighbourCell, out val) || c2 < val) {
                     _cost[neighbourCell] = c2;
                     _from[neighbourCell] = closest;
-                    _dist[neighbourCell] = fun(neighbourCell, end);
+                    _dist[neighbourCell] = c2 + fun(neighbourCell, end);
                 }
             }
         }

@@ -161,6 +161,15 @@ public class ExplorationTests
     public void ClickWalksThePathOneStepATurn()
     {
         Start();
+        // Paths are the shortest: as long as the breadth-first distance, for every floor cell within 12 steps.
+        var bfs = new BFS(L.Map.Cells);
+        for (int d = 1; d <= 12; d++)
+        {
+            foreach (Cell c in bfs.Search(Player.ActualPositionCell, d, c => true).Except(bfs.Search(Player.ActualPositionCell, d - 1, c => true)))
+            {
+                Assert.Equal(d, new Path(Player.ActualPositionCell, c).RemainingCells.Length);
+            }
+        }
         var target = FloorAt(Player.ActualPositionCell, 4);
         var steps = new List<(Vector2Int, ulong)>();
         Player.OnTurnStart += () => steps.Add((L.PlayerEntity.Position, TurnDirector.TurnTime));

@@ -35,7 +35,7 @@ namespace VelmeLio.ExplorationGame.Controller
             m_target = target;
             // The pathfinder returns cells from target back to origin, hence the reverse; a null
             // result leaves m_cells null and IsValid false.
-            m_cells = m_pathfinder.AStarEuclid(origin, target, validateCell);
+            m_cells = m_pathfinder.AStarManhattan(origin, target, validateCell);
             if (m_cells != null)
             {
                 m_cells.Reverse();
@@ -128,7 +128,7 @@ namespace VelmeLio.ExplorationGame.Controller
             if (m_target == null) { return; }
             // Unlike FindPath, no cell filter is passed here, so the pathfinder's default rule
             // applies.
-            m_cells = m_pathfinder.AStarEuclid(from, m_target);
+            m_cells = m_pathfinder.AStarManhattan(from, m_target);
             if (m_cells != null)
             {
                 m_cells.Reverse();
