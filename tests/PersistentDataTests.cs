@@ -29,14 +29,16 @@ public class PersistentDataTests
     public void KeyLoadedButNotReadSurvivesSave()
     {
         File.WriteAllText("unread_keys.json",
-            "{\"Name\":\"unread_keys\",\"Data\":[{\"Name\":\"read\",\"Value\":1},{\"Name\":\"unread\",\"Value\":{\"a\":2}}]}");
+            "{\"Name\":\"unread_keys\",\"Data\":[{\"Name\":\"read\",\"Value\":1},{\"Name\":\"unread\",\"Value\":{\"a\":2}},{\"Name\":\"word\",\"Value\":\"clay\"}]}");
         DataSet set = DataSet.Load("unread_keys");
         Assert.Equal(1, set.FindItem<int>("read").Item);
 
         set.Save();
 
         JArray data = (JArray)JObject.Parse(File.ReadAllText("unread_keys.json"))["Data"];
-        Assert.Equal(2, data.Count);
+        Assert.Equal(3, data.Count);
         Assert.Equal(2, (int)data[1]["Value"]["a"]);
+        Assert.Equal("clay", (string)data[2]["Value"]);
+        Assert.Equal("clay", set.FindItem<string>("word").Item);
     }
 }

@@ -49,7 +49,7 @@ namespace PersistentData
                 {
                     // Stored as raw JSON text keyed by name. A duplicate Name in the file throws
                     // on Add.
-                    m_unseriliazedDataSet.Add(val.Value<string>("Name"), val.Value<JToken>("Value").ToString());
+                    m_unseriliazedDataSet.Add(val.Value<string>("Name"), val.Value<JToken>("Value").ToString(Newtonsoft.Json.Formatting.None));
                 }
             }
         }
