@@ -17,7 +17,7 @@ public class Wiggle : MonoBehaviour {
         // Random offsets so that separate objects do not wiggle in step.
         seed1 = Random.Range(0, 100000);
         seed2 = Random.Range(0, 100000);
-        m_origin = transform.position;
+        m_origin = transform.localPosition;
 	}
     /// <summary>
     /// OnEnable runs before Start, so the origin is set on first enable as well as on every
@@ -25,7 +25,7 @@ public class Wiggle : MonoBehaviour {
     /// </summary>
     void OnEnable()
     {
-        m_origin = transform.position;
+        m_origin = transform.localPosition;
     }
 	// Update is called once per frame
 	void Update () {
@@ -35,8 +35,6 @@ public class Wiggle : MonoBehaviour {
         var x = Mathf.PerlinNoise(transform.position.x, t + seed1) - .5f;
         var y = Mathf.PerlinNoise(transform.position.y, t + seed2) - .5f;
         var z = Mathf.PerlinNoise(transform.position.x, t + seed1 + seed2) - .5f;
-        // Adds to m_origin, which holds a world position, but writes localPosition; the two agree
-        // only when the parent has no offset.
         transform.localPosition = m_origin + Vector3.Scale(new Vector3(x, y, z), wiggleAmount);
     }
 }

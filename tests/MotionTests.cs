@@ -41,6 +41,10 @@ public class MotionTests
     {
         Host.Start();
         var wiggle = new GameObject("Leaf").AddComponent<Wiggle>();
+        // On a branch away from the origin, the leaf wiggles around where it hangs.
+        var branch = new GameObject("Branch");
+        branch.transform.position = new Vector3(10, 0, 0);
+        wiggle.transform.SetParent(branch.transform);
         wiggle.transform.position = new Vector3(3, 1, 2);
         wiggle.speed = 2;
         var seen = new System.Collections.Generic.HashSet<Vector3>();
