@@ -84,6 +84,16 @@ public class WidgetTests
         Input.ClickMouse(0);
         Host.Frames(1);
         Assert.False(Menu.IsActive);
+
+        // With AutoFade a menu closes after its time, and the next one counts its time anew.
+        (Menu.AutoFade, Menu.AutoFadeDuration) = (true, 1);
+        Menu.Create("Chest", new[] { "Loot" }, Vector3.zero);
+        Host.Seconds(1.2f);
+        Assert.False(Menu.IsActive);
+        Menu.Create("Chest", new[] { "Loot" }, Vector3.zero);
+        Host.Seconds(0.5f);
+        Assert.True(Menu.IsActive);
+        Menu.AutoFade = false;
     }
 
     [Fact]

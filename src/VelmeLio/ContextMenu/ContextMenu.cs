@@ -34,8 +34,7 @@ namespace VelmeLio.ContextMenu
         private static bool m_autoFade;
         private static float fadeDuration;
         /// <summary>
-        /// The fade counter is static and only grows. It is reset only by UpdatePosition, so it is
-        /// not reset when the menu is shown again.
+        /// The fade counter is static; Init and UpdatePosition reset it.
         /// </summary>
         private static float m_fadeCounter;
 
@@ -305,6 +304,7 @@ namespace VelmeLio.ContextMenu
             Debug.Log("Context Menu Init with " + items.Length + " items");
             Items = items;
             setPosition(worldPosition);
+            m_fadeCounter = 0;
 
             m_state = State.Init;
         }
