@@ -14,6 +14,7 @@ public class MoveTest
     private static Cell _end;
     private static int sizeup = 0;
     private static FogOfWar _los;
+    private static Cell[,] _losCells;
 
     private Cell[,] Cells()
     {
@@ -26,11 +27,10 @@ public class MoveTest
         var cell = VelmeLio.ExplorationGame.Scripts.ClayInput.GetCellOnCursor();
         _start = cell;
         Cell[,] cells = Level.Instance.Map.Cells;
-        if (_los == null)
+        if (_los == null || _losCells != cells)
         {
-            // FogOfWar is built once from the cells current at that moment; a level loaded later
-            // still uses the old cell array.
-            _los = new FogOfWar(cells, 50);
+            // FogOfWar is built anew for each level's cells, and keeps what it saw on that level.
+            _los = new FogOfWar(_losCells = cells, 50);
         }
         var timea = Time.realtimeSinceStartup;
         var map = _los.CalculateLos(cell.Position.x, cell.Position.y);

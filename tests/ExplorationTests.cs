@@ -307,6 +307,16 @@ public class ExplorationTests
         PlayerTurn();
         foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
         var first = L.Map;
+        // Developer mode's F11 draws the line of sight over every cell of the level shown, here and past the exit.
+        void Sight()
+        {
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(Player.ActualPositionCell.WorldPosition));
+            Input.PressKey(KeyCode.F11);
+            Host.Frames(2);
+            Assert.Contains(L.Map.Size.x * L.Map.Size.y, Object.FindObjectsOfType<Transform>().Where(t => t.name == "OverlayTileSet").Select(t => t.Cast<Transform>().Count(c => c.gameObject.activeSelf)));
+        }
+        Game.DeveloperMode = true;
+        Sight();
         L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);
         Click(ExitCell);
         PlayerTurn();
@@ -315,6 +325,7 @@ public class ExplorationTests
         Assert.Same(L.PlayerEntity, Player.ActualPositionCell.Entity);
         // Sight starts from the new spawn.
         Assert.True(Player.ActualPositionCell.CellGameObject.activeSelf);
+        Sight();
 
         foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
         L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);
