@@ -86,6 +86,17 @@ public class CombatTests
         Assert.Equal(damage, foe.Entity.TotalDamage);
         Assert.Contains(Object.FindObjectsOfType<FloatingText>(), t => t.Text.Contains(">" + Hits(m_log, foe.Entity.Name).Last() + "<"));
 
+        // The log names the entities: a critical hit (every hit, with 200 more accuracy), then the foe missing an evasive brute.
+        foe.Entity.RemoveDamage(100, DamageType.Physical);
+        Hero.Characteristics.GetAttribute("attribute/accuracy").UpdateModifier(new Attribute.Modifier(1, 200));
+        Hero.Characteristics.GetAttribute("attribute/evasion").UpdateModifier(new Attribute.Modifier(1, 200));
+        for (int i = 0; i < 10 && !m_log.Any(l => l.Contains("critically")); i++)
+        {
+            Click(cell);
+            Click(cell);
+            NextTurn();
+        }
+        Assert.Contains(m_log, l => l.Contains(Hero.Name + " critically hits " + foe.Entity.Name + " for "));
         int seen = m_log.Count;
         TurnDirector.Instance.RegisterActor(foe);
         for (int i = 0; i < 5 && !m_log.Skip(seen).Any(l => l.Contains(foe.Entity.Name) && l.Contains(Hero.Name)); i++)
@@ -93,7 +104,7 @@ public class CombatTests
             Input.PressKey(KeyCode.Space);
             NextTurn();
         }
-        Assert.Contains(m_log.Skip(seen), l => l.Contains(foe.Entity.Name) && (l.Contains("hits " + Hero.Name) || l.Contains("at " + Hero.Name)));
+        Assert.Contains(m_log.Skip(seen), l => l.Contains(foe.Entity.Name + " swings at " + Hero.Name + ", but misses"));
     }
 
     [Fact]
@@ -154,6 +165,9 @@ public class CombatTests
         PlayerTurn();
         Assert.True(Me.ActionTime >= time + 20);
         Assert.Empty(Hero.GetAfflictions());
+        // The bleed's effect goes with the bleed, once its particles have faded.
+        Host.Seconds(20.1f);
+        Assert.Null(Me.transform.Find("FXBleeding(Clone)"));
 
         Cell chest = Cells.Single(c => c.IsInteractable);
         Hero.Relocate(FloorAt(chest, 1).Position, Vector2.up);
@@ -279,6 +293,22 @@ public class CombatTests
         var hits = Hits(m_log, "Rat").ToArray();
         Assert.Equal(2, hits.Length);
         Assert.True(hits[1] < hits[0]);
+
+        // A throw at an empty cell rolls from accuracy too: with no fighting and 200 more accuracy it lands there, critically.
+        Hero.Characteristics.GetAttribute("attribute/fighting").UpdateModifier(new Attribute.Modifier(0, 0));
+        Hero.Characteristics.GetAttribute("attribute/accuracy").UpdateModifier(new Attribute.Modifier(1, 200));
+        Cell empty = Cells.First(c => !c.IsBlocked && !c.IsOccupied && c.Distance(beside) == 1 && c.Distance(self) > 2 && self.HasLineOfSight(c, 6));
+        string output = Host.Output(() =>
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                Use(KeyCode.Alpha3, empty);
+                Assert.Equal(empty.WorldPosition, Object.FindObjectsOfType<Projectile>().Single(p => p.enabled).Target);
+                NextTurn();
+            }
+        });
+        Assert.Contains("Critical Damage", output);
+        Assert.DoesNotContain("Normal Damage", output);
     }
 
     [Fact]
@@ -324,6 +354,7 @@ public class CombatTests
         Assert.True(burned >= 6);
         Assert.Empty(a.Entity.GetAfflictions());
         Assert.Equal(Faction.MONSTER, a.Entity.Faction);
+        Assert.DoesNotContain("Hunting " + b.Entity.Name, a.Controller.printStatus());
         Assert.True(flame == null);
     }
 
@@ -370,6 +401,10 @@ public class CombatTests
         Assert.Equal(16, hit.CalculateSimpleDamage(10, 4).damage);
         // 10 halves to 5, then 2.5 rounds to 2.
         Assert.Equal(2, hit.CalculateFalloffDamage(10, 2));
+        // A projectile's roll takes in both ends of its range.
+        var shoot = Resources.Load<CombatAbilityData>("Data/Abilities/Shoot");
+        var rolls = Enumerable.Range(0, 200).Select(i => shoot.RandomDamage).ToList();
+        Assert.Equal((shoot.minDamage, shoot.maxDamage), (rolls.Min(), rolls.Max()));
 
         // The brute resists a fifth of physical damage, truncated, and none of a burn; its armour is 6.
         var brute = Entity("BruteTemplate");

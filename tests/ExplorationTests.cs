@@ -160,6 +160,15 @@ public class ExplorationTests
     public void ClickWalksThePathOneStepATurn()
     {
         Start();
+        // Paths are the shortest: as long as the breadth-first distance, for every floor cell within 12 steps.
+        var bfs = new BFS(L.Map.Cells);
+        for (int d = 1; d <= 12; d++)
+        {
+            foreach (Cell c in bfs.Search(Player.ActualPositionCell, d, c => true).Except(bfs.Search(Player.ActualPositionCell, d - 1, c => true)))
+            {
+                Assert.Equal(d, new Path(Player.ActualPositionCell, c).RemainingCells.Length);
+            }
+        }
         var target = FloorAt(Player.ActualPositionCell, 4);
         var steps = new List<(Vector2Int, ulong)>();
         Player.OnTurnStart += () => steps.Add((L.PlayerEntity.Position, TurnDirector.TurnTime));
@@ -267,6 +276,12 @@ public class ExplorationTests
     public void RightClickMenuLooksAndInteracts()
     {
         Start(level: "Cellars");
+        // Off the map there is no cursor square and no menu.
+        Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(-5, 0, -5)));
+        Input.ClickMouse(1);
+        Host.Frames(1);
+        Assert.Null(GameObject.Find("OverlayTile -1,-1"));
+        Assert.False(VelmeLio.ContextMenu.ContextMenu.IsActive);
         Cell chest = Cells.Single(c => c.IsInteractable);
         L.PlayerEntity.Relocate(FloorAt(chest, 1).Position, Vector2.up);
         int clay = Game.Instance.Player.InventoryManager.GetResource("resource/clay");
@@ -291,6 +306,16 @@ public class ExplorationTests
         var monsters = Monsters;
         foreach (var m in monsters) TurnDirector.Instance.UnregisterActor(m);
         var first = L.Map;
+        // Developer mode's F11 draws the line of sight over every cell of the level shown, here and past the exit.
+        void Sight()
+        {
+            Input.SetMousePosition(Camera.main.WorldToScreenPoint(Player.ActualPositionCell.WorldPosition));
+            Input.PressKey(KeyCode.F11);
+            Host.Frames(2);
+            Assert.Contains(L.Map.Size.x * L.Map.Size.y, Object.FindObjectsOfType<Transform>().Where(t => t.name == "OverlayTileSet").Select(t => t.Cast<Transform>().Count(c => c.gameObject.activeSelf)));
+        }
+        Game.DeveloperMode = true;
+        Sight();
         // The ruins' cells, overlay sets, a snare laid there and their monsters' labels go with them.
         Resources.Load<AbilityData>("Data/Abilities/Snare").GetAction(Player, FloorAt(Player.ActualPositionCell, 2)).Execute();
         var ruins = SceneObjects().Where(o => o.name.StartsWith("Cell_") || o.name == "OverlayTileSet" || o.name == "Snare(Clone)")
@@ -308,6 +333,7 @@ public class ExplorationTests
         Assert.Same(L.PlayerEntity, Player.ActualPositionCell.Entity);
         // Sight starts from the new spawn.
         Assert.True(Player.ActualPositionCell.CellGameObject.activeSelf);
+        Sight();
 
         foreach (var m in Monsters) TurnDirector.Instance.UnregisterActor(m);
         L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);

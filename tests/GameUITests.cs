@@ -260,6 +260,10 @@ public class GameUITests
     public void TargetingPanelShowsThePreparedAbilityAgainstTheTargetUnderTheCursor()
     {
         Actor rat = Explore();
+        // The brute learns Hex and Empower (slots 3 and 4); its action bar takes them at its next turn.
+        foreach (string a in new[] { "Hex", "Empower" }) L.PlayerEntity.Characteristics.AddAbility(Resources.Load<AbilityData>("Data/Abilities/" + a));
+        Input.PressKey(KeyCode.Space);
+        ExplorationTests.PlayerTurn();
         Input.PressKey(KeyCode.Alpha1);
         Point(rat.ActualPositionCell);
         string[] ability = Texts("TargetingPanel/Ability");
@@ -270,6 +274,19 @@ public class GameUITests
         string[] enemy = Texts("TargetingPanel/Enemy");
         Assert.Equal(new[] { "Rat", Icon("20", "icon_health"), "" }, enemy.Take(3));
         Assert.Equal(4, enemy.Skip(3).Count(t => t.EndsWith("tint=\"1\">")));
+
+        // A spell deals its own damage; an ability without damage takes the panel over too, and the spell's line goes.
+        Input.PressKey(KeyCode.Alpha3);
+        Host.Frames(1);
+        ability = Texts("TargetingPanel/Ability");
+        Assert.Equal("Hex", ability[0]);
+        Assert.StartsWith("1-2 ", ability[4]);
+        var line = (System.Collections.IDictionary)Host.Get(Host.Get(Visualizer.Instance, "m_lineSet"), "m_tiles");
+        Assert.NotEmpty(line);
+        Input.PressKey(KeyCode.Alpha4);
+        Host.Frames(1);
+        Assert.Equal("Empower", Texts("TargetingPanel/Ability")[0]);
+        Assert.Empty(line);
 
         Input.PressKey(KeyCode.Escape);
         Host.Frames(1);
@@ -327,7 +344,9 @@ public class GameUITests
         Host.Seconds(2);
         ExplorationTests.Click(rat.ActualPositionCell, 1);
         EventSystem.Click(Find("Interact"));
-        Game.Instance.GameOver(Game.GameOverCause.DiedInCombat);
+        // The player's own death ends the run and is no kill.
+        L.PlayerEntity.AddDamage(100);
+        Host.Seconds(2);
         Assert.Equal(new[]
         {
             "Game over: you died in combat.",

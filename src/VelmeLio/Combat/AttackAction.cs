@@ -134,7 +134,7 @@ namespace VelmeLio.Combat
             else
             {
                 // Ranged Attack
-                var attUnarmed = m_actor.Entity.Characteristics.GetAttribute("attribute/fighting").Value;
+                var attUnarmed = m_actor.Entity.Characteristics.GetAttribute(m_ability.GetAttackAttributeId()).Value;
                 // Attack Count
                 int attBonus = attUnarmed.Integer +m_ability.attackMod;
                 int defBonus = 0;
@@ -142,7 +142,7 @@ namespace VelmeLio.Combat
                 int targetRange = target.Distance(m_actor.ActualPositionCell);
                 int rangeModifier = m_ability.GetRangeHitPenalty(targetRange);
 
-                CombatResult cr = CombatSolver.ResolveAttack(attBonus - rangeModifier, defBonus, 0);
+                CombatResult cr = CombatSolver.ResolveAttack(attBonus - rangeModifier, defBonus, m_actor.Entity.Characteristics.GetAttribute("attribute/accuracy").Value.Integer);
                 handleProjectileAttack(cr, target);
             }
         }
@@ -166,7 +166,7 @@ namespace VelmeLio.Combat
                 {
                     // The critical line is logged in addition to the normal hit line that
                     // applyDamage writes.
-                    CombatLog.Log(formatVerbose(m_ability.criticalHitDescription, damage.damage.ToString(),m_actor.name, target.Name), "t");
+                    CombatLog.Log(formatVerbose(m_ability.criticalHitDescription, damage.damage.ToString(),m_actor.Entity.Name, target.Name), "t");
                 }
                 
                 applyDamage(damage, target);
@@ -475,7 +475,7 @@ namespace VelmeLio.Combat
         {
             if (actor == null)
             {
-                actor = m_actor.name;
+                actor = m_actor.Entity.Name;
             }
             if (target == null)
             {
