@@ -73,20 +73,15 @@ namespace VelmeLio
 
 		private void add(string line)
 		{
-			tell(m_onAdd, line);
-		}
-
-		private static void tell(List<Action<string>> listeners, string text)
-		{
-			foreach (var listener in listeners.ToArray())
+			foreach (var listener in m_onAdd.ToArray())
 			{
 				// Listeners of destroyed objects are dropped.
 				if (listener.Target is UnityEngine.Object owner && owner == null)
 				{
-					listeners.Remove(listener);
+					m_onAdd.Remove(listener);
 					continue;
 				}
-				listener(text);
+				listener(line);
 			}
 		}
 	}
