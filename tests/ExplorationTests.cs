@@ -316,12 +316,15 @@ public class ExplorationTests
         }
         Game.DeveloperMode = true;
         Sight();
-        // The ruins' cells, overlay sets, a snare laid there and their monsters' labels go with them.
+        // The ruins' cells, overlay sets, a snare laid there, an unlooted corpse's sparkle and their monsters' labels go with them.
         Resources.Load<AbilityData>("Data/Abilities/Snare").GetAction(Player, FloorAt(Player.ActualPositionCell, 2)).Execute();
-        var ruins = SceneObjects().Where(o => o.name.StartsWith("Cell_") || o.name == "OverlayTileSet" || o.name == "Snare(Clone)")
+        monsters[0].Entity.AddDamage(monsters[0].Entity.Characteristics.GetAttribute("attribute/health").Value.Integer);
+        Host.Seconds(2);
+        var ruins = SceneObjects().Where(o => o.name.StartsWith("Cell_") || o.name == "OverlayTileSet" || o.name == "Snare(Clone)" || o.name == "LootParticles(Clone)")
             .Concat(monsters.SelectMany(m => m.GetComponents<TextInfoPrinter>()).Select(p => (GameObject)Host.Get(p, "m_printer"))).ToList();
         Assert.Contains(ruins, o => o.name == "OverlayTileSet");
         Assert.Contains(ruins, o => o.name == "Snare(Clone)");
+        Assert.Contains(ruins, o => o.name == "LootParticles(Clone)");
         Assert.DoesNotContain(ruins, o => o == null);
         L.PlayerEntity.Relocate(FloorAt(ExitCell, 1).Position, Vector2.up);
         Click(ExitCell);

@@ -94,6 +94,9 @@ public class MainMenuTests
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.Equal(1, loaded);
 
+        // Run 1 leaves an entry chosen in its journal.
+        ClickUI("JournalButton");
+        ClickUI("Journey");
         Host.Seconds(1f);
         Game.Instance.GameOver(Game.GameOverCause.Starvation);
         Host.Seconds(1f);
@@ -102,6 +105,19 @@ public class MainMenuTests
         Assert.Same(cover, UnityEngine.Object.FindObjectOfType<ScreenFade>());
         Assert.Equal("Game over: you starved to death.", GameObject.Find("HeadsUp/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.NotNull(EventSystem.FindByName("New Game"));
+
+        // Run 2's journal starts closed and opens on its button.
+        ClickUI("New Game");
+        Host.Seconds(1.5f);
+        foreach (string option in new[] { "A brute, strong of arm", "Set out" })
+        {
+            ClickUI(option);
+            Host.Frames(2);
+        }
+        var journal = VelmeLio.Journal.JournalManager.instance_.journal.GetComponent<CanvasGroup>();
+        Assert.Equal(0f, journal.alpha);
+        ClickUI("JournalButton");
+        Assert.Equal(1f, journal.alpha);
     }
 
     [Theory]

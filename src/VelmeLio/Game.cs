@@ -209,7 +209,7 @@ namespace VelmeLio
 
 		/// <summary>
 		/// The main menu comes back with a new run: a new Player and World, no narrative completed, no
-		/// achievement counted.
+		/// achievement counted, no journal entry selected.
 		/// </summary>
 		public void BackToMainMenu()
 		{
@@ -221,6 +221,7 @@ namespace VelmeLio
 				m_world = new World();
 				Narrative.NarrativeManager.instance_.completedNarrativeObjects.Clear();
 				AchievementManager.Instance.Clear();
+				Journal.JournalManager.instance_.currentEntry = null;
 				m_gameOver = false;
 			});
 		}

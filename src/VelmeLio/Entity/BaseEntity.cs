@@ -572,6 +572,7 @@ namespace VelmeLio.Entity
                 {
                     var fx = PrefabLoader.LoadEffect("LootParticles");
                     fx.transform.position = cell.WorldPosition + Vector3.up * 0.015f;
+                    lo.OnDestroy += () => GameObject.Destroy(fx);
                     // Looting pays out the reward, lets the particles finish for 3 seconds, and
                     // removes the interaction so the corpse can be looted only once.
                     Action a = () => {
