@@ -47,7 +47,7 @@ namespace VelmeLio
 			{
 				Color color;
 				string code = i + 1 < parts.Length ? parts[i + 1] : "n";
-				if (code == null || !m_styles.TryGetValue(code, out color)) color = m_styles["n"];
+				if (!m_styles.TryGetValue(code, out color)) color = m_styles["n"];
 				if (line.Length > 0) line.Append(' ');
 				line.Append(new ColorizedString(parts[i], color).ToColorRichText());
 			}
@@ -68,7 +68,7 @@ namespace VelmeLio
 		/// </summary>
 		public void AddTextChangeListener(Action<string> onReplace, Action<string> onAdd)
 		{
-			if (onAdd != null) m_onAdd.Add(onAdd);
+			m_onAdd.Add(onAdd);
 		}
 
 		private void add(string line)

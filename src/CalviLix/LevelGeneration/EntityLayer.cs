@@ -41,11 +41,6 @@ namespace CalviLix.LevelGeneration
             for (int i = 0; i < count; i++)
             {
                 Cell cell = takeFreeCell(map);
-                if (cell == null)
-                {
-                    ULog.Log("No free room cell left: " + i + " of " + count + " monsters spawned", ULog.Verbose.Warning, TAG);
-                    return;
-                }
                 CharacterTemplate template = templates[UnityEngine.Random.Range(0, templates.Length)];
                 BaseEntity entity = BaseEntity.CreateEntity(template, Faction.MONSTER);
                 Actor actor = entity.CreateActor(entity.CharacterPrefab);

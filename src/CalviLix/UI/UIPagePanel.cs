@@ -7,14 +7,11 @@ namespace CalviLix.UI
 {
     /// <summary>
     /// Pages made from a page prefab (a UIPanelBase), one shown at a time with its title; the
-    /// optional buttons turn the pages.
+    /// buttons turn the pages.
     /// </summary>
     public class UIPagePanel : MonoBehaviour
     {
         public GameObject pagePrefab;
-        /// <summary>
-        /// The parent of the pages; the panel itself when unset.
-        /// </summary>
         public GameObject pageParent;
         public TextMeshProUGUI titleText;
         public Button nextButton;
@@ -26,8 +23,8 @@ namespace CalviLix.UI
 
         protected virtual void Start()
         {
-            if (nextButton != null) nextButton.onClick.AddListener(() => SetPosition(m_position + 1));
-            if (previousButton != null) previousButton.onClick.AddListener(() => SetPosition(m_position - 1));
+            nextButton.onClick.AddListener(() => SetPosition(m_position + 1));
+            previousButton.onClick.AddListener(() => SetPosition(m_position - 1));
         }
 
         /// <summary>
@@ -35,8 +32,7 @@ namespace CalviLix.UI
         /// </summary>
         public UIPanelBase AddPage(string title)
         {
-            Transform parent = pageParent != null ? pageParent.transform : transform;
-            GameObject go = Instantiate(pagePrefab, parent);
+            GameObject go = Instantiate(pagePrefab, pageParent.transform);
             go.name = title;
             go.SetActive(false);
             UIPanelBase page = go.GetComponent<UIPanelBase>();
@@ -54,9 +50,9 @@ namespace CalviLix.UI
             m_position = ((page % m_pages.Count) + m_pages.Count) % m_pages.Count;
             for (int i = 0; i < m_pages.Count; i++)
             {
-                if (m_pages[i] != null) m_pages[i].gameObject.SetActive(i == m_position);
+                m_pages[i].gameObject.SetActive(i == m_position);
             }
-            if (titleText != null) titleText.text = m_titles[m_position];
+            titleText.text = m_titles[m_position];
         }
     }
 }

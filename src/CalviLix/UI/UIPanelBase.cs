@@ -28,7 +28,7 @@ namespace CalviLix.UI
             // The prefab may be an inactive template inside the panel.
             element.SetActive(true);
             m_elements.Add(element);
-            if (init != null) init(element);
+            init(element);
             return element;
         }
 
