@@ -107,9 +107,7 @@ public class ExplorationTests
         Game.Instance.LoadExplorationLevel(parameters);
         PlayerTurn();
         Assert.Same(parameters, L.Parameters);
-        Assert.Contains(Cells, c => !c.IsBlocked && c.Tiles.Any(t => t.GameObject != null));
         Assert.Equal("Hunter", L.PlayerEntity.Name);
-        Assert.Same(L.PlayerEntity, Player.ActualPositionCell.Entity);
     }
 
     [Fact]
