@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -180,15 +179,7 @@ namespace UnityEngine
                 }
                 e.cancelled = true;
 
-                MethodInfo m = Messages.Find(e.owner.GetType(), e.method);
-                if (m == null)
-                {
-                    Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");
-                }
-                else
-                {
-                    Lifecycle.Call(e.owner, m);
-                }
+                Lifecycle.Call(e.owner, Messages.Find(e.owner.GetType(), e.method));
             }
             s_entries.RemoveAll(e => e.cancelled);
         }

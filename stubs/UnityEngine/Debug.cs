@@ -23,10 +23,6 @@ namespace UnityEngine
         /// <summary>The exception and its stack, without the stand-in's reflection frames.</summary>
         private static string Describe(Exception e)
         {
-            if (e == null)
-            {
-                return "Null";
-            }
             StringBuilder sb = new StringBuilder();
             foreach (string line in e.ToString().Split('\n'))
             {
@@ -41,7 +37,7 @@ namespace UnityEngine
 
         private static void Write(string prefix, object message)
         {
-            Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
+            Console.Out.WriteLine(prefix + message);
         }
     }
 }

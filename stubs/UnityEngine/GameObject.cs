@@ -249,7 +249,7 @@ namespace UnityEngine
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                Debug.LogError("Nothing on " + name + " takes " + methodName);
             }
         }
 

@@ -235,7 +235,7 @@ namespace UnityEngine
             }
             if (ResourceLoader.IsAsset(obj))
             {
-                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                Debug.LogError("Can't destroy " + obj.name + ": it is a loaded asset");
                 return;
             }
             s_destroying.Add(obj);
@@ -245,9 +245,6 @@ namespace UnityEngine
                 {
                     case GameObject go:
                         DestroyGameObject(go);
-                        break;
-                    case Transform _:
-                        Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
                         break;
                     case Component c:
                         DestroyComponent(c);

@@ -15,14 +15,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null)
-            {
-                Debug.LogError("StartCoroutine: routine is null");
-                return null;
-            }
             if (m_gameObject == null || !m_gameObject.activeInHierarchy || m_destroyed)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("No coroutine on " + name + ": it is inactive or destroyed");
                 return null;
             }
             return Coroutines.Start(this, routine);

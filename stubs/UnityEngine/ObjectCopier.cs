@@ -11,7 +11,7 @@ namespace UnityEngine
         {
             if ((object)original == null || original.m_destroyed)
             {
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Nothing to copy: null or destroyed");
             }
             if (original is GameObject go)
             {

@@ -85,7 +85,7 @@ namespace UnityEngine.SceneManagement
         {
             if (sceneName == null || !s_builders.TryGetValue(sceneName, out Action builder))
             {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\nTo add a scene to the build settings use the menu File->Build Settings...");
+                Debug.LogError("No scene named " + sceneName);
                 return null;
             }
             AsyncOperation op = new AsyncOperation();
@@ -98,16 +98,6 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             SceneData d = scene.m_data;
-            if (d == null || !s_loaded.Contains(d))
-            {
-                Debug.LogError("Scene to unload is invalid");
-                return null;
-            }
-            if (s_loaded.Count <= 1)
-            {
-                Debug.LogError("Unloading the last loaded scene " + d.name + ", is not supported.");
-                return null;
-            }
             AsyncOperation op = new AsyncOperation();
             s_pending.Add(() =>
             {
