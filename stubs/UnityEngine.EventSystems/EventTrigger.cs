@@ -27,14 +27,7 @@ namespace UnityEngine.EventSystems
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        [SerializeField]
-        private List<Entry> m_Delegates;
-
-        public List<Entry> triggers
-        {
-            get { return m_Delegates ??= new List<Entry>(); }
-            set { m_Delegates = value; }
-        }
+        public List<Entry> triggers { get; set; } = new List<Entry>();
 
         private void Execute(EventTriggerType id, BaseEventData eventData)
         {

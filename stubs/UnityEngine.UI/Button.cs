@@ -12,14 +12,7 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField]
-        private ButtonClickedEvent m_OnClick;
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick ??= new ButtonClickedEvent(); }
-            set { m_OnClick = value; }
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {

@@ -5,8 +5,7 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private Sprite m_Sprite;
-        [SerializeField]
-        private float m_FillAmount = 1f;
+        private float m_fillAmount = 1f;
 
         public Sprite sprite
         {
@@ -17,8 +16,8 @@ namespace UnityEngine.UI
         /// 0 to 1; values outside are clamped.
         public float fillAmount
         {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); }
+            get { return m_fillAmount; }
+            set { m_fillAmount = Mathf.Clamp01(value); }
         }
     }
 }

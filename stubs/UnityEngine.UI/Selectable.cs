@@ -5,19 +5,12 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour, ISelectHandler
     {
-        [SerializeField]
-        private bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
+        public bool interactable { get; set; } = true;
 
         /// Interactable, and no CanvasGroup on this object or a parent turns interaction off.
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable)
+            if (!interactable)
             {
                 return false;
             }

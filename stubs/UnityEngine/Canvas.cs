@@ -8,14 +8,7 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
-        [SerializeField]
-        private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
-
-        public RenderMode renderMode
-        {
-            get { return m_RenderMode; }
-            set { m_RenderMode = value; }
-        }
+        public RenderMode renderMode { get; set; }
 
         /// Unity rebuilds pending layouts here; the stand-in has none pending, so there is nothing to do.
         public static void ForceUpdateCanvases()
