@@ -23,7 +23,7 @@ public static partial class Scenes
 
             var camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
+            camera.AddComponent<Camera>().fieldOfView = 60;
             camera.transform.position = new Vector3(0, 12, -7);
             camera.transform.rotation = Quaternion.Euler(60, 0, 0);
 

@@ -45,7 +45,7 @@ public static partial class Scenes
         SceneManager.RegisterScene(ContextMenuTest, () =>
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
+            camera.AddComponent<Camera>().fieldOfView = 60;
             camera.transform.position = new Vector3(0, 10, 0);
             camera.transform.rotation = Quaternion.Euler(90, 0, 0);
             new GameObject("Canvas", typeof(RectTransform)).AddComponent<Canvas>();

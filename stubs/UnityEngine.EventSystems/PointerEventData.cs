@@ -5,7 +5,7 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0
+            Left
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver = 0
+        RequireReceiver
     }
 
     public sealed class GameObject : Object

@@ -22,7 +22,7 @@ namespace UnityEngine
 
         internal virtual void SetName(string value) => m_name = value;
 
-        public override string ToString() => (m_destroyed ? "null" : name) + " (" + GetType().FullName + ")";
+        public override string ToString() => name;
 
         public override bool Equals(object other)
         {

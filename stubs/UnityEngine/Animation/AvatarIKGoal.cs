@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public enum AvatarIKGoal
     {
-        LeftHand = 2,
+        LeftHand,
 
-        RightHand = 3
+        RightHand
     }
 }

@@ -14,9 +14,8 @@ namespace UnityEngine
         }
 
         public bool orthographic;
-        public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
+        public float orthographicSize;
+        public float fieldOfView;
 
         /// <summary>The first enabled camera tagged "MainCamera", else the first enabled camera.</summary>
         public static Camera main
@@ -63,12 +62,12 @@ namespace UnityEngine
             return CameraToWorld(new Vector3(ndc.x * half.x, ndc.y * half.y, position.z));
         }
 
-        /// <summary>A ray from the near plane through the screen point, along the camera's view.</summary>
+        /// <summary>A ray from one unit in front of the camera through the screen point, along the camera's view.</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector2 ndc = ScreenToNdc(position);
-            Vector2 half = HalfExtents(nearClipPlane);
-            Vector3 origin = new Vector3(ndc.x * half.x, ndc.y * half.y, nearClipPlane);
+            Vector2 half = HalfExtents(1f);
+            Vector3 origin = new Vector3(ndc.x * half.x, ndc.y * half.y, 1f);
             Vector3 direction = orthographic ? Vector3.forward : origin;
             return new Ray(CameraToWorld(origin), transform.rotation * direction);
         }

@@ -5,9 +5,6 @@ namespace UnityEngine
 {
     public static class Input
     {
-        // The mouse axes count 0.1 per pixel moved or per wheel notch.
-        const float MouseAxisSensitivity = 0.1f;
-
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         static Vector3 s_mousePosition;
@@ -32,17 +29,17 @@ namespace UnityEngine
         /// <summary>The only button src asks for is "Cancel", on Escape.</summary>
         public static bool GetButtonDown(string buttonName) => buttonName == "Cancel" && GetKeyDown(KeyCode.Escape);
 
-        /// <summary>"Mouse X" and "Mouse Y": the mouse's move since the last frame; "Mouse ScrollWheel": the wheel's turn.</summary>
+        /// <summary>"Mouse X" and "Mouse Y": the mouse's move since the last frame in pixels; "Mouse ScrollWheel": the wheel's turn in notches.</summary>
         public static float GetAxis(string axisName)
         {
             switch (axisName)
             {
                 case "Mouse X":
-                    return (s_mousePosition.x - s_lastMousePosition.x) * MouseAxisSensitivity;
+                    return s_mousePosition.x - s_lastMousePosition.x;
                 case "Mouse Y":
-                    return (s_mousePosition.y - s_lastMousePosition.y) * MouseAxisSensitivity;
+                    return s_mousePosition.y - s_lastMousePosition.y;
                 case "Mouse ScrollWheel":
-                    return s_scroll.y * MouseAxisSensitivity;
+                    return s_scroll.y;
                 default:
                     return 0f;
             }

@@ -142,23 +142,9 @@ namespace UnityEngine
             float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
             float m12 = 2f * (q.y * q.z - q.w * q.x);
             float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-            double ex, ey, ez;
-            if (Math.Abs(m12) < 0.999999f)
-            {
-                ex = Math.Asin(-m12);
-                ey = Math.Atan2(m02, m22);
-                ez = Math.Atan2(m10, m11);
-            }
-            else
-            {
-                // Gimbal lock: x is +-90 degrees; put all the turn into y.
-                float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-                float m20 = 2f * (q.x * q.z - q.w * q.y);
-                ex = m12 < 0f ? Math.PI / 2 : -Math.PI / 2;
-                ey = Math.Atan2(-m20, m00);
-                ez = 0;
-            }
-            return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
+            // x from its sine and cosine, so rounding can't take the sine past 1.
+            double ex = Math.Atan2(-m12, Math.Sqrt(m02 * m02 + m22 * m22));
+            return new Vector3(Wrap(ex), Wrap(Math.Atan2(m02, m22)), Wrap(Math.Atan2(m10, m11)));
         }
 
         static float Wrap(double radians)

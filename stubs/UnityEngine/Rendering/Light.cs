@@ -1,9 +1,8 @@
-// Stand-in for UnityEngine.Light (Unity engine): keeps its colour and range; lights nothing.
+// Stand-in for UnityEngine.Light (Unity engine): keeps its colour; lights nothing.
 namespace UnityEngine
 {
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float range = 10f;
     }
 }

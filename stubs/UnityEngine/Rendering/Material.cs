@@ -8,7 +8,6 @@ namespace UnityEngine
         readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
 
         public Shader shader;
-        public int renderQueue = -1;
 
         /// <summary>A blank placeholder (the Resources loader names it).</summary>
         public Material()
@@ -18,7 +17,6 @@ namespace UnityEngine
         public Material(Material source)
         {
             shader = source.shader;
-            renderQueue = source.renderQueue;
             name = source.name;
             m_colors = new Dictionary<string, Color>(source.m_colors);
         }

@@ -3,18 +3,18 @@ namespace UnityEngine
 {
     public enum FilterMode
     {
-        Bilinear = 1
+        Bilinear
     }
 
     public enum TextureWrapMode
     {
-        Repeat = 0,
-        Clamp = 1
+        Repeat,
+        Clamp
     }
 
     public class Texture : Object
     {
-        public FilterMode filterMode = FilterMode.Bilinear;
+        public FilterMode filterMode;
         public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
     }
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGBA32 = 4
+        RGBA32
     }
 
     public class Texture2D : Texture

@@ -3,7 +3,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single,
+        Additive
     }
 }
