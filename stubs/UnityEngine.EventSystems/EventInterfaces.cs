@@ -1,26 +1,22 @@
 // Stand-in for the UnityEngine.EventSystems handler interfaces (Unity UI) that EventSystem calls on components.
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerEnterHandler : IEventSystemHandler
+    public interface IPointerEnterHandler
     {
         void OnPointerEnter(PointerEventData eventData);
     }
 
-    public interface IPointerExitHandler : IEventSystemHandler
+    public interface IPointerExitHandler
     {
         void OnPointerExit(PointerEventData eventData);
     }
 
-    public interface ISelectHandler : IEventSystemHandler
+    public interface ISelectHandler
     {
         void OnSelect(BaseEventData eventData);
     }

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.UI.Button (Unity UI): a left pointer click on an active, interactable button invokes onClick.
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -7,12 +6,7 @@ namespace UnityEngine.UI
 {
     public class Button : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public UnityEvent onClick { get; set; } = new UnityEvent();
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.LayoutGroup, HorizontalOrVerticalLayoutGroup and VerticalLayoutGroup (Unity UI): markers
+// Stand-in for UnityEngine.UI.LayoutGroup and VerticalLayoutGroup (Unity UI): markers
 // that a panel lays out its children; nothing is measured headless.
 using UnityEngine.EventSystems;
 
@@ -8,11 +8,7 @@ namespace UnityEngine.UI
     {
     }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    public class VerticalLayoutGroup : LayoutGroup
     {
     }
 }

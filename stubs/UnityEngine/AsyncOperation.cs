@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.AsyncOperation (Unity engine): a scene load or unload that finishes at the next frame.
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         public bool isDone
  { get; private set; }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour m_owner;
 

@@ -1,12 +1,8 @@
-// Stand-in for Unity's yield instructions (Unity engine): YieldInstruction, WaitForSeconds and WaitForEndOfFrame.
+// Stand-in for Unity's yield instructions (Unity engine): WaitForSeconds and WaitForEndOfFrame.
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
-
     /// <summary>Waits for scaled game time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_seconds;
 
@@ -17,7 +13,7 @@ namespace UnityEngine
     }
 
     /// <summary>Resumes at the end of the current frame.</summary>
-    public sealed class WaitForEndOfFrame : YieldInstruction
+    public sealed class WaitForEndOfFrame
     {
     }
 }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1f, 1f);
 
         internal override Bounds LocalBounds() => new Bounds(offset, size);
     }

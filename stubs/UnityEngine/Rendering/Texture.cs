@@ -6,15 +6,8 @@ namespace UnityEngine
         Bilinear
     }
 
-    public enum TextureWrapMode
-    {
-        Repeat,
-        Clamp
-    }
-
     public class Texture : Object
     {
         public FilterMode filterMode;
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
     }
 }

@@ -24,32 +24,21 @@ namespace UnityEngine
             }
             this.width = width;
             this.height = height;
-            format = textureFormat;
             m_pixels = new Color[width * height];
         }
-
-        public TextureFormat format { get; }
 
         public int width { get; }
         public int height { get; }
 
-        /// <summary>Coordinates outside the texture wrap or clamp as wrapMode says.</summary>
+        /// <summary>Coordinates outside the texture wrap round.</summary>
         public Color GetPixel(int x, int y)
         {
             if (m_pixels.Length == 0)
             {
                 return Color.clear;
             }
-            if (wrapMode == TextureWrapMode.Clamp)
-            {
-                x = Mathf.Clamp(x, 0, width - 1);
-                y = Mathf.Clamp(y, 0, height - 1);
-            }
-            else
-            {
-                x = ((x % width) + width) % width;
-                y = ((y % height) + height) % height;
-            }
+            x = ((x % width) + width) % width;
+            y = ((y % height) + height) % height;
             return m_pixels[y * width + x];
         }
 
