@@ -25,14 +25,7 @@ namespace Fungus
         {
             GameObject target = targetTextObject != null ? targetTextObject : gameObject;
             TMP_Text text = target.GetComponent<TMP_Text>();
-            if (text == null)
-            {
-                Debug.LogWarning("Writer: no text component on " + target.name);
-            }
-            else
-            {
-                text.text = clear ? content : text.text + content;
-            }
+            text.text = clear ? content : text.text + content;
             onComplete?.Invoke();
             yield break;
         }

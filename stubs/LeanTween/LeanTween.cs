@@ -112,17 +112,7 @@ public static class LeanTween
             {
                 continue;
             }
-            bool done;
-            try
-            {
-                done = d.TargetLost || d.Advance(dt);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-                done = true;
-            }
-            if (done)
+            if (d.TargetLost || d.Advance(dt))
             {
                 s_tweens.Remove(d);
             }

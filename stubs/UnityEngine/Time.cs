@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float s_timeScale = 1f;
-
         public static float time => (float)Engine.s_time;
 
         public static float deltaTime => Engine.s_deltaTime;
@@ -15,10 +13,6 @@ namespace UnityEngine
 
         public static int frameCount => Engine.FrameCount;
 
-        public static float timeScale
-        {
-            get => s_timeScale;
-            set => s_timeScale = value < 0f ? 0f : value;
-        }
+        public static float timeScale { get; set; } = 1f;
     }
 }

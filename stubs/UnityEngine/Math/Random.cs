@@ -23,11 +23,7 @@ namespace UnityEngine
             {
                 return min;
             }
-            if (min < max)
-            {
-                return (int)(min + s_random.NextInt64((long)max - min));
-            }
-            return (int)(min - s_random.NextInt64((long)min - max));
+            return (int)(min + s_random.NextInt64((long)max - min));
         }
 
         /// <summary>A float in [min, max], both ends included.</summary>

@@ -18,10 +18,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            if (width < 0 || height < 0)
-            {
-                throw new ArgumentException("Texture2D size must not be negative.");
-            }
             this.width = width;
             this.height = height;
             m_pixels = new Color[width * height];

@@ -154,18 +154,8 @@ namespace UnityEngine.SceneManagement
                 }
             }
             s_building = data;
-            try
-            {
-                builder?.Invoke();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-            finally
-            {
-                s_building = null;
-            }
+            builder?.Invoke();
+            s_building = null;
             foreach (GameObject go in data.roots.ToArray())
             {
                 Lifecycle.Activate(go);
