@@ -3,18 +3,11 @@ namespace UnityEngine
 {
     public enum FilterMode
     {
-        Bilinear = 1
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1
+        Bilinear
     }
 
     public class Texture : Object
     {
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
+        public FilterMode filterMode;
     }
 }
