@@ -83,13 +83,17 @@ public class MainMenuTests
         Game.Instance.OnSceneLoaded(() => loaded++);
 
         // New Game, character creation's first choice and Set out: the world map.
-        ClickUI("New Game");
-        Host.Seconds(1.5f);
-        foreach (string option in new[] { "A brute, strong of arm", "Set out" })
+        void SetOut()
         {
-            ClickUI(option);
-            Host.Frames(2);
+            ClickUI("New Game");
+            Host.Seconds(1.5f);
+            foreach (string option in new[] { "A brute, strong of arm", "Set out" })
+            {
+                ClickUI(option);
+                Host.Frames(2);
+            }
         }
+        SetOut();
         Assert.Equal(new[] { "ui_fade", "audio", "worldmap", Scenes.GameUI }, SceneNames());
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.Equal(1, loaded);
@@ -107,13 +111,7 @@ public class MainMenuTests
         Assert.NotNull(EventSystem.FindByName("New Game"));
 
         // Run 2's journal starts closed and opens on its button.
-        ClickUI("New Game");
-        Host.Seconds(1.5f);
-        foreach (string option in new[] { "A brute, strong of arm", "Set out" })
-        {
-            ClickUI(option);
-            Host.Frames(2);
-        }
+        SetOut();
         var journal = VelmeLio.Journal.JournalManager.instance_.journal.GetComponent<CanvasGroup>();
         Assert.Equal(0f, journal.alpha);
         ClickUI("JournalButton");
