@@ -20,7 +20,7 @@ public class Corridor {
     }
     /// <summary>
     /// Links two rooms. Each side uses the door nearest the other room, or a generated one when it
-    /// has none. The rooms must be apart on at least one axis, or no door is made.
+    /// has none. The rooms must be apart on at least one axis, or no door and no corridor is made.
     /// </summary>
     public static List<Corridor> Generate(Room r1, Room r2, float[,] costMap,int xof,int yof) {
         List<Corridor> corridors = new List<Corridor>();
@@ -37,6 +37,9 @@ public class Corridor {
             d2 = generateDoor(r2,r1);
         } else {
             d2 = getClosest(r2,r1);
+        }
+        if(d1 == null || d2 == null) {
+            return corridors;
         }
 
         // Unit step out through each door, taken from the side it faces.
@@ -172,7 +175,7 @@ public class Corridor {
             if(r1.X-r2.X-r2.Width < r1.Y-r2.Y-r2.Heigth) {
                 Door f = new Door();
                 f.D = Direction.South;
-                f.X = r1.Width-width-2;
+                f.X = 1;
                 f.Y = 0;
                 f.W = width;
                 f.H = 1;
@@ -191,8 +194,8 @@ public class Corridor {
             if(r2.X - r1.X - r1.Width < r1.Y -r2.Y-r2.Heigth) {
                 Door f = new Door();
                 f.D = Direction.South;
-                f.X = 0;
-                f.Y = 1;
+                f.X = r1.Width-(width)-2;
+                f.Y = 0;
                 f.W = width;
                 f.H = 1;
                 return f;
@@ -216,8 +219,9 @@ public class Corridor {
         
         Door door=null;
         Door[] doors = r1.GetDoors();
-        int centerX = r2.X+r2.Width/2;
-        int centerY = r2.Y+r2.Heigth/2;
+        // The doors are room-relative, so the other room's centre is taken relative to r1 too.
+        int centerX = r2.X+r2.Width/2-r1.X;
+        int centerY = r2.Y+r2.Heigth/2-r1.Y;
         int dist = int.MaxValue;
         // Keeps the smallest squared distance; ties keep the first door, and an empty array gives
         // null.

@@ -88,7 +88,7 @@ public class ExplorationTests
     }
 
     [Fact]
-    public void CorridorLeavesARoomBySideOfTheWiderGap()
+    public void CorridorLeavesARoomByADoorFacingTheOtherRoom()
     {
         // The other room lies south-west, then south-east, much farther aside than below: the door faces west, then east.
         var room = new Room(new Vector2(20, 20), 5, 5);
@@ -96,6 +96,24 @@ public class ExplorationTests
         var east = Corridor.Generate(room, new Room(new Vector2(36, 15), 3, 3), new float[40, 40], 0, 0);
         Assert.Equal(18, west[west.Count - 2].X);
         Assert.Equal(25, east[east.Count - 2].X);
+        // Far below and a little aside: a south door near the corner on the other room's side.
+        room = new Room(new Vector2(20, 20), 9, 9);
+        var southWest = Corridor.Generate(room, new Room(new Vector2(15, 0), 3, 3), new float[40, 40], 0, 0);
+        var southEast = Corridor.Generate(room, new Room(new Vector2(31, 0), 3, 3), new float[40, 40], 0, 0);
+        Assert.Equal((21, 18), (southWest[southWest.Count - 2].X, southWest[southWest.Count - 2].Y));
+        Assert.Equal((24, 18), (southEast[southEast.Count - 2].X, southEast[southEast.Count - 2].Y));
+        // A prepared room leaves by its door nearest the other room, and with no doorways by a made one; overlapping
+        // rooms get no corridor.
+        var data = ScriptableObject.CreateInstance<PreparedRoomData>();
+        (data.SizeX, data.SizeY) = (10, 10);
+        data.doorways = new[] { new PreparedRoomData.RoomSection { localZ = 5, width = 1, depth = 3, direction = Direction.West },
+            new PreparedRoomData.RoomSection { localX = 9, localZ = 5, width = 1, depth = 3, direction = Direction.East } };
+        var byDoor = Corridor.Generate(new PreparedRoom(data, new Vector2(50, 20)), new Room(new Vector2(30, 22), 4, 4), new float[80, 40], 0, 0);
+        Assert.Equal(48, byDoor[byDoor.Count - 2].X);
+        data.doorways = new PreparedRoomData.RoomSection[0];
+        var made = Corridor.Generate(new PreparedRoom(data, new Vector2(50, 20)), new Room(new Vector2(30, 22), 4, 4), new float[80, 40], 0, 0);
+        Assert.Equal(48, made[made.Count - 2].X);
+        Assert.Empty(Corridor.Generate(room, new Room(new Vector2(22, 22), 4, 4), new float[40, 40], 0, 0));
     }
 
     [Fact]

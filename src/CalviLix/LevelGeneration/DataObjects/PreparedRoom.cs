@@ -23,11 +23,11 @@ namespace CalviLix.LevelGeneration.DataObjects {
 
 
         /// <summary>
-        /// Null when the data has no doorways, so the corridor code generates a door instead. An
-        /// empty array is not null, so no door is generated for it.
+        /// Null when the data has no doorways, none or an empty array, so the corridor code generates a
+        /// door instead.
         /// </summary>
         public override Door[] GetDoors() {
-            if(RoomData.doorways == null) {
+            if(RoomData.doorways == null || RoomData.doorways.Length == 0) {
                 return null;
             }
             return Array.ConvertAll<PreparedRoomData.RoomSection,Door>(RoomData.doorways,
