@@ -25,6 +25,8 @@ public class MoveTest
     {
         if (_path == null) _path = new List<Cell>();
         var cell = VelmeLio.ExplorationGame.Scripts.ClayInput.GetCellOnCursor();
+        // Over no cell there is no sight to draw, and the start stays as it was.
+        if (cell == Cell.NULL) return;
         _start = cell;
         Cell[,] cells = Level.Instance.Map.Cells;
         if (_los == null || _losCells != cells)
@@ -120,11 +122,12 @@ public class MoveTest
         }
 
         _tileSet.ClearAll();
-        // Throws when no path is found, because the search result is passed in unchecked.
-        foreach (var c in cells)
-        {
-            _tileSet.Draw(c, new Color(0, 0, 1, 0.5f));
-        }
+        // When no path is found only the endpoints are drawn.
+        if (cells != null)
+            foreach (var c in cells)
+            {
+                _tileSet.Draw(c, new Color(0, 0, 1, 0.5f));
+            }
 
         if (_start != null)
         {

@@ -324,6 +324,13 @@ public class GameUITests
         Input.PressKey(KeyCode.F9);
         Host.Frames(1);
         Assert.NotEmpty(Object.FindObjectsOfType<FogOfWarBlock>());
+        // No path to a wall, and no sight from over no cell: neither throws.
+        Point(ExplorationTests.Cells.First(c => c.IsBlocked));
+        Input.PressKey(KeyCode.F10);
+        Assert.DoesNotContain("Exception", Host.Output(() => Host.Frames(1)));
+        Input.SetMousePosition(new Vector3(0, 1079, 0));
+        Input.PressKey(KeyCode.F11);
+        Assert.DoesNotContain("Exception", Host.Output(() => Host.Frames(1)));
 
         Input.PressKey(KeyCode.F12);
         Point(rat.ActualPositionCell);
