@@ -54,9 +54,12 @@ public class Senses
 
             foreach (var a in actors)
             {
-                // Logs a null actor or entity but does not skip it, so the next line still
-                // dereferences it.
-                if (a == null || a.Entity == null) ULog.Log("Actor (entity?) Null! at Sense.Update!!!111 " + a + ", " + (a== null ? string.Empty : a.Entity.NameId),ULog.Verbose.Error);
+                // Logs a null actor or entity and skips it.
+                if (a == null || a.Entity == null)
+                {
+                    ULog.Log("Actor (entity?) Null! at Sense.Update!!!111 " + a + ", " + (a== null ? string.Empty : a.name),ULog.Verbose.Error);
+                    continue;
+                }
 
                 if (a.Entity.IsEnemy(Entity))
                 {
@@ -111,6 +114,7 @@ public class Senses
             {
                 foreach (var a in actors)
                 {
+                    if (a == null || a.Entity == null) continue;
                     var pos = a.ActualPositionCell.Position;
                     if (a.Entity.IsEnemy(Entity))
                     {

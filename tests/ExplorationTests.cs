@@ -286,6 +286,18 @@ public class ExplorationTests
             PlayerTurn();
         }
         Assert.Equal(1, hunter.ActualPositionCell.Distance(Player.ActualPositionCell));
+        // An actor with no entity among the turns is passed over by the monster's sense and the player's.
+        var stray = new GameObject("Stray");
+        stray.SetActive(false);
+        TurnDirector.Instance.RegisterActor(stray.AddComponent<Actor>());
+        var sense = new Senses.Sense(hunter.Entity, 20);
+        sense.Update(hunter.ActualPositionCell);
+        Assert.Equal(new[] { Player }, sense.EnemyActors);
+        var sight = new FogOfWar(L.Map.Cells, 50);
+        sight.CalculateLos(Player.ActualPositionCell.Position.x, Player.ActualPositionCell.Position.y);
+        var seen = new Senses.FOWSense(sight, Player.Entity);
+        seen.Update(null);
+        Assert.Equal(new[] { hunter }, seen.EnemyActors);
     }
 
     [Fact]
