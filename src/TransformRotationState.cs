@@ -21,7 +21,8 @@ public class TransformRotationState : TransformState {
 	protected override void startStateChange() {
 		LeanTween.cancel(gameObject);
 
-		Vector3 euler = State;
+		// The goal in the form eulerAngles reads back (0 to 360), so the gap to it can close.
+		Vector3 euler = Quaternion.Euler(State).eulerAngles;
 		StopAllCoroutines();
 		StartCoroutine(cr_rotate(euler, speed));
 	}

@@ -59,6 +59,19 @@ public class MotionTests
     }
 
     [Fact]
+    public void RotationStateTurnsToAnAngleGivenBelowZeroAndStops()
+    {
+        Host.Start();
+        var state = new GameObject("Sign").AddComponent<TransformRotationState>();
+        state.states = new[] { Vector3.zero, new Vector3(0, 0, -10) };
+        state.NextState();
+        Host.Seconds(3);
+        Assert.Equal(350f, state.transform.eulerAngles.z, 3);
+        Host.Frames(5);
+        Assert.Equal(350f, state.transform.eulerAngles.z, 3);
+    }
+
+    [Fact]
     public void RootMotionWalksByTheMoveValueAndIKHandlerFadesItsWeight()
     {
         Host.Start();
