@@ -77,8 +77,9 @@ public class EditorGraphicsTest {
         material = Resources.Load<Material>("Materials/FloorHighlight");
     }
     private void Update() {
-        // Rebuilds the mesh only when the size changes.
+        // Rebuilds the mesh only when the size changes, and frees the old one.
         if(floor == null || floor.width != width || floor.depth != depth) {
+            if(floor != null) Object.Destroy(floor.mesh);
 
             floor = new FloorQuad(width,depth);
         }

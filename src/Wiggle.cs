@@ -34,7 +34,7 @@ public class Wiggle : MonoBehaviour {
         // also depends on where the object has just moved.
         var x = Mathf.PerlinNoise(transform.position.x, t + seed1) - .5f;
         var y = Mathf.PerlinNoise(transform.position.y, t + seed2) - .5f;
-        var z = Mathf.PerlinNoise(transform.position.x, t + seed1 + seed2) - .5f;
+        var z = Mathf.PerlinNoise(transform.position.z, t + seed1 + seed2) - .5f;
         transform.localPosition = m_origin + Vector3.Scale(new Vector3(x, y, z), wiggleAmount);
     }
 }

@@ -59,6 +59,11 @@ namespace CalviLix.Util
 
         internal void complete(T result)
         {
+            // The flag is set before callbacks run, so OnComplete called from inside a callback
+            // runs its callback at once.
+            m_complete = true;
+            m_result = result;
+
             // With a sub-action set, completion is forwarded to it and this action's own callbacks
             // are not raised.
             if (m_subAction != null)
@@ -69,11 +74,6 @@ namespace CalviLix.Util
             {
                 OnCompleteEvent(result);
             }
-
-            // The flag is set only after callbacks run, so OnComplete called from inside a
-            // callback subscribes instead of running at once.
-            m_complete = true;
-            m_result = result;
         }
     }
 }
