@@ -175,6 +175,8 @@ public class CombatTests
         Click(chest);
         Assert.Equal(clay + 4, Inventory.GetResource("resource/clay"));
         Assert.False(chest.IsInteractable);
+        // A loot trigger with no linked prefab puts no object in its cell.
+        Assert.Null(ScriptableObject.CreateInstance<LootTriggerData>().GetCellObject(chest.WorldPosition));
     }
 
     [Fact]
@@ -356,6 +358,14 @@ public class CombatTests
         Assert.Equal(Faction.MONSTER, a.Entity.Faction);
         Assert.DoesNotContain("Hunting " + b.Entity.Name, a.Controller.printStatus());
         Assert.True(flame == null);
+
+        // Of two stuns, the one ending first leaves the entity stunned by the other.
+        b.Entity.AddAffliction(new StunAffliction(b.Entity, 10));
+        b.Entity.AddAffliction(new StunAffliction(b.Entity, 30));
+        b.Entity.UpdateAfflictions(10);
+        Assert.True(b.Entity.Stunned);
+        b.Entity.UpdateAfflictions(20);
+        Assert.False(b.Entity.Stunned);
     }
 
     static BaseEntity Entity(string template) => BaseEntity.CreateEntity(CharacterTemplate.Loader.Instance.GetData(template), Faction.MONSTER);

@@ -57,9 +57,8 @@ namespace VelmeLio.Combat
       public override void Clear()
       {
          base.Clear();
-         // Sets the flag to false unconditionally, so an overlapping stun ending first also
-         // unstuns the entity.
-         Entity.Stunned = false;
+         // The entity stays stunned while another stun on it has not ended.
+         Entity.Stunned = System.Array.Exists(Entity.GetAfflictions(), a => a != this && a is StunAffliction);
       }
       protected override void updateEffects(int deltaTU)
       {

@@ -36,6 +36,10 @@ namespace VelmeLio.DataObjects
 
 		public override CellObject GetCellObject(Vector3 worldPosition)
 		{
+			// Without a linked prefab the trigger has no object in the cell, as the base trigger.
+			if (linkedObject == null) {
+				return null;
+			}
 			// The prefab is spawned at the cell's world position with no rotation, and the cell
 			// object is marked Interactable so the player can use it.
 			CellObject cellObject = new CellObject("loot", Instantiate(linkedObject, worldPosition, Quaternion.identity));
