@@ -85,6 +85,11 @@ public class ExplorationTests
         Assert.NotNull(L.FloorCollider);
         Assert.NotEmpty(GameObject.Find("_rooms").transform);
         Assert.InRange(Monsters.Length, 3, 5);
+        // A drawable type given only weight 0 has no tile to draw.
+        var set = ScriptableObject.CreateInstance<TileSetData>();
+        set.tiles = new List<TileSetData.TileDataObject> { new TileSetData.TileDataObject { type = Tile.DrawableType.Wall, weight = 0 } };
+        set.Load();
+        Assert.Null(set.GetRandomTile(Tile.DrawableType.Wall));
     }
 
     [Fact]

@@ -66,13 +66,12 @@ namespace VelmeLio.DataObjects
 		/// <returns>New Tile.Data with randomized prefab</returns>
 		internal Tile.Data GetRandomTile(Tile.DrawableType type)
 		{
-			if(!m_tiles.ContainsKey(type))
+			if(!m_tiles.ContainsKey(type) || m_tiles[type].Count == 0)
 			{
-				// Returns null for a type with no tiles; callers must handle it.
+				// Returns null for a type with no tiles, or with only weight 0; callers must handle it.
 				return null;
 			}
 			List<GameObject> list = m_tiles[type];
-			// If a type was only given weight 0, the list is empty and this index is out of range.
 			int index = UnityEngine.Random.Range(0, list.Count);
 			GameObject prefab = list[index];
 			return new Tile.Data(type, prefab);
