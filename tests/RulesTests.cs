@@ -68,6 +68,16 @@ public class RulesTests
         c.SetTrait("Brawler", true);
         c.SetTrait("Brawler", false);
         Assert.NotNull(c.GetAbility("Slash"));
+
+        // A trait is negative by its additions, rounded half up, and its multipliers, rounded.
+        bool Negative(float multiplier, float addition)
+        {
+            var t = ScriptableObject.CreateInstance<TraitData>();
+            t.attributeModifiers = new[] { new TraitData.AttributeModifier { modifier = new Attribute.Modifier(multiplier, addition) } };
+            return t.isNegativeTrait;
+        }
+        Assert.True(Negative(1, -1));
+        Assert.True(Negative(0.8f, 1));
     }
 
     [Fact]

@@ -28,7 +28,7 @@ namespace VelmeLio.DataObjects
 			get
 			{
 				// Each granted ability adds 5. An addition is rounded half up, and a multiplier
-				// adds (m-1)*10, so 0.8 gives -2.
+				// adds (m-1)*10 rounded, so 0.8 gives -2.
 				int total = 0;
 				if(grantedAbility != null)
 				{
@@ -38,8 +38,8 @@ namespace VelmeLio.DataObjects
 				// This throws if attributeModifiers is null.
 				foreach(AttributeModifier attrMod in attributeModifiers)
 				{
-					total += (int)(attrMod.modifier.addition + 0.5f);
-					total += (int)((attrMod.modifier.multiplier - 1) * 10);
+					total += Mathf.FloorToInt(attrMod.modifier.addition + 0.5f);
+					total += Mathf.RoundToInt((attrMod.modifier.multiplier - 1) * 10);
 				}
 				return total < 0;
 			}
