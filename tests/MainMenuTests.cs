@@ -95,6 +95,9 @@ public class MainMenuTests
         }
         SetOut();
         Assert.Equal(new[] { "ui_fade", "audio", "worldmap", Scenes.GameUI }, SceneNames());
+        // The main menu's Menu leaves the menu events with its scene.
+        var listeners = (System.Collections.IDictionary)typeof(MenuEventHandler).GetField("m_listeners", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+        Assert.DoesNotContain(listeners.Values.Cast<System.Collections.Generic.List<Action<string>>>().SelectMany(l => l), l => l.Target is Menu m && m == null);
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.Equal(1, loaded);
 

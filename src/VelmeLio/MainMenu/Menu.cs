@@ -27,9 +27,14 @@ namespace VelmeLio.MainMenu
 
         void Awake()
         {
-            // Menu registers itself directly, not through MenuEventReceiver, and never
-            // unregisters.
+            // Menu registers itself directly, not through MenuEventReceiver, and unregisters in
+            // OnDestroy.
             MenuEventHandler.RegisterListener(eventKey, onMenuEvent);
+        }
+
+        void OnDestroy()
+        {
+            MenuEventHandler.UnregisterListener(eventKey, onMenuEvent);
         }
 
         private void onMenuEvent(string eventId)
