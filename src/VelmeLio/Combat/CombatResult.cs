@@ -65,7 +65,7 @@ namespace VelmeLio.Combat
                while(1-Roll < chance && m_missLevel < 10)
                {
                   m_missLevel++;
-                  chance *= chance;
+                  chance *= 1-ChanceToHit;
                }
             }
             return m_missLevel;
