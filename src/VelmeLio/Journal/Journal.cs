@@ -219,6 +219,7 @@ namespace VelmeLio.Journal
 
         void SetImage(JournalData reference)
         {
+            entryImage_.enabled = false;
             if (reference.referenceNarrative_ != null)
             {
                 if (reference.referenceNarrative_.Image == null)
