@@ -72,9 +72,6 @@ namespace VelmeLio.Narrative
         {
             log("Init Narrative Encounter Panel: " + name);
 
-            // Switches input to narrative mode before the null check, so a failed Init leaves the
-            // input mode switched.
-            GeneralInput.InputMode = GeneralInput.Mode.Narrative;
             SetActive(true);
 
             ClearButtons();
@@ -89,6 +86,8 @@ namespace VelmeLio.Narrative
                 SetActive(false);
                 return;
             }
+            // Input switches to narrative mode only once there is an encounter to show.
+            GeneralInput.InputMode = GeneralInput.Mode.Narrative;
 
             if (target_.playMusic)
             {
