@@ -156,13 +156,14 @@ namespace VelmeLio.Narrative {
 		private void startEncounter(NarrativeData data, System.Action onFinished) {
 			StartNarrative(data);
 
-			// Stored in a field so the lambda can unregister itself. A newer encounter overwrites
-			// it.
-			encounterAction = () => {
+			// Each listener unregisters itself through its own local, even once a newer encounter
+			// has overwritten the field.
+			UnityAction action = null;
+			encounterAction = action = () => {
 				if(onFinished != null)
 					onFinished.Invoke();
 
-				encounterPanel.onEncounterFinished.RemoveListener(encounterAction);
+				encounterPanel.onEncounterFinished.RemoveListener(action);
 			};
 			encounterPanel.onEncounterFinished.AddListener(encounterAction);
 		}
