@@ -25,6 +25,8 @@ namespace VelmeLio.Narrative
 
         public bool usingHalfImage_;
 
+        private Texture2D m_fadeTexture;
+
         #region initialization
 
         private void Awake()
@@ -38,8 +40,9 @@ namespace VelmeLio.Narrative
             if (fade)
             {
                 CameraManager cameraManager = FungusManager.Instance.CameraManager;
-                // A new black texture is created on every faded Init so the fade goes to black.
-                cameraManager.ScreenFadeTexture = CameraManager.CreateColorTexture(Color.black, 32, 32);
+                // One black texture, made on the first faded Init, makes the fade go to black.
+                if (m_fadeTexture == null) m_fadeTexture = CameraManager.CreateColorTexture(Color.black, 32, 32);
+                cameraManager.ScreenFadeTexture = m_fadeTexture;
                 // Fades to black over 0.5s and shows the panel only once the screen is covered.
                 FungusManager.Instance.CameraManager.Fade(1,.5f, () => { Initializer(true); } );
             }

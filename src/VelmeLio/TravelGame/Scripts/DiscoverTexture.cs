@@ -99,6 +99,7 @@ public class DiscoverTexture : MonoBehaviour {
 		// Apply runs once per batch rather than once per tile, because uploads are costly.
 		m_texture.Apply();
 
+		Destroy(m_sprite);
 		m_sprite = CreateSprite(m_texture);
 		m_spriteRender.sprite = m_sprite;
 	}
