@@ -23,7 +23,7 @@ namespace VelmeLio.Scripts {
 				r.anchoredPosition3D = states[m_startPosition];
 			}
 			else {
-				transform.position = states[m_startPosition];
+				target.transform.localPosition = states[m_startPosition];
 			}
 		}
 
