@@ -359,13 +359,18 @@ public class CombatTests
         Assert.DoesNotContain("Hunting " + b.Entity.Name, a.Controller.printStatus());
         Assert.True(flame == null);
 
-        // Of two stuns, the one ending first leaves the entity stunned by the other.
-        b.Entity.AddAffliction(new StunAffliction(b.Entity, 10));
-        b.Entity.AddAffliction(new StunAffliction(b.Entity, 30));
+        // Of two stuns or confusions, the one ending first leaves the other's effect until it ends too.
+        foreach (int d in new[] { 10, 30 })
+        {
+            b.Entity.AddAffliction(new StunAffliction(b.Entity, d));
+            b.Entity.AddAffliction(new AIScrambleFaction(b.Entity, d));
+        }
         b.Entity.UpdateAfflictions(10);
         Assert.True(b.Entity.Stunned);
+        Assert.Equal(Faction.PLAYER, b.Entity.Faction);
         b.Entity.UpdateAfflictions(20);
         Assert.False(b.Entity.Stunned);
+        Assert.Equal(Faction.MONSTER, b.Entity.Faction);
     }
 
     static BaseEntity Entity(string template) => BaseEntity.CreateEntity(CharacterTemplate.Loader.Instance.GetData(template), Faction.MONSTER);

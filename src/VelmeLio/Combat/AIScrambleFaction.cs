@@ -7,7 +7,8 @@ using UnityEngine;
 namespace VelmeLio.Combat
 {
    /// <summary>
-   /// Sets the entity's faction to 1 for the duration and restores the faction saved at creation.
+   /// Sets the entity's faction to 1 for the duration; the last confusion to end restores the
+   /// faction it had before.
    /// </summary>
    public class AIScrambleFaction : Affliction
    {
@@ -17,8 +18,10 @@ namespace VelmeLio.Combat
       {
          CombatLog.Log(entity.Name,"a","is confused","n");
          CombatFeedback.PrintAffliction(this, entity);
-         // Saved before the overwrite; Clear restores this value.
-         m_original = entity.Faction;
+         // Saved before the overwrite, or taken from a confusion still on the entity; Clear
+         // restores this value.
+         var other = System.Array.Find(entity.GetAfflictions(), a => a is AIScrambleFaction) as AIScrambleFaction;
+         m_original = other != null ? other.m_original : entity.Faction;
          entity.Faction = 1;
          //If AI, Clear targets.
          if(entity.Actor.Controller is MonsterController)
@@ -67,7 +70,9 @@ namespace VelmeLio.Combat
       public override void Clear()
       {
          base.Clear();
-         Entity.Faction = m_original;
+         // The faction comes back only when no other confusion on the entity lasts.
+         if(!System.Array.Exists(Entity.GetAfflictions(), a => a != this && a is AIScrambleFaction))
+            Entity.Faction = m_original;
          if(Entity.Actor.Controller is MonsterController)
             ((MonsterController)Entity.Actor.Controller).ClearTarget();
       }
