@@ -178,6 +178,14 @@ public class ExplorationTests
         Assert.All(steps.Skip(1).Zip(steps), s => Assert.Equal((ulong)L.PlayerEntity.MoveTU, s.First.Item2 - s.Second.Item2));
         Host.Seconds(2);
         Assert.InRange((target.WorldPosition - Player.transform.position).magnitude, 0, 0.1f);
+
+        // A monster on the path's next cell makes it invalid: the player neither bumps into it nor jumps past it.
+        var beyond = FloorAt(target, 3);
+        Object.FindObjectsOfType<Actor>().First(a => a != Player).Entity.Relocate(new Path(target, beyond).RemainingCells[0].Position, Vector2.down);
+        Click(beyond);
+        PlayerTurn();
+        Assert.Same(target, Player.ActualPositionCell);
+        Assert.Contains(m_log, l => l.Contains("Invalid Path"));
     }
 
     [Fact]

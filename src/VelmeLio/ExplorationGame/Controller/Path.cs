@@ -54,17 +54,17 @@ namespace VelmeLio.ExplorationGame.Controller
         }
 
         /// <summary>
-        /// Valid only while a next cell remains and no intermediate cell has become blocked or
-        /// occupied since planning.
+        /// Valid only while a next cell remains and no cell before the target, the next one
+        /// included, has become blocked or occupied since planning.
         /// </summary>
         public bool IsValid { get => m_cells != null && m_position < m_cells.Count && checkPath(); }
 
         private bool checkPath()
         {
             if (m_cells.Count < m_position + 1) { return false; }
-            // The next cell and the last cell (the target) are skipped, so an occupied target such
-            // as a hunted entity does not invalidate the path.
-            for (int i = m_position + 1; i < m_cells.Count - 1; i++)
+            // The last cell (the target) is skipped, so an occupied target such as a hunted entity
+            // does not invalidate the path.
+            for (int i = m_position; i < m_cells.Count - 1; i++)
             {
                 if (m_cells[i] == null || m_cells[i].IsBlocked || m_cells[i].IsOccupied)
                 {
