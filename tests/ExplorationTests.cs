@@ -261,6 +261,19 @@ public class ExplorationTests
         for (int i = 0; i < 240 && rat.ActualPositionCell != beacon; i++) Host.Frames(1);
         Assert.Same(beacon, rat.ActualPositionCell);
         Assert.Contains(others, m => m.Key.Entity.Position != m.Value);
+
+        // A roamer walled in after a step finds no way on: it sleeps, and does not try its last step again.
+        var roamer = others.Keys.First(m => m.Entity.Position != others[m]);
+        var at = roamer.Entity.Position;
+        for (int i = 0; i < 600 && roamer.Entity.Position == at; i++) Host.Frames(1);
+        foreach (var d in new[] { Vector2Int.up, Vector2Int.down, Vector2Int.left, Vector2Int.right }) L.Map.GetCell(roamer.Entity.Position + d).IsBlocked = true;
+        var times = new List<ulong> { roamer.ActionTime };
+        for (int i = 0; i < 600 && times.Count < 5; i++)
+        {
+            Host.Frames(1);
+            if (roamer.ActionTime != times[^1]) times.Add(roamer.ActionTime);
+        }
+        Assert.All(times.Skip(1).Zip(times.Skip(2)), t => Assert.True(t.Second - t.First >= 10));
     }
 
     [Fact]
@@ -270,12 +283,15 @@ public class ExplorationTests
         var hunter = Monsters[0];
         foreach (var m in Monsters.Skip(1)) TurnDirector.Instance.UnregisterActor(m);
         hunter.Entity.Relocate(FloorAt(Player.ActualPositionCell, 4).Position, Vector2.down);
+        int sets = SceneObjects().Count(o => o.name == "OverlayTileSet");
         for (int i = 0; i < 3; i++)
         {
             Input.PressKey(KeyCode.Space);
             PlayerTurn();
         }
         Assert.Equal(1, hunter.ActualPositionCell.Distance(Player.ActualPositionCell));
+        // Its path, found anew each turn, is drawn in one overlay set.
+        Assert.InRange(SceneObjects().Count(o => o.name == "OverlayTileSet"), sets, sets + 1);
     }
 
     [Fact]

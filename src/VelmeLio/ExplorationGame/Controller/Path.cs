@@ -451,13 +451,13 @@ namespace VelmeLio.ExplorationGame.Controller
                         m_path.Clear();
                         if (m_huntTarget == null && m_beacon != null && m_beaconLife > 0 && !m_path.IsValid)
                         {
-                            m_path = new Path(Actor.ActualPositionCell, m_beacon);
+                            m_path.FindPath(Actor.ActualPositionCell, m_beacon);
                         }
                         else if (m_huntTarget != null)
                         {
                             // The filter lets the path end on the target's occupied cell while
                             // avoiding every other blocked or occupied cell.
-                            m_path = m_path = new Path(Actor.ActualPositionCell,
+                            m_path.FindPath(Actor.ActualPositionCell,
                                 Level.Instance.Map.GetCell(m_huntTarget.Position),
                                     (Cell c) =>
                                     {
@@ -495,8 +495,11 @@ namespace VelmeLio.ExplorationGame.Controller
                             target = Level.Instance.Map.GetCell(pos);
                         }
                         m_path.Clear();
-                        m_path = new Path(Actor.ActualPositionCell, target);
-                        MoveNext();
+                        m_path.FindPath(Actor.ActualPositionCell, target);
+                        if (!MoveNext())
+                        {
+                            m_action = new SleepAction(Actor, 10);
+                        }
                     }
                     break;
             }
