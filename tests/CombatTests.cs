@@ -184,6 +184,15 @@ public class CombatTests
         var self = Me.ActualPositionCell;
         Assert.Equal(Hero.Characteristics.GetActiveAbilityList().Select(a => a.ShortDesc), Enumerable.Range(0, ActionBar.Instance.ActionCount).Select(i => ActionBar.Instance.GetAction(i).Name));
 
+        // An attack armed on a foe and canceled, or left for another ability, keeps no target: Mend and Empower land on the
+        // hero's own cell.
+        var foe = m_monsters[0];
+        var home = foe.ActualPositionCell;
+        Place(foe, FloorAt(self, 1));
+        Click(foe.ActualPositionCell);
+        Input.PressKey(KeyCode.Escape);
+        Host.Frames(1);
+
         // Mend heals damage.
         Hero.AddDamage(10);
         ulong time = Me.ActionTime;
@@ -193,6 +202,7 @@ public class CombatTests
         Assert.Equal(5, Hero.TotalDamage);
 
         // Empower makes a brawler with flaming blows for its duration.
+        Click(foe.ActualPositionCell);
         Use(KeyCode.Alpha3, self);
         NextTurn();
         Assert.True(Hero.Characteristics.HasTrait("Brawler"));

@@ -231,6 +231,19 @@ public class ExplorationTests
         Assert.Contains(m_log, l => l.Contains("Canceled their action"));
         PlayerTurn();
         Assert.Equal(1, (L.PlayerEntity.Position - start).magnitude, 3);
+
+        // An ability confirmed during a step and canceled before the step ends is dropped without a fault.
+        Click(FloorAt(Player.ActualPositionCell, 4));
+        Host.Frames(1);
+        string output = Host.Output(() =>
+        {
+            Input.PressKey(KeyCode.Alpha1);
+            Host.Frames(1);
+            Click(Player.ActualPositionCell);
+            Input.PressKey(KeyCode.Escape);
+            PlayerTurn();
+        });
+        Assert.DoesNotContain("Exception", output);
     }
 
     [Fact]

@@ -148,9 +148,10 @@ namespace VelmeLio.ExplorationGame.Controller
                 {
                     CursorInfoPrinter.Instance.Mode = CursorInfoPrinter.InfoMode.None;
                     // Deferred until the move ends so the action does not start mid-step; state is
-                    // cleared only after Execute returns.
+                    // cleared only after Execute returns, and an action canceled or already run by
+                    // then is not run.
                     Actor.OnMoveEnd(() =>  { 
-                        m_action.Execute(); 
+                        m_action?.Execute(); 
                         m_pendingTargetCell = null; 
                         m_action = null;
                         Visualizer.Instance.StopAllVisualization();
@@ -378,6 +379,7 @@ namespace VelmeLio.ExplorationGame.Controller
             int timeUnits = ability.GetTimeUnits();
 
             m_action = new PendingAbility(Actor, ability);
+            m_pendingTargetCell = null;
             m_action.OnComplete(()=> onPendingAbilityExecuted(timeUnits));
 
             CombatLog.Log(Actor.Entity.Name, "a", "Prepares action(+" + timeUnits+"): ","n", ability.ShortDesc,"v");
