@@ -380,5 +380,14 @@ public class ExplorationTests
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName(Game.ExplorationScene).isLoaded);
         Assert.Equal(new Vector2(14, 10), (Vector2)Object.FindObjectOfType<VelmeLio.TravelGame.Scripts.PlayerMarker>().transform.position);
+
+        // Explored again, only the new level's player takes the keys and the damage.
+        EventSystem.Click(EventSystem.FindByName("Explore"));
+        PlayerTurn();
+        CombatLog.Instance.AddTextChangeListener(null, m_log.Add);
+        Input.PressKey(KeyCode.Escape);
+        Host.Frames(1);
+        L.PlayerEntity.AddDamage(1);
+        Assert.Equal(2, m_log.Count(l => l.Contains("Canceled their action")));
     }
 }

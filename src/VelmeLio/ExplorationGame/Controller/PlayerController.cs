@@ -31,6 +31,12 @@ namespace VelmeLio.ExplorationGame.Controller
         private static FogOfWar LOS;
         private const int LOS_RADIUS = 15;
 
+        /// <summary>
+        /// The controller whose handlers are on the input events and the entity's damage event; a
+        /// new PlayerController takes them off before it subscribes.
+        /// </summary>
+        private static PlayerController m_current;
+
         private bool m_forceMove = false;
 
         private BFS m_bfs;
@@ -58,11 +64,18 @@ namespace VelmeLio.ExplorationGame.Controller
         static Color COLOR_TARGETED = new Color(0.1f, 1f, 0.5f, 0.25f);
 
         /// <summary>
-        /// Subscribes to static input events and never unsubscribes, so the handlers stay attached
-        /// to ClayInput after this controller is replaced.
+        /// Subscribes to static input events, after taking the replaced controller's handlers off
+        /// them, so only the newest controller handles clicks, keys and its entity's damage.
         /// </summary>
         public PlayerController(Scripts.Actor actor, Cell cell) : base(actor)
         {
+            if (m_current != null)
+            {
+                ClayInput.OnCellClicked -= m_current.ClayInput_OnCellClicked;
+                ClayInput.OnButtonDown -= m_current.ClayInput_OnButtonDown;
+                m_current.Actor.Entity.OnEntityTakeDamage -= m_current.Entity_OnEntityTakeDamage;
+            }
+            m_current = this;
             ClayInput.OnCellClicked += ClayInput_OnCellClicked;
             ClayInput.OnButtonDown += ClayInput_OnButtonDown;
 
@@ -81,8 +94,10 @@ namespace VelmeLio.ExplorationGame.Controller
 
             // Taking any damage drops the pending action and flags movement to stop at the next
             // turn start.
-            Actor.Entity.OnEntityTakeDamage += (_, __) => cancelAction();
+            Actor.Entity.OnEntityTakeDamage += Entity_OnEntityTakeDamage;
         }
+
+        private void Entity_OnEntityTakeDamage(Combat.DamageType type, int damage) => cancelAction();
 
         /// <summary>
         /// Rebuilds field of view, path and sense for a new spawn cell; input subscriptions and
