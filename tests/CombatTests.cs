@@ -238,6 +238,13 @@ public class CombatTests
         });
         Assert.Equal(time + 10, Me.ActionTime);
         Assert.DoesNotContain("out of turn", output);
+        // A foe stepping on a snare springs it, and the spent snare goes.
+        Cell far = FloorAt(self, 2);
+        Resources.Load<AbilityData>("Data/Abilities/Snare").GetAction(Me, far).Execute();
+        Assert.Single(far.GetObjects());
+        Place(foe, far);
+        Assert.Empty(far.GetObjects());
+        Place(foe, home);
 
         // A ping answers from the monsters in its radius and marks their cells.
         var near = m_monsters.Take(2).ToArray();

@@ -207,7 +207,7 @@ namespace VelmeLio.ExplorationGame
 				// from being skipped after RemoveAt shifts the list down.
 				if (tr.CheckTrigger( Entity )) 
 				{
-					if (tr.clearOnTrigger)
+					if (tr.destroyOnTrigger)
 					{
 						tr.Object.Destroy();
 					}
