@@ -53,9 +53,9 @@ namespace VelmeLio.ExplorationGame
         public static bool IsEnemy(int faction, int otherFaction)
         {
             RelationsTrack track;
-            // An unregistered faction counts as hostile to everyone, while a registered one
-            // returns neutral for unknown others.
-            if(!m_relations.TryGetValue(faction, out track)) return true;
+            // An unregistered faction is neutral to everyone, as a registered one is to unknown
+            // others.
+            if(!m_relations.TryGetValue(faction, out track)) return false;
 
             return track.Get(otherFaction) <= Faction.STATUS_ENEMY;
         }
@@ -65,11 +65,9 @@ namespace VelmeLio.ExplorationGame
             public int Faction;
             public Dictionary<int, int> RelationsMap;
 
-            /// <summary>
-            /// The Faction field is left unset here, so it stays 0 whatever faction is passed.
-            /// </summary>
             public RelationsTrack(int faction)
             {
+                Faction = faction;
                 RelationsMap = new Dictionary<int, int>();
             }
 

@@ -101,8 +101,8 @@ namespace VelmeLio.ExplorationGame
 
         public static void OnLevelInitialized(Action<Level> callback)
         {
-            // Late subscribers run at once; otherwise they wait for Draw. Draw never clears the
-            // event, so callbacks stay subscribed across redraws.
+            // Late subscribers run at once; otherwise they wait for Draw, which fires them once and
+            // clears the event.
             if (Instance.Initialized == true) callback(Instance);
             else  OnLevelInitializedEvent += callback;
         }
@@ -205,6 +205,7 @@ namespace VelmeLio.ExplorationGame
             // Marked initialized before the event fires, so callbacks that call OnLevelInitialized
             // run immediately.
             OnLevelInitializedEvent?.Invoke(this); 
+            OnLevelInitializedEvent = null;
         }
 
 

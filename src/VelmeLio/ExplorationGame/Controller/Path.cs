@@ -331,6 +331,7 @@ namespace VelmeLio.ExplorationGame.Controller
         {
             m_draw = OverlayTileDrawing.Instance.CreateOverlayTileSet();
             m_draw.enabled = Game.DeveloperMode;
+            m_debug = Game.DeveloperMode;
             Game.OnDeveloperModeChanged += Game_OnDeveloperModeChanged;
             // Senses are built with range 20 around this entity.
             m_senses = new Senses.Sense(actor.Entity, 20);
