@@ -201,6 +201,14 @@ public class ExplorationTests
         Assert.All(steps.Skip(1).Zip(steps), s => Assert.Equal((ulong)L.PlayerEntity.MoveTU, s.First.Item2 - s.Second.Item2));
         Host.Seconds(2);
         Assert.InRange((target.WorldPosition - Player.transform.position).magnitude, 0, 0.1f);
+
+        // A monster on the path's next cell makes it invalid: the player neither bumps into it nor jumps past it.
+        var beyond = FloorAt(target, 3);
+        Object.FindObjectsOfType<Actor>().First(a => a != Player).Entity.Relocate(new Path(target, beyond).RemainingCells[0].Position, Vector2.down);
+        Click(beyond);
+        PlayerTurn();
+        Assert.Same(target, Player.ActualPositionCell);
+        Assert.Contains(m_log, l => l.Contains("Invalid Path"));
     }
 
     [Fact]
@@ -246,6 +254,19 @@ public class ExplorationTests
         Assert.Contains(m_log, l => l.Contains("Canceled their action"));
         PlayerTurn();
         Assert.Equal(1, (L.PlayerEntity.Position - start).magnitude, 3);
+
+        // An ability confirmed during a step and canceled before the step ends is dropped without a fault.
+        Click(FloorAt(Player.ActualPositionCell, 4));
+        Host.Frames(1);
+        string output = Host.Output(() =>
+        {
+            Input.PressKey(KeyCode.Alpha1);
+            Host.Frames(1);
+            Click(Player.ActualPositionCell);
+            Input.PressKey(KeyCode.Escape);
+            PlayerTurn();
+        });
+        Assert.DoesNotContain("Exception", output);
     }
 
     [Fact]
@@ -276,6 +297,19 @@ public class ExplorationTests
         for (int i = 0; i < 240 && rat.ActualPositionCell != beacon; i++) Host.Frames(1);
         Assert.Same(beacon, rat.ActualPositionCell);
         Assert.Contains(others, m => m.Key.Entity.Position != m.Value);
+
+        // A roamer walled in after a step finds no way on: it sleeps, and does not try its last step again.
+        var roamer = others.Keys.First(m => m.Entity.Position != others[m]);
+        var at = roamer.Entity.Position;
+        for (int i = 0; i < 600 && roamer.Entity.Position == at; i++) Host.Frames(1);
+        foreach (var d in new[] { Vector2Int.up, Vector2Int.down, Vector2Int.left, Vector2Int.right }) L.Map.GetCell(roamer.Entity.Position + d).IsBlocked = true;
+        var times = new List<ulong> { roamer.ActionTime };
+        for (int i = 0; i < 600 && times.Count < 5; i++)
+        {
+            Host.Frames(1);
+            if (roamer.ActionTime != times[^1]) times.Add(roamer.ActionTime);
+        }
+        Assert.All(times.Skip(1).Zip(times.Skip(2)), t => Assert.True(t.Second - t.First >= 10));
     }
 
     [Fact]
@@ -285,12 +319,15 @@ public class ExplorationTests
         var hunter = Monsters[0];
         foreach (var m in Monsters.Skip(1)) TurnDirector.Instance.UnregisterActor(m);
         hunter.Entity.Relocate(FloorAt(Player.ActualPositionCell, 4).Position, Vector2.down);
+        int sets = SceneObjects().Count(o => o.name == "OverlayTileSet");
         for (int i = 0; i < 3; i++)
         {
             Input.PressKey(KeyCode.Space);
             PlayerTurn();
         }
         Assert.Equal(1, hunter.ActualPositionCell.Distance(Player.ActualPositionCell));
+        // Its path, found anew each turn, is drawn in one overlay set.
+        Assert.InRange(SceneObjects().Count(o => o.name == "OverlayTileSet"), sets, sets + 1);
         // An actor with no entity among the turns is passed over by the monster's sense and the player's.
         var stray = new GameObject("Stray");
         stray.SetActive(false);
@@ -378,5 +415,14 @@ public class ExplorationTests
         Assert.Equal("worldmap", SceneManager.GetActiveScene().name);
         Assert.False(SceneManager.GetSceneByName(Game.ExplorationScene).isLoaded);
         Assert.Equal(new Vector2(14, 10), (Vector2)Object.FindObjectOfType<VelmeLio.TravelGame.Scripts.PlayerMarker>().transform.position);
+
+        // Explored again, only the new level's player takes the keys and the damage.
+        EventSystem.Click(EventSystem.FindByName("Explore"));
+        PlayerTurn();
+        CombatLog.Instance.AddTextChangeListener(null, m_log.Add);
+        Input.PressKey(KeyCode.Escape);
+        Host.Frames(1);
+        L.PlayerEntity.AddDamage(1);
+        Assert.Equal(2, m_log.Count(l => l.Contains("Canceled their action")));
     }
 }

@@ -54,17 +54,17 @@ namespace VelmeLio.ExplorationGame.Controller
         }
 
         /// <summary>
-        /// Valid only while a next cell remains and no intermediate cell has become blocked or
-        /// occupied since planning.
+        /// Valid only while a next cell remains and no cell before the target, the next one
+        /// included, has become blocked or occupied since planning.
         /// </summary>
         public bool IsValid { get => m_cells != null && m_position < m_cells.Count && checkPath(); }
 
         private bool checkPath()
         {
             if (m_cells.Count < m_position + 1) { return false; }
-            // The next cell and the last cell (the target) are skipped, so an occupied target such
-            // as a hunted entity does not invalidate the path.
-            for (int i = m_position + 1; i < m_cells.Count - 1; i++)
+            // The last cell (the target) is skipped, so an occupied target such as a hunted entity
+            // does not invalidate the path.
+            for (int i = m_position; i < m_cells.Count - 1; i++)
             {
                 if (m_cells[i] == null || m_cells[i].IsBlocked || m_cells[i].IsOccupied)
                 {
@@ -331,6 +331,7 @@ namespace VelmeLio.ExplorationGame.Controller
         {
             m_draw = OverlayTileDrawing.Instance.CreateOverlayTileSet();
             m_draw.enabled = Game.DeveloperMode;
+            m_debug = Game.DeveloperMode;
             Game.OnDeveloperModeChanged += Game_OnDeveloperModeChanged;
             // Senses are built with range 20 around this entity.
             m_senses = new Senses.Sense(actor.Entity, 20);
@@ -451,13 +452,13 @@ namespace VelmeLio.ExplorationGame.Controller
                         m_path.Clear();
                         if (m_huntTarget == null && m_beacon != null && m_beaconLife > 0 && !m_path.IsValid)
                         {
-                            m_path = new Path(Actor.ActualPositionCell, m_beacon);
+                            m_path.FindPath(Actor.ActualPositionCell, m_beacon);
                         }
                         else if (m_huntTarget != null)
                         {
                             // The filter lets the path end on the target's occupied cell while
                             // avoiding every other blocked or occupied cell.
-                            m_path = m_path = new Path(Actor.ActualPositionCell,
+                            m_path.FindPath(Actor.ActualPositionCell,
                                 Level.Instance.Map.GetCell(m_huntTarget.Position),
                                     (Cell c) =>
                                     {
@@ -495,8 +496,11 @@ namespace VelmeLio.ExplorationGame.Controller
                             target = Level.Instance.Map.GetCell(pos);
                         }
                         m_path.Clear();
-                        m_path = new Path(Actor.ActualPositionCell, target);
-                        MoveNext();
+                        m_path.FindPath(Actor.ActualPositionCell, target);
+                        if (!MoveNext())
+                        {
+                            m_action = new SleepAction(Actor, 10);
+                        }
                     }
                     break;
             }
