@@ -143,6 +143,33 @@ public class CombatTests
     }
 
     [Fact]
+    public void ActorsWithoutAnAnimatorStrikeAreHurtAndDie()
+    {
+        Start();
+        var foe = m_monsters[0];
+        Place(foe, FloorAt(Me.ActualPositionCell, 1));
+        var cell = foe.ActualPositionCell;
+        Object.Destroy(Me.GetComponent<Animator>());
+        Object.Destroy(foe.GetComponent<Animator>());
+        foe.Entity.AddDamage(foe.Entity.Characteristics.GetAttribute("attribute/health").Value.Integer - 1);
+        // A strike (a one-handed swing) lands and ends the turn; the slain foe leaves its corpse.
+        for (int i = 0; i < 10 && foe.Entity.IsActive; i++)
+        {
+            ulong time = Me.ActionTime;
+            Click(cell);
+            Click(cell);
+            NextTurn();
+            Assert.Equal(time + 10, Me.ActionTime);
+        }
+        Host.Frames(1);
+        Assert.Contains(m_log, l => l.Contains(foe.Entity.Name + " is dead"));
+        Assert.StartsWith("Corpse of " + foe.Entity.Name, cell.GetObjects().Single().ToString());
+        Actor.AnimationType? hurt = null;
+        Me.Animate(Actor.AnimationType.Hurt, default, t => hurt = t);
+        Assert.Equal(Actor.AnimationType.Hurt, hurt);
+    }
+
+    [Fact]
     public void SteppingOnATrapHurtsAndAfflictsAllAroundAndAChestOnTheMapGivesItsLoot()
     {
         Start("MageTemplate", "Cellars");

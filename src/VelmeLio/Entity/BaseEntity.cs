@@ -563,7 +563,8 @@ namespace VelmeLio.Entity
                 Actor.gameObject.name += "--CORPSE";
                 Actor.SetOutline(false);
                 Actor.enabled = false;
-                Actor.GetComponent<Animator>().enabled = false;
+                var animator = Actor.GetComponent<Animator>();
+                if (animator != null) animator.enabled = false;
 
                 CellObject lo = new CellObject("Corpse of " + Name, Actor.gameObject);
                 lo.SetProperty(CellObject.Property.Edible);

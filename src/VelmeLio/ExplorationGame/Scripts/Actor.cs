@@ -296,8 +296,17 @@ namespace VelmeLio.ExplorationGame.Scripts
             // actor.
             TurnDirector.Instance.UnregisterActor(this);
 
-            m_animator.SetTrigger("isHit");
-            m_animator.SetTrigger("dead");
+            if (m_animator != null)
+            {
+                m_animator.SetTrigger("isHit");
+                m_animator.SetTrigger("dead");
+            }
+            else
+            {
+                // Without an Animator no Die animation reports back, so it counts as finished on
+                // the next frame.
+                StartCoroutine(cr_wait(0, () => InvokeAnimationComplete(AnimationType.Die)));
+            }
             // The game-over call does not wait for the death animation to finish.
             if (obj == Game.Instance.Player.HumanEntity)
             {
@@ -306,7 +315,7 @@ namespace VelmeLio.ExplorationGame.Scripts
 
 
             // The entity's death completion waits until the Die animation reports finished through
-            // OnAnimFinished.
+            // OnAnimFinished, or the frame after without an Animator.
             this.OnAnimationComplete(AnimationType.Die, (type) =>
             {
                 if (type == AnimationType.Die)
@@ -591,7 +600,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                 case AnimationType.AttackUnarmed:
                     if(m_animator == null)
                     {
-                        this.playSimpleAttackAnimation(target, .5f);
+                        this.playSimpleAttackAnimation(type, target, .5f);
                         return;
                     }
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
@@ -601,7 +610,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                 case AnimationType.Attack1HSwing:
                     if(m_animator == null)
                     {
-                        this.playSimpleAttackAnimation(target, .5f);
+                        this.playSimpleAttackAnimation(type, target, .5f);
                         return;
                     }
 
@@ -612,7 +621,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                 case AnimationType.Attack2HSwing:
                     if(m_animator == null)
                     {
-                        this.playSimpleAttackAnimation(target, .5f);
+                        this.playSimpleAttackAnimation(type, target, .5f);
                         return;
                     }
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
@@ -622,7 +631,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                 case AnimationType.AttackShootRifle:
                     if (m_animator == null)
                     {
-                        this.playSimpleAttackAnimation(target, .5f);
+                        this.playSimpleAttackAnimation(type, target, .5f);
                         return;
                     }
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
@@ -632,20 +641,24 @@ namespace VelmeLio.ExplorationGame.Scripts
                 case AnimationType.AttackShootBow:
                     if (m_animator == null)
                     {
-                        this.playSimpleAttackAnimation(target, .5f);
+                        this.playSimpleAttackAnimation(type, target, .5f);
                         return;
                     }
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
                     playAttackAnim(20);
                 break;
 
-                // Hurt never completes here. Its callback runs only when the animator reports the
-                // Hurt animation finished.
+                // With an Animator, Hurt's callback runs when the animator reports the Hurt
+                // animation finished; without one, Hurt completes at once.
                 case AnimationType.Hurt:
                     if(m_animator != null)
                     {
                         m_audioProfile.PlayOnHit();
                         m_animator.SetTrigger("isHit");
+                    }
+                    else
+                    {
+                        InvokeAnimationComplete(type);
                     }
                 break;
 
@@ -659,7 +672,7 @@ namespace VelmeLio.ExplorationGame.Scripts
             }
         }
 
-        private void playSimpleAttackAnimation(Vector3 target, float duration)
+        private void playSimpleAttackAnimation(AnimationType type, Vector3 target, float duration)
         {
             // Playback a simple move style animation
             // Start by putting up and forward
@@ -671,11 +684,13 @@ namespace VelmeLio.ExplorationGame.Scripts
 
             var curve = new AnimationCurve(a, b, c);
 
+            // The hit lands when the actor touches the target, halfway through.
+            StartCoroutine(cr_wait(duration / 2, () => InvokeAnimationEvent(AnimationEvent.AttackHit)));
             LeanTween.moveLocal(this.gameObject, target, duration).
                 setEase(curve).
                 setOnComplete(() =>
                 {
-                    InvokeAnimationComplete(AnimationType.AttackUnarmed);
+                    InvokeAnimationComplete(type);
                 });
         }
 
