@@ -323,7 +323,15 @@ public class GameUITests
             .Select(t => t.parent.Cast<Transform>().Count(c => c.gameObject.activeSelf)));
         Input.PressKey(KeyCode.F9);
         Host.Frames(1);
-        Assert.NotEmpty(Object.FindObjectsOfType<FogOfWarBlock>());
+        // A block that scales an inner object grows that object, and only it.
+        FogOfWarBlock block = Object.FindObjectsOfType<FogOfWarBlock>().First();
+        Transform inner = new GameObject("inner").transform;
+        inner.SetParent(block.transform, false);
+        block.scaleObject = inner;
+        block.Visibility = FogOfWarBlock.State.FullVisible;
+        Host.Seconds(1);
+        Assert.Equal(new Vector3(1, block.size, 1), inner.localScale);
+        Assert.Equal(Vector3.one, block.transform.localScale);
 
         Input.PressKey(KeyCode.F12);
         Point(rat.ActualPositionCell);

@@ -122,9 +122,7 @@ namespace VelmeLio.ExplorationGame.Scripts
 
                     }
                     tScale.y = boundsFunc(next, m_scaleTarget);
-                    // This writes to this transform, not scaleObject, while the reading above uses
-                    // scaleObject.
-                    transform.localScale = tScale;
+                    scaleObject.localScale = tScale;
                 }
             }
         }
@@ -135,9 +133,11 @@ namespace VelmeLio.ExplorationGame.Scripts
         /// </summary>
         public void SetHidden()
         {
-            var s = transform.localScale;
+            // Before Start has run, an unset scaleObject still means this transform.
+            Transform t = scaleObject != null ? scaleObject : transform;
+            var s = t.localScale;
             s.y = 0f;
-            transform.localScale = s;
+            t.localScale = s;
             m_state = State.Hidden;
         }
     }
