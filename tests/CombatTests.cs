@@ -336,6 +336,11 @@ public class CombatTests
         });
         Assert.Contains("Critical Damage", output);
         Assert.DoesNotContain("Normal Damage", output);
+
+        // A sine arc rises above the ramp between origin and target, never below it.
+        var sine = new GameObject("Sine").AddComponent<Projectile>();
+        sine.ProjectileArc = Projectile.Arc.SINE;
+        Assert.All(Enumerable.Range(1, 9), k => Assert.True(sine.getArcHeight(Vector3.zero, Vector3.right * 10, Vector3.right * k) > 2 - k / 5f));
     }
 
     [Fact]

@@ -55,7 +55,7 @@ namespace VelmeLio.ExplorationGame.Scripts {
 					
 					originalPos.y = 0;
 					var amplitude = 2;
-					double d = Math.Sin(height * Math.PI);
+					double d = Math.Sin(progress * Math.PI);
 					
 					return (float)d*amplitude+height;
 				case Arc.BEZIEL:
