@@ -52,6 +52,8 @@ public class GameUITests
     public void HudIsBuiltWhenThePlayerIsCreatedAndFollowsItsChanges()
     {
         Host.Start(Scenes.GameUI);
+        // Loaded again before the player exists: only the live HUD and menu build for it.
+        SceneManagerLoad(Scenes.GameUI);
         BaseEntity player = CreatePlayer();
         Host.Frames(1);
         Assert.Equal("Brute", Texts("Info/Name")[0]);
@@ -68,6 +70,18 @@ public class GameUITests
         Assert.Equal(Icon("3", "icon_clay"), Texts("CharacterStats/Status")[1]);
         Assert.Equal(2, Texts("CharacterStats/Traits").Length);
         Assert.Equal(Icon("32", "icon_fighting"), Texts("CharacterStats/Attributes")[0]);
+        Assert.Contains("Brawler", Find("StatsMenu/Pages/Traits").GetComponentsInChildren<CalviLix.UI.KeyValueElement>(true).Select(k => k.Key));
+
+        // Loaded again with the player: the old HUD and menu leave its events and build nothing more.
+        Attribute fighting = player.Characteristics.GetAttribute("attribute/fighting");
+        int listeners = ((System.Delegate)Host.Get(fighting, "OnDataChanged")).GetInvocationList().Length;
+        SceneManagerLoad(Scenes.GameUI);
+        player.AddDamage(1);
+        Add("resource/trust", 1);
+        player.Characteristics.SetTrait("Brawler", false);
+        Assert.Equal(listeners, ((System.Delegate)Host.Get(fighting, "OnDataChanged")).GetInvocationList().Length);
+        Assert.Equal(Object.FindObjectsOfType<ValueIconUIElement>().Length + Object.FindObjectsOfType<CalviLix.UI.KeyValueElement>().Length,
+            Find("CharacterStats").GetComponentsInChildren<ValueIconUIElement>().Length + Find("StatsMenu").GetComponentsInChildren<CalviLix.UI.KeyValueElement>().Length);
     }
 
     [Fact]

@@ -140,13 +140,21 @@ namespace VelmeLio.Inventory
         }
 
         /// <summary>
-        /// Callbacks are only added, never removed, and pile up per resource across every
-        /// subscriber.
+        /// Callbacks pile up per resource across every subscriber until RemoveResourceChange
+        /// takes them out.
         /// </summary>
         public void OnResourceChange(ResourceData resource, Action<int> callback)
         {
             if(!m_resourceChangeEvents.ContainsKey(resource)) { m_resourceChangeEvents.Add(resource, new EventHolder<int>()); }
             m_resourceChangeEvents[resource].Add(callback);
+        }
+
+        /// <summary>
+        /// Takes the callback out of every resource it was added to.
+        /// </summary>
+        public void RemoveResourceChange(Action<int> callback)
+        {
+            foreach(var e in m_resourceChangeEvents.Values) { e.Remove(callback); }
         }
     }
 }

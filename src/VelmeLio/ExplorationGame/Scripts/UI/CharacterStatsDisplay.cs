@@ -34,6 +34,9 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         public ValueIconBarElement healthbar;
         [SerializeField] private Transform characterInfoPanel;
         private BaseEntity m_entity;
+        private Player m_player;
+        private Action<int> m_onResourceChange;
+        private Action m_removeAttributeListeners;
 
         /// <summary>
         /// If the player already exists the display is built at once; otherwise it waits for the
@@ -42,6 +45,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         protected virtual void Start()
         {
             healthbar.Icon = AttributeData.Loader.Instance.GetData("attribute/health").icon.name;
+            m_player = Game.Instance.Player;
             if (Game.Instance.Player.IsCreated)
             {
                 ULog.Log("Player Created", ULog.Verbose.Debug, "StatsMenu");
@@ -212,21 +216,29 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
 
             // A change in clay or trust rebuilds the whole status panel, because those values are
             // shown there.
-            Game.Instance.Player.InventoryManager.OnResourceChange(ResourceData.Loader.Instance.GetData("resource/clay"), (x) =>
+            m_onResourceChange = (x) =>
             {
                 updateStatusPanel(m_entity);
-            });
+            };
+            Game.Instance.Player.InventoryManager.OnResourceChange(ResourceData.Loader.Instance.GetData("resource/clay"), m_onResourceChange);
 
-            Game.Instance.Player.InventoryManager.OnResourceChange(ResourceData.Loader.Instance.GetData("resource/trust"), (x) =>
-            {
-                updateStatusPanel(m_entity);
-            });
+            Game.Instance.Player.InventoryManager.OnResourceChange(ResourceData.Loader.Instance.GetData("resource/trust"), m_onResourceChange);
 
 
         }
 
+        /// <summary>
+        /// The player, its entity and inventory outlive the display, so it leaves their events.
+        /// </summary>
         private void OnDestroy()
         {
+            if (m_player == null) return;
+            m_player.OnCreated -= CreateCharacterStatsDisplay;
+            if (m_entity == null) return;
+            m_entity.OnStatusChange -= updateStatusPanel;
+            m_entity.Characteristics.OnTraitChanged -= Characteristics_OnTraitChanged;
+            m_player.InventoryManager.RemoveResourceChange(m_onResourceChange);
+            m_removeAttributeListeners?.Invoke();
         }
 
         /// <summary>
@@ -261,11 +273,13 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             log("Add attribute: " + attribute.Name, ULog.Verbose.Debug);
             ValueIconUIElement element = addValueIconUIElement(go, attribute.Icon.name, attribute.Value.ToString());
             // Each attribute element follows later value changes by itself, so attributes are
-            // never rebuilt.
-            attribute.OnDataChanged += (attr) =>
+            // never rebuilt; the listener goes when the display is destroyed.
+            Action<Attribute> onDataChanged = (attr) =>
             {
                 element.Value = attr.Value.ToString();
             };
+            attribute.OnDataChanged += onDataChanged;
+            m_removeAttributeListeners += () => attribute.OnDataChanged -= onDataChanged;
             SetTooltip(go, attribute.Description);
         }
 

@@ -25,6 +25,9 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         BaseEntity m_entity;
         KeyValueElement m_trustRow;
         bool m_trustListened;
+        Player m_player;
+        System.Action<int> m_onTrustChange;
+        System.Action m_removeAttributeListeners;
 
         [SerializeField]
         Color m_headingColor;
@@ -33,23 +36,20 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         protected override void Start()
         {
             base.Start();
+            m_player = Game.Instance.Player;
 
-            // If the player is not created yet, building waits for OnCreated; on that path the
-            // trait and ability change handlers are not subscribed, so those pages stay as first
-            // built.
+            // If the player is not created yet, building waits for OnCreated.
             if ( Game.Instance.Player.IsCreated )
             {
                 ULog.Log( "Player Created", ULog.Verbose.Debug, "StatsMenu" );
                 m_entity = Game.Instance.Player.HumanEntity;
                 CreateStatsMenu( m_entity );
-                m_entity.Characteristics.OnTraitChanged += Characteristics_OnTraitChanged;
-                m_entity.Characteristics.OnAbilityChanged += Characteristics_OnAbilityChanged;
             }
             else
             {
                 ULog.Log( "Player Not Created", ULog.Verbose.Debug, "StatsMenu" );
                 // CreateStatsMenu matches the OnCreated signature, so it receives the entity
-                // directly and m_entity stays unset on this path.
+                // directly and sets m_entity itself.
                 Game.Instance.Player.OnCreated += CreateStatsMenu;
             }
         }
@@ -79,6 +79,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         /// </summary>
         public void CreateStatsMenu( BaseEntity entity )
         {
+            m_entity = entity;
             Characteristics characteristics = entity.Characteristics;
 
             //
@@ -118,6 +119,8 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
 
             m_abilityPage = AddPage( "Abilities" );
             updateAbilityPage( characteristics );
+            characteristics.OnTraitChanged += Characteristics_OnTraitChanged;
+            characteristics.OnAbilityChanged += Characteristics_OnAbilityChanged;
 
             SetPosition( 0 );
         }
@@ -170,7 +173,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
                 // One resource change listener, registered on the first build, writes to the
                 // current trust row.
                 m_trustRow = trust.GetComponent<KeyValueElement>();
-                if ( !m_trustListened ) Game.Instance.Player.InventoryManager.OnResourceChange( resourceData, v =>
+                if ( !m_trustListened ) Game.Instance.Player.InventoryManager.OnResourceChange( resourceData, m_onTrustChange = v =>
                 {
                     m_trustRow.Value = v.ToString();
                 } );
@@ -253,12 +256,29 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         private void addAttribute( GameObject go, Attribute attribute, int level = 0 )
         {
             var kv = addKeyValueElement( go, attribute.Name, attribute.Value.ToString(), level );
-            // Keeps the row in sync with the attribute; the handler is never removed, so each
-            // rebuild adds another one.
-            attribute.OnDataChanged += attr =>
+            // Keeps the row in sync with the attribute; the handler goes when the menu is
+            // destroyed.
+            System.Action<Attribute> onDataChanged = attr =>
             {
                 kv.Value = attr.Value.ToString();
             };
+            attribute.OnDataChanged += onDataChanged;
+            m_removeAttributeListeners += () => attribute.OnDataChanged -= onDataChanged;
+        }
+
+        /// <summary>
+        /// The player, its entity and inventory outlive the menu, so it leaves their events.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if ( m_player == null ) return;
+            m_player.OnCreated -= CreateStatsMenu;
+            if ( m_entity == null ) return;
+            m_entity.OnStatusChange -= updateStatusPage;
+            m_entity.Characteristics.OnTraitChanged -= Characteristics_OnTraitChanged;
+            m_entity.Characteristics.OnAbilityChanged -= Characteristics_OnAbilityChanged;
+            m_player.InventoryManager.RemoveResourceChange( m_onTrustChange );
+            m_removeAttributeListeners?.Invoke();
         }
 
         private KeyValueElement addKeyValueElement( GameObject go, string key, string value, int level )
