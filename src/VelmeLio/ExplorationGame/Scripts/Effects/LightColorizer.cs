@@ -15,6 +15,7 @@ namespace VelmeLio.ExplorationGame.Scripts.Effects
 
         void Start()
         {
+            if (!randomizeColor) return;
             // The int overload of Random.Range excludes the maximum, so every list entry can be
             // chosen; an empty list throws here.
             var color = colorList[Random.Range(0, colorList.Length)];

@@ -152,9 +152,9 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             }
             else
             {
-                // Non-combat abilities show no damage range, and the hit chance keeps its last
-                // value.
+                // Non-combat abilities show no damage range and no hit chance.
                 damageRange.Clear();
+                hitChance.Value = string.Empty;
             }
         }
 
