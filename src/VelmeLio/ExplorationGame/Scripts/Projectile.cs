@@ -23,7 +23,7 @@ namespace VelmeLio.ExplorationGame.Scripts {
 
 
         /// <summary>
-        /// Height is a ramp that goes from 0 at the origin to 2 at the target, plus an extra term
+        /// Height is a ramp that goes from 2 at the origin to 0 at the target, plus an extra term
         /// chosen by the arc.
         /// </summary>
         public float getArcHeight(Vector3 origin,Vector3 target, Vector3 position) {
