@@ -52,6 +52,8 @@ public class GameUITests
     public void HudIsBuiltWhenThePlayerIsCreatedAndFollowsItsChanges()
     {
         Host.Start(Scenes.GameUI);
+        // Loaded again before the player exists: only the live HUD and menu build for it.
+        SceneManagerLoad(Scenes.GameUI);
         BaseEntity player = CreatePlayer();
         Host.Frames(1);
         Assert.Equal("Brute", Texts("Info/Name")[0]);
@@ -68,6 +70,18 @@ public class GameUITests
         Assert.Equal(Icon("3", "icon_clay"), Texts("CharacterStats/Status")[1]);
         Assert.Equal(2, Texts("CharacterStats/Traits").Length);
         Assert.Equal(Icon("32", "icon_fighting"), Texts("CharacterStats/Attributes")[0]);
+        Assert.Contains("Brawler", Find("StatsMenu/Pages/Traits").GetComponentsInChildren<CalviLix.UI.KeyValueElement>(true).Select(k => k.Key));
+
+        // Loaded again with the player: the old HUD and menu leave its events and build nothing more.
+        Attribute fighting = player.Characteristics.GetAttribute("attribute/fighting");
+        int listeners = ((System.Delegate)Host.Get(fighting, "OnDataChanged")).GetInvocationList().Length;
+        SceneManagerLoad(Scenes.GameUI);
+        player.AddDamage(1);
+        Add("resource/trust", 1);
+        player.Characteristics.SetTrait("Brawler", false);
+        Assert.Equal(listeners, ((System.Delegate)Host.Get(fighting, "OnDataChanged")).GetInvocationList().Length);
+        Assert.Equal(Object.FindObjectsOfType<ValueIconUIElement>().Length + Object.FindObjectsOfType<CalviLix.UI.KeyValueElement>().Length,
+            Find("CharacterStats").GetComponentsInChildren<ValueIconUIElement>().Length + Find("StatsMenu").GetComponentsInChildren<CalviLix.UI.KeyValueElement>().Length);
     }
 
     [Fact]
@@ -323,7 +337,15 @@ public class GameUITests
             .Select(t => t.parent.Cast<Transform>().Count(c => c.gameObject.activeSelf)));
         Input.PressKey(KeyCode.F9);
         Host.Frames(1);
-        Assert.NotEmpty(Object.FindObjectsOfType<FogOfWarBlock>());
+        // A block that scales an inner object grows that object, and only it.
+        FogOfWarBlock block = Object.FindObjectsOfType<FogOfWarBlock>().First();
+        Transform inner = new GameObject("inner").transform;
+        inner.SetParent(block.transform, false);
+        block.scaleObject = inner;
+        block.Visibility = FogOfWarBlock.State.FullVisible;
+        Host.Seconds(1);
+        Assert.Equal(new Vector3(1, block.size, 1), inner.localScale);
+        Assert.Equal(Vector3.one, block.transform.localScale);
         // No path to a wall, and no sight from over no cell: neither throws.
         Point(ExplorationTests.Cells.First(c => c.IsBlocked));
         Input.PressKey(KeyCode.F10);
