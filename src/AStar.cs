@@ -119,7 +119,7 @@ public class AStar
     private Point GetClosest()
     {
         Point result = null;
-        float lengthSquared = float.MaxValue;
+        float lowestEstimate = float.MaxValue;
 
         foreach (var p in _open)
         {
@@ -133,9 +133,9 @@ public class AStar
 
             float estimate = float.MaxValue;
             // Strict less-than, so on ties the first point in HashSet order wins.
-            if (_dist.TryGetValue(p, out estimate) && estimate < lengthSquared)
+            if (_dist.TryGetValue(p, out estimate) && estimate < lowestEstimate)
             {
-                lengthSquared = estimate;
+                lowestEstimate = estimate;
                 result = p;
             }
         }

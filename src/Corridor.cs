@@ -226,9 +226,9 @@ public class Corridor {
         // Keeps the smallest squared distance; ties keep the first door, and an empty array gives
         // null.
         foreach(Door d in doors) {
-            int n = (d.X-centerX)*(d.X-centerX)+(d.Y-centerY)*(d.Y-centerY);
-            if(n<dist) {
-                dist=n;
+            int distanceSquared = (d.X-centerX)*(d.X-centerX)+(d.Y-centerY)*(d.Y-centerY);
+            if(distanceSquared<dist) {
+                dist=distanceSquared;
                 door = d;
             }
         }
@@ -237,11 +237,11 @@ public class Corridor {
     private static void print(float[,] costMap) {
         string s = string.Empty;
         for(int i=0;i<costMap.GetLength(0);i++) {
-            string n = string.Empty;
+            string row = string.Empty;
             for(int j=0;j<costMap.GetLength(1);j++) {
-                n += !(costMap[i,j]<3f)?'#':!(costMap[i,j]<2f)?'&':!(costMap[i,j]<0f)?'=':'+';
+                row += !(costMap[i,j]<3f)?'#':!(costMap[i,j]<2f)?'&':!(costMap[i,j]<0f)?'=':'+';
             }
-            s = n +"\n"+s;
+            s = row +"\n"+s;
         }
     }
 }

@@ -12,7 +12,6 @@ public class DateTimePrinter : MonoBehaviour {
 	void Update() {
 		// The text is rebuilt from the calendar every frame, so it shows time as soon as it
 		// passes.
-		string txt = VelmeLio.Game.Instance.World.Calendar.ToString();
-		m_text.text = txt;
+		m_text.text = VelmeLio.Game.Instance.World.Calendar.ToString();
 	}
 }

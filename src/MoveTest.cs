@@ -34,11 +34,11 @@ public class MoveTest
             // FogOfWar is built anew for each level's cells, and keeps what it saw on that level.
             _los = new FogOfWar(_losCells = cells, 50);
         }
-        var timea = Time.realtimeSinceStartup;
+        var startTime = Time.realtimeSinceStartup;
         var map = _los.CalculateLos(cell.Position.x, cell.Position.y);
-        var timeb = Time.realtimeSinceStartup - timea;
+        var elapsed = Time.realtimeSinceStartup - startTime;
         // Logs how long the line of sight calculation took, in milliseconds.
-        Debug.Log(sizeup + " time " + timeb*1000);
+        Debug.Log(sizeup + " time " + elapsed*1000);
         Draw();
         // Draw already cleared the set and marked the endpoints; clearing again drops those marks,
         // so only the visibility colours show.

@@ -54,13 +54,13 @@ public class PathFinding {
             foreach (var neighbourCell in GetNeighbors(closest, validateCell)) {
                 _open.Add(neighbourCell);
 
-                int val = int.MaxValue;
-                int c2 = _cost[closest] + 1;
+                int knownCost = int.MaxValue;
+                int newCost = _cost[closest] + 1;
                 // A neighbour keeps its first recorded parent unless a cheaper cost is found.
-                if (!_cost.TryGetValue(neighbourCell, out val) || c2 < val) {
-                    _cost[neighbourCell] = c2;
+                if (!_cost.TryGetValue(neighbourCell, out knownCost) || newCost < knownCost) {
+                    _cost[neighbourCell] = newCost;
                     _from[neighbourCell] = closest;
-                    _dist[neighbourCell] = c2 + fun(neighbourCell, end);
+                    _dist[neighbourCell] = newCost + fun(neighbourCell, end);
                 }
             }
         }
@@ -85,9 +85,9 @@ public class PathFinding {
         Cell res = null;
         var dist = int.MaxValue;
         foreach (var cell in _open) {
-            int x = int.MaxValue;
-            if (_dist.TryGetValue(cell, out x) && x < dist) {
-                dist = x;
+            int estimate = int.MaxValue;
+            if (_dist.TryGetValue(cell, out estimate) && estimate < dist) {
+                dist = estimate;
                 res = cell;
             }
         }

@@ -42,8 +42,7 @@ public class TransformRotationState : TransformState {
 		} while(delta.magnitude > 0.01f);
 
 		// The loop stops within 0.01 of the goal, and this sets the exact rotation.
-		Quaternion q = Quaternion.Euler(eulerRot);
-		target.rotation = q;
+		target.rotation = Quaternion.Euler(eulerRot);
 
 	}
 }

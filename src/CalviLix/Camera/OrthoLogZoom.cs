@@ -54,12 +54,12 @@ namespace CalviLix.Camera {
         /// when within one step, so it never overshoots.
         /// </summary>
         private void handleZoom() { 
-            float zoomTarget = (m_zoomTarget - m_camera.orthographicSize);
+            float distanceToTarget = (m_zoomTarget - m_camera.orthographicSize);
             float deltaZoom = zoomSpeed * Time.deltaTime;
-            if(Mathf.Abs(zoomTarget) < deltaZoom) {
-                m_camera.orthographicSize += zoomTarget;
+            if(Mathf.Abs(distanceToTarget) < deltaZoom) {
+                m_camera.orthographicSize += distanceToTarget;
             } else {
-                m_camera.orthographicSize += Mathf.Sign(zoomTarget) * deltaZoom;
+                m_camera.orthographicSize += Mathf.Sign(distanceToTarget) * deltaZoom;
             }
             
             

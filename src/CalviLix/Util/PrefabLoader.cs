@@ -35,7 +35,7 @@ namespace CalviLix.Util
             foreach(var prefab in m_preload)
             {
                 // Each instance stays in the scene. The name marks it as a preload copy.
-                var g = MonoBehaviour.Instantiate(prefab) as GameObject;
+                var g = MonoBehaviour.Instantiate(prefab);
                 g.name = "__" + prefab.name + "__PRELOAD";
                 instances.Add(g);
             }
@@ -61,12 +61,12 @@ namespace CalviLix.Util
             // The path is relative to a Resources folder. Resources.Load returns null when nothing
             // is found.
             var prefab = Resources.Load("Prefabs/Effects/" + name, typeof(GameObject)) as GameObject;
-            return MonoBehaviour.Instantiate(prefab) as GameObject;
+            return MonoBehaviour.Instantiate(prefab);
         }
 
         public static GameObject Load(GameObject prefab)
         {
-            return MonoBehaviour.Instantiate(prefab) as GameObject;
+            return MonoBehaviour.Instantiate(prefab);
         }
 
         /// <summary>

@@ -32,14 +32,14 @@ namespace CalviLix.LevelGeneration.DataObjects {
             }
             return Array.ConvertAll<PreparedRoomData.RoomSection,Door>(RoomData.doorways,
                 delegate(PreparedRoomData.RoomSection section) {
-                    Door room = new Door();
-                    room.X = section.localX;
+                    Door door = new Door();
+                    door.X = section.localX;
                     // Local Z of the room data becomes Door Y. Each call builds new Door objects.
-                    room.Y = section.localZ;
-                    room.W = section.width;
-                    room.H = section.depth;
-                    room.D = section.direction;
-                    return room;
+                    door.Y = section.localZ;
+                    door.W = section.width;
+                    door.H = section.depth;
+                    door.D = section.direction;
+                    return door;
                 });
         }
     }
