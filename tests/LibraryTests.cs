@@ -102,7 +102,7 @@ public class LibraryTests
     public void FungusBreakLeavesItsWhileAndOnlyItsOwn()
     {
         Host.Start();
-        Block Run(params Type[] commands)
+        Block NewBlock(params Type[] commands)
         {
             var block = new GameObject("block").AddComponent<Block>();
             foreach (Type t in commands)
@@ -112,13 +112,13 @@ public class LibraryTests
             return block;
         }
 
-        Block loop = Run(typeof(While), typeof(Break), typeof(End));
+        Block loop = NewBlock(typeof(While), typeof(Break), typeof(End));
         loop.StartExecution();
         Host.Frames(3);
         Assert.False(loop.IsExecuting());
 
         // a Break after a loop that has closed just goes on
-        Block after = Run(typeof(While), typeof(End), typeof(Break));
+        Block after = NewBlock(typeof(While), typeof(End), typeof(Break));
         ((While)after.CommandList[0]).Condition = () => false;
         after.StartExecution();
         Host.Frames(3);

@@ -7,7 +7,7 @@ using VelmeLio.ExplorationGame;
 using Xunit;
 using Attribute = VelmeLio.Entity.Attribute;
 
-/// <summary>The rules the exploration jobs rest on: attributes, traits, abilities.</summary>
+/// <summary>The rules exploration rests on: attributes, traits, abilities.</summary>
 public class RulesTests
 {
     static BaseEntity NewEntity()

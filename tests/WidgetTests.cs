@@ -211,7 +211,7 @@ public class WidgetTests
         var rect = (RectTransform)popup.transform;
         rect.sizeDelta = new Vector2(200, 100);
         var toggler = popup.AddComponent<UIPopupToggler>();
-        Host.Set(toggler, "myCanvas", (RectTransform)new GameObject("Canvas", typeof(RectTransform)).transform);
+        Host.Set(toggler, "myCanvas", new GameObject("Canvas", typeof(RectTransform)).transform);
         Host.Set(toggler, "xOriginOffset", 10f);
         Host.Set(toggler, "yOriginOffset", 5f);
         toggler.EnablePopup(true, true);

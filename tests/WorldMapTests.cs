@@ -9,7 +9,7 @@ using VelmeLio.Narrative;
 using VelmeLio.TravelGame.Scripts;
 using Xunit;
 
-/// <summary>Character creation, narrative encounters and the world map (issue 6).</summary>
+/// <summary>Character creation, narrative encounters and the world map.</summary>
 public class WorldMapTests
 {
     private static InventoryManager Inventory => Game.Instance.Player.InventoryManager;

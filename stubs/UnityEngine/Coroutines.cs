@@ -149,7 +149,7 @@ namespace UnityEngine
             public string method;
             public double due;
             public int frame;
-            public bool cancelled;
+            public bool done;
         }
 
         private static readonly List<Entry> s_entries = new List<Entry>();
@@ -164,24 +164,24 @@ namespace UnityEngine
         {
             foreach (Entry e in s_entries.ToArray())
             {
-                if (e.cancelled)
+                if (e.done)
                 {
                     continue;
                 }
                 if (e.owner.m_destroyed)
                 {
-                    e.cancelled = true;
+                    e.done = true;
                     continue;
                 }
                 if (Engine.FrameCount <= e.frame || Engine.s_time + Engine.Epsilon < e.due)
                 {
                     continue;
                 }
-                e.cancelled = true;
+                e.done = true;
 
                 Lifecycle.Call(e.owner, Messages.Find(e.owner.GetType(), e.method));
             }
-            s_entries.RemoveAll(e => e.cancelled);
+            s_entries.RemoveAll(e => e.done);
         }
 
         internal static void Clear() => s_entries.Clear();
