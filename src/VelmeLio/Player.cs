@@ -41,7 +41,7 @@ namespace VelmeLio {
 
             // The second argument to CreateEntity is always 1 here, and any earlier human entity
             // reference is replaced.
-            m_playerHumanEntity = BaseEntity.CreateEntity(template, 1);
+            m_playerHumanEntity = BaseEntity.CreateEntity(template, ExplorationGame.Faction.PLAYER);
 
             invokePlayerCreated();
 

@@ -45,17 +45,17 @@ namespace VelmeLio
 				public override string ToString() {
 					if(Time >= WorldCalendar.DAY)
 					{
-						var days = m_time / (float)WorldCalendar.DAY;
+						var days = m_time / WorldCalendar.DAY;
 						return $"{days.ToString("F1", null)} days";
 					}
 					else if(Time >= WorldCalendar.HOUR)
 					{
-						var hours = m_time / (float)WorldCalendar.HOUR;
+						var hours = m_time / WorldCalendar.HOUR;
 						return $"{hours.ToString("F1", null)} hours";
 					}
 					else 
 					{
-						var minutes = m_time / (float)WorldCalendar.MINUTE;
+						var minutes = m_time / WorldCalendar.MINUTE;
 						return $"{minutes.ToString("F1", null)} minutes";
 					}
 				}
@@ -422,9 +422,9 @@ namespace VelmeLio
 		/// </summary>
 		private void UpdateVisible(Vector2Int coords)
 		{
-			var arr = GetNeighborCoords(coords);
-			var neighborCoordsList = new List<UnityEngine.Vector2Int>(arr);
-			foreach(var neighborCoords in arr)
+			var neighbors = GetNeighborCoords(coords);
+			var neighborCoordsList = new List<UnityEngine.Vector2Int>(neighbors);
+			foreach(var neighborCoords in neighbors)
 			{
 				if(m_exploredSectors.Contains(neighborCoords)) { neighborCoordsList.Remove(neighborCoords); }
 				else if(m_visibleSectors.Add(neighborCoords))

@@ -22,7 +22,7 @@ namespace VelmeLio.Combat
          // restores this value.
          var other = System.Array.Find(entity.GetAfflictions(), a => a is AIScrambleFaction) as AIScrambleFaction;
          m_original = other != null ? other.m_original : entity.Faction;
-         entity.Faction = 1;
+         entity.Faction = Faction.PLAYER;
          //If AI, Clear targets.
          if(entity.Actor.Controller is MonsterController)
             ((MonsterController)entity.Actor.Controller).ClearTarget();

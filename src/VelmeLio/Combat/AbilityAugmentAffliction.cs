@@ -79,8 +79,7 @@ namespace VelmeLio.Combat
       {
          get
          {
-            string desc = Name+"\nDuration: "+Duration+"\n"+m_data.AugmentData.getStatsString();
-            return desc;
+            return Name+"\nDuration: "+Duration+"\n"+m_data.AugmentData.getStatsString();
          }
       }
 

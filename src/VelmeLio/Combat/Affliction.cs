@@ -120,14 +120,14 @@ namespace VelmeLio.Combat
          if(rng <= aChance)
          {
             CombatLog.Log(data.Name+" inflicted ("+(aChance.ToString("P0"))+")","n");
-            Affliction a = null;
+            Affliction affliction = null;
             // For example, base 20, damage 3, multiplier 5 and advantage 1 give 20 + 15 + 10 = 45.
             int duration = data.BaseDuration + damage * data.DurationDamageMultiplier + advantage*10;
             int level = UnityEngine.Random.Range(data.AfflictionMinLevel, data.AfflictionMaxLevel);
             switch(data.AfflictionType)
             {
                case AfflictionType.DamageOverTime:
-                  a = new DamageOverTimeAffliction(target, duration, level + advantage, dt);
+                  affliction = new DamageOverTimeAffliction(target, duration, level + advantage, dt);
                   break;
                
                case AfflictionType.Knockback:
@@ -142,15 +142,15 @@ namespace VelmeLio.Combat
                   }
                   // Negative advantage can pull the level below zero; it is clamped so the push
                   // never goes backwards.
-                  a = new KnockbackAffliction(target, duration, Mathf.Max(0, level+advantage), knockbackDirection);
+                  affliction = new KnockbackAffliction(target, duration, Mathf.Max(0, level+advantage), knockbackDirection);
                   break;
 
                case AfflictionType.Stun:
-                  a = new StunAffliction(target, duration);
+                  affliction = new StunAffliction(target, duration);
                   break;
 
                case AfflictionType.AIScrambleFaction:
-                  a = new AIScrambleFaction(target, duration);
+                  affliction = new AIScrambleFaction(target, duration);
                   break;
 
                // Buff types add no effect of their own; their traits are applied below.
@@ -161,7 +161,7 @@ namespace VelmeLio.Combat
                   ULog.Log("Unhandled affliction type: "+data.AfflictionType, ULog.Verbose.Warning);
                break;
             }
-            if(a != null) target.AddAffliction(a);
+            if(affliction != null) target.AddAffliction(affliction);
 
             // Any affliction with traits also gets a separate buff with the same duration, even
             // when no main effect was created. A null trait array throws here.

@@ -111,7 +111,7 @@ namespace VelmeLio.Combat
                     foreach (CellObject co in target.GetObjects())
                     {
                         var cr= CombatSolver.ResolveAttack(m_actor.Entity.Characteristics.GetAttribute(m_ability.GetAttackAttributeId()).Value.Integer,0, m_actor.Entity.Characteristics.GetAttribute("attribute/accuracy").Value.Integer);
-                        var dm = m_ability.GetDamageMultiplier(m_actor.Entity);
+                        var damageMultiplier = m_ability.GetDamageMultiplier(m_actor.Entity);
                         // Damage is applied only when the finished animation type matches, so a
                         // callback for some other animation does nothing.
                         m_actor.Animate(m_ability.AttackAnimType, target.WorldPosition, (t) =>
@@ -120,7 +120,7 @@ namespace VelmeLio.Combat
                             {
                                 // Armor is 0 and the armor rate is 0.05 here, because cell objects
                                 // have no armor attribute.
-                                var dmg = cr.CalculateDamage((int)(m_ability.minDamage*dm), (int)(m_ability.maxDamage * dm), 0, 0.05f);
+                                var dmg = cr.CalculateDamage((int)(m_ability.minDamage*damageMultiplier), (int)(m_ability.maxDamage * damageMultiplier), 0, 0.05f);
                                 damageCellObject(dmg.damage, co);
                             }
                         }) ; ;
@@ -134,9 +134,9 @@ namespace VelmeLio.Combat
             else
             {
                 // Ranged Attack
-                var attUnarmed = m_actor.Entity.Characteristics.GetAttribute(m_ability.GetAttackAttributeId()).Value;
+                var attackValue = m_actor.Entity.Characteristics.GetAttribute(m_ability.GetAttackAttributeId()).Value;
                 // Attack Count
-                int attBonus = attUnarmed.Integer +m_ability.attackMod;
+                int attBonus = attackValue.Integer +m_ability.attackMod;
                 int defBonus = 0;
 
                 int targetRange = target.Distance(m_actor.ActualPositionCell);
@@ -159,8 +159,8 @@ namespace VelmeLio.Combat
 
                 int armor = target.Characteristics.GetAttribute("attribute/armor").Value.Integer;
 
-                var dm = m_ability.GetDamageMultiplier(m_actor.Entity);
-                CombatResult.DamageResult damage = result.CalculateDamage((int)(m_ability.minDamage * dm), (int)(m_ability.maxDamage*dm), armor, m_ability.armorDamageRate);
+                var damageMultiplier = m_ability.GetDamageMultiplier(m_actor.Entity);
+                CombatResult.DamageResult damage = result.CalculateDamage((int)(m_ability.minDamage * damageMultiplier), (int)(m_ability.maxDamage*damageMultiplier), armor, m_ability.armorDamageRate);
 
                 if (result.Critical)
                 {
@@ -244,11 +244,11 @@ namespace VelmeLio.Combat
                 {
                     var aug = m_ability.ActiveAugments[i];
 
-                    int am = aug.DamageAddition + Mathf.RoundToInt(aug.DamageMultiplier * damage.damage);
+                    int augmentDamage = aug.DamageAddition + Mathf.RoundToInt(aug.DamageMultiplier * damage.damage);
 
-                    amountTaken += target.AddDamage(am, aug.DamageType);
+                    amountTaken += target.AddDamage(augmentDamage, aug.DamageType);
 
-                    CombatLog.Log(formatVerbose(m_ability.hitDescription, aug.DamageType + " " + am.ToString(), m_actor.Entity.Name, target.Name), "a");
+                    CombatLog.Log(formatVerbose(m_ability.hitDescription, aug.DamageType + " " + augmentDamage.ToString(), m_actor.Entity.Name, target.Name), "a");
                 }
             }
 
@@ -335,13 +335,13 @@ namespace VelmeLio.Combat
                     // falls off with each cell further out and is clamped at 0.
                     missLevel = c.Distance(hitCell);
 
-                    var dm = m_ability.GetDamageMultiplier(m_actor.Entity);
-                    int d = Math.Max(result.CalculateFalloffDamage((int)(m_ability.RandomDamage *dm), missLevel, 0.5f), 0);
+                    var damageMultiplier = m_ability.GetDamageMultiplier(m_actor.Entity);
+                    int falloffDamage = Math.Max(result.CalculateFalloffDamage((int)(m_ability.RandomDamage *damageMultiplier), missLevel, 0.5f), 0);
 
                     if (c.IsOccupied)
                     {
                         int armor = c.Entity.Characteristics.GetAttribute("attribute/armor").Value.Integer;
-                        var damage = result.CalculateSimpleDamage(d, armor, m_ability.armorDamageRate);
+                        var damage = result.CalculateSimpleDamage(falloffDamage, armor, m_ability.armorDamageRate);
 
                         applyDamage(damage, c.Entity);
                         resolveAfflictions(c.Entity, damage, hitCell.Position);
@@ -352,7 +352,7 @@ namespace VelmeLio.Combat
                     {
                         foreach(CellObject co in c.GetObjects())
                         {
-                            damageCellObject(d, co);
+                            damageCellObject(falloffDamage, co);
                         }
                     }
                 }
@@ -381,8 +381,8 @@ namespace VelmeLio.Combat
         {
             if (co.HasProperty(CellObject.Property.Destructible))
             {
-                float change = co.HasProperty(CellObject.Property.Durable) ? 0.01f : (co.HasProperty(CellObject.Property.Fragile) ? 0.05f : 0.025f);
-                float needed = damage * change;
+                float chancePerDamage = co.HasProperty(CellObject.Property.Durable) ? 0.01f : (co.HasProperty(CellObject.Property.Fragile) ? 0.05f : 0.025f);
+                float needed = damage * chancePerDamage;
                 float r = UnityEngine.Random.value;
 
                 log(co.ToString() + ": Chance to destroy " + r.ToString("P0") + " <= " + needed.ToString("P0") +" ? " + (r <= needed));
@@ -438,13 +438,13 @@ namespace VelmeLio.Combat
             }
         }
 
-        private void FireProjectile(Cell m_target, Action handleResult)
+        private void FireProjectile(Cell target, Action handleResult)
         {
             var proj = Projectile.Create(m_ability.Projectile, m_actor.transform.position + Vector3.up * 0.5f);
             proj.ProjectileArc = m_ability.ProjectileArc;
-            proj.Target = m_target.WorldPosition;
+            proj.Target = target.WorldPosition;
             proj.Speed = m_ability.projectileSpeed;
-            proj.transform.rotation = Quaternion.LookRotation(m_target.WorldPosition - proj.transform.position, proj.transform.up);
+            proj.transform.rotation = Quaternion.LookRotation(target.WorldPosition - proj.transform.position, proj.transform.up);
             // The result is applied when the projectile comes near its target. Decal projectiles
             // stay in the scene after impact.
             proj.OnProximity(() => {

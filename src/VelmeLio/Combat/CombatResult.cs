@@ -24,7 +24,7 @@ namespace VelmeLio.Combat
       public float ChanceToHit;
       public float CritChance;
       public float Roll;
-      public float ArmorDamageChance;
+      public float ChanceToNotDamageArmor;
       private int m_hitLevel = -1;
       private int m_missLevel = -1;
 
@@ -111,7 +111,7 @@ namespace VelmeLio.Combat
       private int GetArmorDamage(int damage, int armor, float armorDamageBaseChance = 0.05f)
       {
          float damageChanceToNotDamageArmor = Mathf.Pow(1f-armorDamageBaseChance, damage);
-         ArmorDamageChance = damageChanceToNotDamageArmor;
+         ChanceToNotDamageArmor = damageChanceToNotDamageArmor;
 
          int armorDamage = 0;
          while(UnityEngine.Random.value > damageChanceToNotDamageArmor && armorDamage < armor)
@@ -148,7 +148,7 @@ namespace VelmeLio.Combat
       /// </summary>
       internal int CalculateFalloffDamage(int damage, int distance, float falloff=0.5f)
       {
-         float dmg = (float)damage;
+         float dmg = damage;
          while(distance > 0)
          {
             distance--;

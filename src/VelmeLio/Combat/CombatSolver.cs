@@ -39,9 +39,7 @@ namespace VelmeLio.Combat
          int dist = Mathf.Abs(delta.x) + Mathf.Abs(delta.y);
          //Modify Hit Chance for Range
          int rangeHitPenalty = ability.GetRangeHitPenalty(dist);         
-         CombatResult res = ResolveAttack(attack-rangeHitPenalty, defense, crit);
-
-         return res;
+         return ResolveAttack(attack-rangeHitPenalty, defense, crit);
       }
 
       /// <summary>

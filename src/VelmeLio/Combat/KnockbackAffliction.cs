@@ -33,7 +33,7 @@ namespace VelmeLio.Combat
          ULog.Log("Resolve Knockback for "+ Entity.Name +" at force: "+force+" -> pos: "+newPos, ULog.Verbose.Info, "Combat");
 
          VelmeLio.ExplorationGame.Cell currentCell = Level.Instance.Map.GetCell(e.Position);
-         VelmeLio.ExplorationGame.Cell current = currentCell;
+         VelmeLio.ExplorationGame.Cell destination = currentCell;
          // The end cell is rounded to the nearest int by adding 0.5, and the line is cut to
          // (int)magnitude cells.
          VelmeLio.ExplorationGame.Cell[] hitCells = currentCell.LineCastAll(new Vector2Int((int)(newPos.x+0.5f), (int)(newPos.y+0.5f)), null, (int)magnitude, false);
@@ -54,9 +54,9 @@ namespace VelmeLio.Combat
                //Destination is the previous cell. or the current position if this is the first cell.
                if(i>0)
                {
-                  current = hitCells[i-1];
+                  destination = hitCells[i-1];
                }else{
-                  current = e.PositionCell;
+                  destination = e.PositionCell;
                }
                CombatLog.Log(cell.Entity.Name + " and "+Entity.Name,"a","Take ","n",damage.ToString(),"v","Damage from collision","n");
                break;
@@ -68,20 +68,20 @@ namespace VelmeLio.Combat
                //Destination is the previous cell. or the current position if this is the first cell.
                if(i>0)
                {
-                  current = hitCells[i-1];
+                  destination = hitCells[i-1];
                }else{
-                  current = e.PositionCell;
+                  destination = e.PositionCell;
                }
 
                CombatLog.Log(e.Name,"a","Takes ","n", damage.ToString(),"v", "Damage from collision","n");
                break;
             }
-            current = cell;
+            destination = cell;
          }
          ULog.Log("Knockback Relocating "+ Entity.Name +" to "+newPos, ULog.Verbose.Info, "Combat");
          // With no cells, the entity is relocated to its current cell. It faces against the push
          // direction.
-         e.Relocate(current.Position, direction.normalized*-1 ,false);
+         e.Relocate(destination.Position, direction.normalized*-1 ,false);
       }
 
       public override string Name

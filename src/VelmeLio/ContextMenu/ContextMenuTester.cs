@@ -26,9 +26,9 @@ namespace VelmeLio.ContextMenu
             Debug.DrawLine(pos, pos * 2);
         }
 
-        private void Menu_OnButtonClicked(int obj)
+        private void Menu_OnButtonClicked(int index)
         {
-            Debug.Log(items[obj] + " Clicked!");
+            Debug.Log(items[index] + " Clicked!");
         }
     }
 }

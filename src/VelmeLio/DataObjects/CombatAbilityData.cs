@@ -227,8 +227,8 @@ namespace VelmeLio.DataObjects
             // range still allows. The origin cell is excluded.
             List<Cell> posTargets = new BFS(Level.Instance.Map.Cells).Search(center, (int)range + 2, matchFunc);
 
-            float endSearchTime = Time.realtimeSinceStartup - startSearchTime;
-            ULog.Log("GetPossibleTargetCells search time: " + endSearchTime * 1000 + "ms", ULog.Verbose.Debug);
+            float searchDuration = Time.realtimeSinceStartup - startSearchTime;
+            ULog.Log("GetPossibleTargetCells search time: " + searchDuration * 1000 + "ms", ULog.Verbose.Debug);
             return posTargets;
         }
 
@@ -247,7 +247,7 @@ namespace VelmeLio.DataObjects
             {
                 // Distance at or below the threshold costs nothing. For example, range 6 with
                 // threshold 3 and factor 1 gives a penalty of 3, truncated to an int.
-                float v = (float)(range - minAccPenaltyRange);
+                float v = range - minAccPenaltyRange;
                 float p = v * AccPenaltyFactor;
                 return (int)p;
             }

@@ -104,8 +104,7 @@ namespace VelmeLio.Entity
                 int damage = 0;
                 foreach (var dmg in m_damageTable.Values)
                 {
-                    float roundedDmg = dmg;
-                    damage += Mathf.CeilToInt(roundedDmg);
+                    damage += Mathf.CeilToInt(dmg);
                 }
                 m_damage = damage;
                 m_damageChanged = false;
@@ -290,22 +289,22 @@ namespace VelmeLio.Entity
             return true;
         }
         
-        internal void SetAttributes(CharacterTemplate.CharacterAttributes a)
+        internal void SetAttributes(CharacterTemplate.CharacterAttributes attributes)
         {
-            Characteristics.SetAttribute(a.fighting.Attribute.Id, parseAttributeValue(a.fighting));
-            Characteristics.SetAttribute(a.evasion.Attribute.Id, parseAttributeValue(a.evasion));
-            Characteristics.SetAttribute(a.accuracy.Attribute.Id, parseAttributeValue(a.accuracy));
-            Characteristics.SetAttribute(a.magic.Attribute.Id, parseAttributeValue(a.magic));
-            Characteristics.SetAttribute(a.health.Attribute.Id, parseAttributeValue(a.health));
-            Characteristics.SetAttribute(a.speed.Attribute.Id, parseAttributeValue(a.speed));
-            Characteristics.SetAttribute(a.armor.Attribute.Id, parseAttributeValue(a.armor));
+            Characteristics.SetAttribute(attributes.fighting.Attribute.Id, parseAttributeValue(attributes.fighting));
+            Characteristics.SetAttribute(attributes.evasion.Attribute.Id, parseAttributeValue(attributes.evasion));
+            Characteristics.SetAttribute(attributes.accuracy.Attribute.Id, parseAttributeValue(attributes.accuracy));
+            Characteristics.SetAttribute(attributes.magic.Attribute.Id, parseAttributeValue(attributes.magic));
+            Characteristics.SetAttribute(attributes.health.Attribute.Id, parseAttributeValue(attributes.health));
+            Characteristics.SetAttribute(attributes.speed.Attribute.Id, parseAttributeValue(attributes.speed));
+            Characteristics.SetAttribute(attributes.armor.Attribute.Id, parseAttributeValue(attributes.armor));
             //Damage type data
             Characteristics.SetAttribute("attribute/damage/melee", new Attribute(AttributeData.Loader.Instance.GetData("attribute/damage/melee"), 1, RoundableFloat.RoundingMode.Normal, 0, RoundableFloat.DefaultFormat.Percentage));
             Characteristics.SetAttribute("attribute/damage/ranged", new Attribute(AttributeData.Loader.Instance.GetData("attribute/damage/ranged"), 1, RoundableFloat.RoundingMode.Normal, 0, RoundableFloat.DefaultFormat.Percentage));
             Characteristics.SetAttribute("attribute/damage/spell", new Attribute(AttributeData.Loader.Instance.GetData("attribute/damage/spell"), 1, RoundableFloat.RoundingMode.Normal, 0, RoundableFloat.DefaultFormat.Percentage));
             var resistance = Characteristics.SetAttribute("attribute/resistance", new Attribute(AttributeData.Loader.Instance.GetData("attribute/resistance")));
             var resistanceData = AttributeData.Loader.Instance.GetData("attribute/resistance");
-            foreach(var res in a.Resistances)
+            foreach(var res in attributes.Resistances)
             {
                 // Each resistance is keyed by its DamageType value and scaled from the template
                 // value. For example, a rate of 0.1, a base of 0 and a value of 3 gives 0.3.
@@ -327,13 +326,13 @@ namespace VelmeLio.Entity
         /// </summary>
         private float GetDamageResistance(DamageType type)
         {
-            var r = m_characteristics.GetAttribute("attribute/resistance");
+            var resistances = m_characteristics.GetAttribute("attribute/resistance");
 
-            if(r != null)
+            if(resistances != null)
             {
-                var d = r.GetChild((int)type);
-                if(d != null)
-                    return d.Value.Value;
+                var typeResistance = resistances.GetChild((int)type);
+                if(typeResistance != null)
+                    return typeResistance.Value.Value;
             }
 
             return 0;
@@ -566,17 +565,17 @@ namespace VelmeLio.Entity
                 var animator = Actor.GetComponent<Animator>();
                 if (animator != null) animator.enabled = false;
 
-                CellObject lo = new CellObject("Corpse of " + Name, Actor.gameObject);
-                lo.SetProperty(CellObject.Property.Edible);
-                lo.SetProperty(CellObject.Property.Heavy);
+                CellObject corpse = new CellObject("Corpse of " + Name, Actor.gameObject);
+                corpse.SetProperty(CellObject.Property.Edible);
+                corpse.SetProperty(CellObject.Property.Heavy);
                 if (LootDrop)
                 {
                     var fx = PrefabLoader.LoadEffect("LootParticles");
                     fx.transform.position = cell.WorldPosition + Vector3.up * 0.015f;
-                    lo.OnDestroy += () => GameObject.Destroy(fx);
+                    corpse.OnDestroy += () => GameObject.Destroy(fx);
                     // Looting pays out the reward, lets the particles finish for 3 seconds, and
                     // removes the interaction so the corpse can be looted only once.
-                    Action a = () => {
+                    Action lootAction = () => {
 
                         LootDrop.ParseReward();
 
@@ -586,18 +585,18 @@ namespace VelmeLio.Entity
                         GameObject.Destroy(fx, 3);
 
                         // Clear the Corpse interaction
-                        lo.ClearInteraction();
+                        corpse.ClearInteraction();
 
                         // Achievements
                         AchievementManager.Instance.Update(Achievement.Type.LOOT);
                     };
-                    lo.SetInteraction(a);
+                    corpse.SetInteraction(lootAction);
                 }
                 else
                     ULog.Log("No Loot Drop", ULog.Verbose.Normal, NameId);
-                cell.AddObject(lo);
+                cell.AddObject(corpse);
 
-                return lo;
+                return corpse;
             }
             catch (Exception e)
             {
@@ -619,10 +618,8 @@ namespace VelmeLio.Entity
 
         internal void UpdatePassiveAbilities(int deltaTu)
         {
-            int count = 0;
             foreach (var ability in m_characteristics.GetPassiveAbilityList())
             {
-                count++;
                 ability.GetAction(Actor,PositionCell).Execute();
             }
         }
@@ -631,8 +628,7 @@ namespace VelmeLio.Entity
         {
             int val = (int)status;
             int bitMask = 1 << val;
-            bool val2 = m_status.Has(bitMask);
-            return val2;
+            return m_status.Has(bitMask);
         }
 
         /// <summary>

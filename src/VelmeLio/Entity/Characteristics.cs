@@ -74,8 +74,8 @@ namespace VelmeLio.Entity
         /// </summary>
         public void RandomizeAttributes()
         {
-            var a = new CharacterTemplate.CharacterAttributes();
-            foreach (var v in new[] { a.fighting, a.evasion, a.accuracy, a.magic, a.health, a.speed, a.armor })
+            var attributes = new CharacterTemplate.CharacterAttributes();
+            foreach (var v in new[] { attributes.fighting, attributes.evasion, attributes.accuracy, attributes.magic, attributes.health, attributes.speed, attributes.armor })
             {
                 AttributeData data = v.Attribute;
                 if (data == null)

@@ -62,24 +62,24 @@ namespace VelmeLio.Inventory
         public int getClampedResources(ResourceData resource, int amount)
         {
             int clampedAmount = 0;
-            int potentialResources = Resources[resource];
+            int currentAmount = Resources[resource];
             if (resource.unique)
             {
                 return Math.Max(0,Math.Min(1, amount));
             }
             // Example: holding 8 with clampMax 10, adding 5 gives 10. The max check runs first, so
             // an amount past both limits goes to clampMax.
-            if (resource.useClampMax && potentialResources + amount > resource.clampMax)
+            if (resource.useClampMax && currentAmount + amount > resource.clampMax)
             {
                 clampedAmount = resource.clampMax;
             }
-            else if (resource.useClampMin && potentialResources + amount < resource.clampMin)
+            else if (resource.useClampMin && currentAmount + amount < resource.clampMin)
             {
                 clampedAmount = resource.clampMin;
             }
             else
             {
-                clampedAmount = potentialResources + amount;
+                clampedAmount = currentAmount + amount;
             }
             return clampedAmount;
         }

@@ -56,14 +56,14 @@ namespace VelmeLio.Inventory
             }
         }
 
-        private void UpdateResource(ResourceData data, int x)
+        private void UpdateResource(ResourceData data, int amount)
         {
             var element = GetElement(data);
             if(element)
             {
                 // An empty resource gives up its slot. The slot moves to the end of both the pool
                 // and the layout, so m_items[Count] stays the next free one.
-                if(data.isNullAmount(x))
+                if(data.isNullAmount(amount))
                 {
                     m_resourceMap.Remove(data);
                     element.transform.SetSiblingIndex(m_items.Count - 1);
@@ -80,7 +80,7 @@ namespace VelmeLio.Inventory
                 // The slot is still filled in after being freed; it stays hidden until it is bound
                 // again.
                 element.Icon = data.icon_;
-                element.ValueText = x.ToString();
+                element.ValueText = amount.ToString();
 
                 var tooltip = element.gameObject.GetComponent<TooltipContainer>();
 
@@ -98,9 +98,9 @@ namespace VelmeLio.Inventory
             }
         }
 
-        private void log(string v, ULog.Verbose verbose=ULog.Verbose.Debug)
+        private void log(string message, ULog.Verbose verbose=ULog.Verbose.Debug)
         {
-            ULog.Log(v, verbose, $"{nameof(InventoryPanel)}(new)");
+            ULog.Log(message, verbose, $"{nameof(InventoryPanel)}(new)");
         }
 
         private InventoryUIElement GetElement(ResourceData data)

@@ -54,11 +54,11 @@ namespace VelmeLio.Inventory
                 //randomly add our rewards into inventory
                 for (int i = 0; i < lootTableRewardCount; i++)
                 {
-                    // The int overload of Random.Range excludes the upper bound, so num always
+                    // The int overload of Random.Range excludes the upper bound, so index always
                     // indexes inside the table; an empty table makes Count zero and the index
                     // lookup throws.
-                    int num = UnityEngine.Random.Range(0, lootTable.Count);
-                    RewardInfo info = lootTable[num];
+                    int index = UnityEngine.Random.Range(0, lootTable.Count);
+                    RewardInfo info = lootTable[index];
 
                     Game.Instance.Player.InventoryManager.AddResource(info.data, info.amount);
                 }

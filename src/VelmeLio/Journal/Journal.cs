@@ -131,8 +131,7 @@ namespace VelmeLio.Journal
             // A null parent means no button matched the first segment, so the entry gets the
             // top-level prefab.
             string prefabPath = parent == null ? parentEntryButtonPath_ : childEntryButtonPath_;
-            var newObj = Resources.Load(prefabPath, typeof(GameObject));
-            var newButton = Instantiate(newObj, mainContentTransform_) as GameObject;
+            var newButton = Instantiate(Resources.Load(prefabPath, typeof(GameObject)), mainContentTransform_) as GameObject;
 
             newButton.name = data.id_;
 
@@ -247,16 +246,16 @@ namespace VelmeLio.Journal
             // Only top-level entries with at least one child can expand or collapse.
             if (entry.depth_ > 0 || ChildEntries(entry.data_).Length < 1) return;
 
-            bool expanded = false;
+            bool expand = false;
 
             // The first child's state stands for the whole group: if it is collapsed the group
             // expands, otherwise all children collapse.
             if(ChildEntries(entry)[0].state_ == EntryState.NOT_EXPANDED)
             {
-                expanded = true;
+                expand = true;
             }
 
-            if (!expanded)
+            if (!expand)
             {
                 foreach (var item in journalEntries_)
                 { 
@@ -316,28 +315,28 @@ namespace VelmeLio.Journal
 
                 var text = entry.button_.transform.Find(buttonTextName_).GetComponent<TextMeshProUGUI>();
 
-                string tempString = string.Empty;
+                string label = string.Empty;
 
                 if (complete && !entry.data_.infoLog_)
                 {
-                    tempString = "[COMPLETE] ";
+                    label = "[COMPLETE] ";
                 }
 
                 if (entry.data_.entryTitle_ != string.Empty)
                 {
-                    tempString += entry.data_.entryTitle_;
+                    label += entry.data_.entryTitle_;
                 }
                 else if (entry.data_.referenceNarrative_ != null)
                 {
-                    tempString += entry.data_.referenceNarrative_.Title;
+                    label += entry.data_.referenceNarrative_.Title;
                 }
                 else
                 {
                     // An entry with neither a title nor a narrative shows an empty label.
-                    tempString += string.Empty;
+                    label += string.Empty;
                 }
 
-                text.text = tempString;
+                text.text = label;
             }
         }
 

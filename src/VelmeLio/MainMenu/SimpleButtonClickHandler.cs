@@ -22,10 +22,10 @@ namespace VelmeLio.MainMenu
         }
 
         public void ClearListeners() {
-            foreach( var v in m_actions ) {
+            foreach( var action in m_actions ) {
                 // m_actions is not emptied, so later calls remove the same actions again and the
                 // list keeps growing with every AddListener.
-                m_button.persistentEvents.OnClickEvent.Remove(v);
+                m_button.persistentEvents.OnClickEvent.Remove(action);
             }
         }
     }

@@ -42,7 +42,7 @@ namespace VelmeLio.Narrative
         private int m_buttonCount;
 
         /// <summary>
-        /// Never assigned in the code shown here.
+        /// Never assigned.
         /// </summary>
         private static System.Func<string, string> no;
         

@@ -96,8 +96,8 @@ namespace VelmeLio.Narrative {
 			}
 		}
 
-		public bool narrativeIsComplete(NarrativeData id) {
-			return completedNarrativeObjects.Contains(id);
+		public bool narrativeIsComplete(NarrativeData narrative) {
+			return completedNarrativeObjects.Contains(narrative);
 		}
 
 		/// <summary>
@@ -172,9 +172,7 @@ namespace VelmeLio.Narrative {
 
 		internal void ResolveNarrativeOption(NarrativeData.Option option) {
 			ULog.Log("Resolve option: " + option.name, ULog.Verbose.Normal, nameof(NarrativeManager));
-			NarrativeData.Outcome o = getOutcome(option);
-
-			FinishNarrative(o);
+			FinishNarrative(getOutcome(option));
 		}
 
 		/// <summary>

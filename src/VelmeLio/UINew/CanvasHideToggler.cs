@@ -45,7 +45,7 @@ namespace VelmeLio.UINew
 			{
 				if (useMoveAnim)
 				{
-					rectTransform.anchoredPosition = (Vector2)hiddenPosition;
+					rectTransform.anchoredPosition = hiddenPosition;
 				}
 				canvasGroup.alpha = 0;
 			}

@@ -49,12 +49,11 @@ public class DiscoverTexture : MonoBehaviour {
 	}
 
 	private Sprite CreateSprite(Texture2D tex) {
-		Sprite s = Sprite.Create(
+		return Sprite.Create(
 			tex,
 			new Rect(0, 0, tex.width, tex.height),
 			new Vector2(0.5f,0.5f),  
 			resolution);              
-		return s;
 	}
 
 	private Texture2D CreateTexture(int size, Color color) {
@@ -75,8 +74,7 @@ public class DiscoverTexture : MonoBehaviour {
 	}
 
 	public void SetExplored(Vector2Int coords) {
-		Vector2Int[] arr = new Vector2Int[]{coords};
-		SetExplored(arr);
+		SetExplored(new Vector2Int[]{coords});
 	}
 
 	public void SetExplored(Vector2Int[] coordsArray) {

@@ -50,8 +50,8 @@ public class NodeObject : MonoBehaviour {
 		}
 	}
 
-	private void updateInfo(World.Node m_node) {
-		m_text.text = m_node.ShortDesc;
+	private void updateInfo(World.Node node) {
+		m_text.text = node.ShortDesc;
 	}
 
 	/**

@@ -70,8 +70,7 @@ namespace VelmeLio.TravelGame.Scripts {
 			// use together, then the counter is cleared.
 			World.WorldCalendar.TimeSpan timespan = new World.WorldCalendar.TimeSpan(0);
 			timespan.AddSeconds(m_activeTime);
-			World.WorldCalendar calendar = Game.Instance.World.Calendar;
-			calendar.UpdateTime(timespan);
+			Game.Instance.World.Calendar.UpdateTime(timespan);
 
 			UpdateConsume(m_activeTime);
 
@@ -138,7 +137,7 @@ namespace VelmeLio.TravelGame.Scripts {
 				float miles = Game.Instance.World.MapUnit.Scale * distance;
 				float vel = 1.25f;// how fast did we travel
 				float hrs = miles / vel; // total hours it took to travel this distance
-				m_activeTime +=  hrs * 3600;
+				m_activeTime +=  hrs * World.WorldCalendar.HOUR;
 			}
 		}
 
@@ -152,7 +151,7 @@ namespace VelmeLio.TravelGame.Scripts {
 
 		private void UpdateConsume(float seconds) {
 			// Whole units build up as a fraction: one unit per day is 1/86400 per game second.
-			m_consume += seconds / 3600.0f / 24.0f * ConsumePerDay;
+			m_consume += seconds / World.WorldCalendar.HOUR / 24.0f * ConsumePerDay;
 			if(m_consume >= 1.0f) {
 				int qty = (int)(m_consume);
 				// Only whole units are consumed, and the fraction carries over to later frames.
@@ -162,9 +161,9 @@ namespace VelmeLio.TravelGame.Scripts {
 					// When starvation damage is under 1, m_consume is not lowered, so the shortage
 					// grows until the damage reaches a whole number.
 					if( starvation >= 1.0f) {
-						int za = (int) starvation;
+						int damage = (int) starvation;
 						var pc = Game.Instance.Player.HumanEntity;
-						pc.AddDamage(za, DamageType.Starvation,true);
+						pc.AddDamage(damage, DamageType.Starvation,true);
 						if( pc.HasStatus(EntityStatus.Dead)) {
 							Stop();
 							Game.Instance.GameOver(Game.GameOverCause.Starvation);
