@@ -112,7 +112,7 @@ namespace VelmeLio.ExplorationGame
 				// If the trigger is generic... anything can set it off
 				if (m_data.type == TriggerData.TriggerType.Universal || 
 					m_data.type == TriggerData.TriggerType.Player && 
-					entity.Faction == 1)
+					entity.Faction == Faction.PLAYER)
 				{
 					ULog.Log( $"Trigger Passed:{m_data.Id}", ULog.Verbose.Debug );
 					TriggerData.HandleTrigger( m_data, entity.PositionCell );

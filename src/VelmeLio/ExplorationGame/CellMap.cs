@@ -319,10 +319,10 @@ namespace VelmeLio.ExplorationGame
 		{
 			Cell cell;
 			var cells = Cells;
-			int len0 = cells.GetLength( 0 );
-			int len1 = cells.GetLength( 1 );
-			for (int i = 0; i < len0; i++)
-				for (int j = 0; j < len1; j++)
+			int width = cells.GetLength( 0 );
+			int height = cells.GetLength( 1 );
+			for (int i = 0; i < width; i++)
+				for (int j = 0; j < height; j++)
 				{
 					cell = cells[i, j];
 					// A failing cell is logged and skipped so that one bad tile does not stop the
@@ -347,10 +347,10 @@ namespace VelmeLio.ExplorationGame
 		{
 			Cell cell;
 			var cells = Cells;
-			int len0 = cells.GetLength( 0 );
-			int len1 = cells.GetLength( 1 );
-			for (int i = 0; i < len0; i++)
-				for (int j = 0; j < len1; j++)
+			int width = cells.GetLength( 0 );
+			int height = cells.GetLength( 1 );
+			for (int i = 0; i < width; i++)
+				for (int j = 0; j < height; j++)
 				{
 					cell = cells[i, j];
 					// ToArray copies the list first, because RemoveTile removes from the same list
@@ -418,9 +418,7 @@ namespace VelmeLio.ExplorationGame
 		/// </summary>
 		public static CellMap Load(LevelMap data, TileSetData tileset)
 		{
-			CellMap map = new CellMap( data, tileset );
-
-			return map;
+			return new CellMap( data, tileset );
 		}
 	}
 }

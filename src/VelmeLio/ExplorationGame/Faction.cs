@@ -86,7 +86,7 @@ namespace VelmeLio.ExplorationGame
                 if (RelationsMap.TryGetValue(faction, out r))
                     return r;
                 else
-                    return 0;
+                    return STATUS_NEUTRAL;
             }
         }
     }

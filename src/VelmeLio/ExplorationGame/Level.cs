@@ -62,32 +62,32 @@ namespace VelmeLio.ExplorationGame
 
             PlayerEntity = playerEntity;
             
-            var a = playerEntity.CreateActor(Game.Instance.Player.HumanActorPrefab);
-            a.gameObject.name = "__Player";
+            var actor = playerEntity.CreateActor(Game.Instance.Player.HumanActorPrefab);
+            actor.gameObject.name = "__Player";
             
-            var follower = a.gameObject.GetComponent<RegisterFollower>();
+            var follower = actor.gameObject.GetComponent<RegisterFollower>();
             if (follower == null)
             {
-                a.gameObject.AddComponent<RegisterFollower>();
+                actor.gameObject.AddComponent<RegisterFollower>();
             }
 
             // The entity must be placed before the controller is built, because PlayerController
             // computes field of view from this cell.
             playerEntity.Move(cell);
 
-            a.ConfigureOutlineAsPlayer();
-            a.Controller = new PlayerController(a, cell);
+            actor.ConfigureOutlineAsPlayer();
+            actor.Controller = new PlayerController(actor, cell);
 
 
-            var statsPrinter = a.gameObject.AddComponent<ActorStatsPrinter>();
+            var statsPrinter = actor.gameObject.AddComponent<ActorStatsPrinter>();
             statsPrinter.offset = new Vector2(120, 100);
 
-            var enemyStatsPrinter = a.gameObject.AddComponent<EntityStatsPrinter>();
+            var enemyStatsPrinter = actor.gameObject.AddComponent<EntityStatsPrinter>();
             enemyStatsPrinter.offset = new Vector2(-175, 60);
 
             
             var light = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/PlayerLight"));
-            light.transform.SetParent(a.gameObject.transform, false);
+            light.transform.SetParent(actor.gameObject.transform, false);
         }
 
         #region Singleton Architecture

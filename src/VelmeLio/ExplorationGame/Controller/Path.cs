@@ -178,7 +178,7 @@ namespace VelmeLio.ExplorationGame.Controller
 
         internal abstract void OnTurnStart();
 
-        public abstract void UpdateKnownCells(Cell[] cell);
+        public abstract void UpdateKnownCells(Cell[] cells);
 
         public Actor Actor { get => m_actor; }
         internal virtual string printStatus() => "OK";
@@ -266,9 +266,9 @@ namespace VelmeLio.ExplorationGame.Controller
         private Actor m_actor;
         private int m_time;
 
-        public SleepAction(Actor a, int time)
+        public SleepAction(Actor actor, int time)
         {
-            m_actor = a;
+            m_actor = actor;
             m_time = time;
         }
 
@@ -284,10 +284,10 @@ namespace VelmeLio.ExplorationGame.Controller
         private Entity.Ability m_ability;
         private Cell m_cell;
 
-        public AIAttackAction(Actor a, Entity.Ability ab, Cell target)
+        public AIAttackAction(Actor actor, Entity.Ability ability, Cell target)
         {
-            m_actor = a;
-            m_ability = ab;
+            m_actor = actor;
+            m_ability = ability;
             m_cell = target;
         }
 
@@ -337,10 +337,10 @@ namespace VelmeLio.ExplorationGame.Controller
             m_senses = new Senses.Sense(actor.Entity, 20);
         }
 
-        private void Game_OnDeveloperModeChanged(bool obj)
+        private void Game_OnDeveloperModeChanged(bool enabled)
         {
-            m_debug = obj;
-            m_draw.enabled = obj;
+            m_debug = enabled;
+            m_draw.enabled = enabled;
         }
 
         internal override void OnTurnEnd()
@@ -539,16 +539,16 @@ namespace VelmeLio.ExplorationGame.Controller
             //Find an ability that can attack this target
             int bestLethality = 0;
             Entity.Ability best = null;
-            foreach (Entity.Ability a in abilities)
+            foreach (Entity.Ability ability in abilities)
             {
-                if (a.IsCombatAbility)
+                if (ability.IsCombatAbility)
                 {
-                    if (a.UsableFor(Actor.ActualPositionCell, targetCell))
+                    if (ability.UsableFor(Actor.ActualPositionCell, targetCell))
                     {
-                        int lethality = a.EvaluateLethality();
+                        int lethality = ability.EvaluateLethality();
                         if (lethality > bestLethality)
                         {
-                            best = a;
+                            best = ability;
                             bestLethality = lethality;
                         }
                     }
@@ -697,7 +697,7 @@ namespace VelmeLio.ExplorationGame.Controller
             }
         }
 
-        public override void UpdateKnownCells(Cell[] cell)
+        public override void UpdateKnownCells(Cell[] cells)
         {
             //Monster cant share its Ping data with anyone
             ULog.Log("Known Cell information not handled for monster", ULog.Verbose.Debug);

@@ -88,7 +88,7 @@ namespace VelmeLio.ExplorationGame.Controller
             LOS.CalculateLos(cell.Position.x, cell.Position.y);
             // The radius passed is twice the larger map dimension, so the first visibility pass
             // spans the whole map; a 40x30 map gives 80.
-            Level.Instance.Map.UpdateVisibility(LOS, cell.Position, (int)Math.Max(map.GetLength(0) * 2, map.GetLength(1) * 2));
+            Level.Instance.Map.UpdateVisibility(LOS, cell.Position, Math.Max(map.GetLength(0) * 2, map.GetLength(1) * 2));
 
             m_sense = new Senses.FOWSense(LOS, Actor.Entity); 
 
@@ -109,7 +109,7 @@ namespace VelmeLio.ExplorationGame.Controller
 
             LOS = new FogOfWar(map, LOS_RADIUS);
             LOS.CalculateLos(cell.Position.x, cell.Position.y);
-            Level.Instance.Map.UpdateVisibility(LOS, cell.Position, (int)Math.Max(map.GetLength(0) * 2, map.GetLength(1) * 2));
+            Level.Instance.Map.UpdateVisibility(LOS, cell.Position, Math.Max(map.GetLength(0) * 2, map.GetLength(1) * 2));
 
             m_path = new Path();
 
@@ -304,8 +304,8 @@ namespace VelmeLio.ExplorationGame.Controller
             {
                 // Index 1 means Interact only when the cell is interactable; otherwise it is the
                 // first ability, since abilityIndex is then 1.
-                if (i == 0) LookAt(cell);
-                else if (i == 1 && cell.IsInteractable) Interact(cell);
+                if (i == ACTION_LOOK) LookAt(cell);
+                else if (i == ACTION_INTERACT && cell.IsInteractable) Interact(cell);
                 else UseAbility(abilities[i - abilityIndex], cell);
             };
         }
@@ -377,7 +377,7 @@ namespace VelmeLio.ExplorationGame.Controller
             Visualizer.Instance.StopAllVisualization();
 
             var targets = ability.GetPossibleTargetCells(Actor.ActualPositionCell);
-            if(targets != null) foreach (var i in targets) m_targetOverlay.Draw(i, COLOR_TARGETED);
+            if(targets != null) foreach (var target in targets) m_targetOverlay.Draw(target, COLOR_TARGETED);
 
             if (ability.IsCombatAbility)
             {
@@ -424,14 +424,14 @@ namespace VelmeLio.ExplorationGame.Controller
                     {
                         m_targetOverlay.Draw(cell, COLOR_TARGETED);
 
-                        var a = new PendingAbility(Actor, action);
+                        var pendingAbility = new PendingAbility(Actor, action);
                         // Fixes the target, so only a click on this same cell confirms the attack.
                         m_pendingTargetCell = cell;
 
                         int tu = action.GetTimeUnits();
-                        a.OnComplete(()=> onPendingAbilityExecuted(tu));
+                        pendingAbility.OnComplete(()=> onPendingAbilityExecuted(tu));
 
-                        return a;
+                        return pendingAbility;
                     }
                 }
 
@@ -475,18 +475,18 @@ namespace VelmeLio.ExplorationGame.Controller
             // sense's current list.
             m_sense.Update(Actor.ActualPositionCell);
 
-            foreach (var a in m_sense.EnemyActors) { 
+            foreach (var enemy in m_sense.EnemyActors) { 
                 for(int i = 0; i < prevActors.Count; i++)
                 {
-                    Actor b = prevActors[i];
-                    if(b!= null && b == a)
+                    Actor prevActor = prevActors[i];
+                    if(prevActor!= null && prevActor == enemy)
                     {
                         prevActors.RemoveAt(i);
                         i--;
                         break;
                     }
                 }
-                a.SetOutline(true);
+                enemy.SetOutline(true);
             }
 
             foreach (var a in prevActors) if(a != null) a.SetOutline(false);
@@ -531,19 +531,18 @@ namespace VelmeLio.ExplorationGame.Controller
 
             for (int i = 0; i < abilities.Length; i++)
             {
-                Ability a = abilities[i];
+                Ability ability = abilities[i];
                 AbilityData.Cost resourceCost = null;
                 AbilityData.Cost tuCost;
 
-                if (a.ResourceType != null)
+                if (ability.ResourceType != null)
                 {
-                    int ResourceCost = a.ResourceCost;
-                    resourceCost = new AbilityData.Cost(ResourceCost.ToString(), a.ResourceType.icon_);
+                    resourceCost = new AbilityData.Cost(ability.ResourceCost.ToString(), ability.ResourceType.icon_);
                 }
 
-                tuCost = new AbilityData.Cost(a.GetTimeUnits().ToString(), AbilityData.Cost.TimeUnitIcon);
+                tuCost = new AbilityData.Cost(ability.GetTimeUnits().ToString(), AbilityData.Cost.TimeUnitIcon);
   
-                var action = new ActionBar.ActionbarAbility(a.Id, a.ShortDesc, a.Data.Description, () =>{PrepareAbility(a);}, tuCost, resourceCost);
+                var action = new ActionBar.ActionbarAbility(ability.Id, ability.ShortDesc, ability.Data.Description, () =>{PrepareAbility(ability);}, tuCost, resourceCost);
                 actions.Add(action);
             }
             ActionBar.Instance.Configure(actions.ToArray());
@@ -561,9 +560,9 @@ namespace VelmeLio.ExplorationGame.Controller
 
             // Keys are gathered first because removing from a dictionary while enumerating it
             // throws.
-            foreach(var i in m_memoryCells)
+            foreach(var entry in m_memoryCells)
             {
-                if (time - i.Value > 30) remList.Add(i.Key);
+                if (time - entry.Value > 30) remList.Add(entry.Key);
             }
 
             for (var i = 0; i < remList.Count; i++)
