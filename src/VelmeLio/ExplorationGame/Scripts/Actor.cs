@@ -288,7 +288,7 @@ namespace VelmeLio.ExplorationGame.Scripts
             this.Entity.OnEntityDeath += handleDeath;
         }
 
-        private void handleDeath(BaseEntity obj, Action onHandleComplete)
+        private void handleDeath(BaseEntity entity, Action onHandleComplete)
         {
             AudioProfile.PlayOnDie();
             ULog.Log("Actor " + this.name + " Handle Death", ULog.Verbose.Normal, "Actor");
@@ -308,7 +308,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                 StartCoroutine(cr_wait(0, () => InvokeAnimationComplete(AnimationType.Die)));
             }
             // The game-over call does not wait for the death animation to finish.
-            if (obj == Game.Instance.Player.HumanEntity)
+            if (entity == Game.Instance.Player.HumanEntity)
             {
                 Game.Instance.GameOver(Game.GameOverCause.DiedInCombat);
             }
@@ -419,8 +419,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                         if (m_pathQueue.Count == 0)
                         {
                             setMoveSpeed(0);
-                            string message = " > Move End: "+this.name+" distance "+distToTarget;
-                            ULog.Log(message, ULog.Verbose.Normal, this.name);
+                            ULog.Log(" > Move End: "+this.name+" distance "+distToTarget, ULog.Verbose.Normal, this.name);
                            
                             if (m_onMoveEndEvent != null)
                             {
@@ -604,7 +603,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                         return;
                     }
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
-                    playAttackAnim(0);
+                    playAttackAnim((int)AnimationType.AttackUnarmed);
                 break;
 
                 case AnimationType.Attack1HSwing:
@@ -615,7 +614,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                     }
 
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
-                    playAttackAnim(1);
+                    playAttackAnim((int)AnimationType.Attack1HSwing);
                 break;
 
                 case AnimationType.Attack2HSwing:
@@ -625,7 +624,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                         return;
                     }
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
-                    playAttackAnim(2);
+                    playAttackAnim((int)AnimationType.Attack2HSwing);
                 break;
 
                 case AnimationType.AttackShootRifle:
@@ -635,7 +634,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                         return;
                     }
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
-                    playAttackAnim(10);
+                    playAttackAnim((int)AnimationType.AttackShootRifle);
                 break;
 
                 case AnimationType.AttackShootBow:
@@ -645,7 +644,7 @@ namespace VelmeLio.ExplorationGame.Scripts
                         return;
                     }
                     this.transform.rotation = Quaternion.LookRotation(target - this.transform.position);
-                    playAttackAnim(20);
+                    playAttackAnim((int)AnimationType.AttackShootBow);
                 break;
 
                 // With an Animator, Hurt's callback runs when the animator reports the Hurt

@@ -41,7 +41,7 @@ namespace VelmeLio.ExplorationGame.Scripts
             m_overlay.setLayer(LayerMask.NameToLayer("cursor"));
             // The raycast in GetCellOnCursor is static, so the inspector mask is copied into a
             // static field here; it keeps the value 1 until an instance has woken.
-            m_cursorLayer = (int)CursorLayerMask;
+            m_cursorLayer = CursorLayerMask;
         }
         void Update()
         {

@@ -31,11 +31,10 @@ namespace VelmeLio.ExplorationGame.Scripts {
 			var originalPos = position;
 
 			var totalDist = (target - origin).magnitude;
-			var distToTarget = (position - origin).magnitude;
+			var distFromOrigin = (position - origin).magnitude;
 
-			// Here distToTarget is measured from the origin, so progress falls from 1 to 0 as the
-			// projectile flies.
-			var progress = 1-distToTarget / totalDist;
+			// Progress falls from 1 to 0 as the projectile flies.
+			var progress = 1-distFromOrigin / totalDist;
 			var height = progress*2;
 
 			originalPos.y = 0;
@@ -48,7 +47,7 @@ namespace VelmeLio.ExplorationGame.Scripts {
 				case Arc.PARABOLA:
 					var a = -(1 / totalDist);
 					var b = 1;
-					var c = (a * distToTarget * distToTarget + b * distToTarget);
+					var c = (a * distFromOrigin * distFromOrigin + b * distFromOrigin);
 					return c+height; 
 				case Arc.SINE:
 
@@ -62,7 +61,7 @@ namespace VelmeLio.ExplorationGame.Scripts {
 					var progressToTarget = (originalPos - origin).magnitude / (target - origin).magnitude;
 					// For example, at 0.5 of the way this gives 12 times 0.5 times 0.25, which is
 					// 1.5.
-					var bezielHeight = (float) 12 * (1 - progressToTarget) * progressToTarget * progressToTarget;
+					var bezielHeight = 12 * (1 - progressToTarget) * progressToTarget * progressToTarget;
 					return bezielHeight+height;
 				default:
 					return height;
@@ -107,14 +106,13 @@ namespace VelmeLio.ExplorationGame.Scripts {
 		/// Compares only the lengths of the two offsets from the origin, so it measures progress
 		/// along the flight, not how far the projectile is from the target.
 		/// </summary>
-		public bool IsProximity(Vector3 m_target) {
-			var target = m_target - m_origin;
+		public bool IsProximity(Vector3 targetPosition) {
+			var target = targetPosition - m_origin;
 
 			var pos = this.transform.position - m_origin;
             pos.y = 0;
 
-            var result = target.magnitude - pos.magnitude <= PROXIMITY_DISTANCE_THRESHOLD;
-            return result;
+            return target.magnitude - pos.magnitude <= PROXIMITY_DISTANCE_THRESHOLD;
         } 
 
         internal static Projectile Create(GameObject prefab, Vector3 origin) {
@@ -138,8 +136,8 @@ namespace VelmeLio.ExplorationGame.Scripts {
 
             var particle = GetComponentInChildren<ParticleSystem>();
             if (particle != null) {
-                var rb = particle.main;
-                rb.loop = false;
+                var main = particle.main;
+                main.loop = false;
             }
 
             

@@ -90,7 +90,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             var clay = ResourceData.Loader.Instance.GetData("resource/clay");
             statusPanel.AddElement(go =>
             {
-                ValueIconUIElement claying = addValueIconUIElement(go, clay.icon_.name, Game.Instance.Player.InventoryManager.GetResource(clay).ToString());
+                ValueIconUIElement clayElement = addValueIconUIElement(go, clay.icon_.name, Game.Instance.Player.InventoryManager.GetResource(clay).ToString());
                 SetTooltip(go, clay.Description);
             });
 
@@ -98,7 +98,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             var trust = ResourceData.Loader.Instance.GetData("resource/trust");
             statusPanel.AddElement(go =>
             {
-                ValueIconUIElement trusting = addValueIconUIElement(go, trust.icon_.name, Game.Instance.Player.InventoryManager.GetResource(trust).ToString());
+                ValueIconUIElement trustElement = addValueIconUIElement(go, trust.icon_.name, Game.Instance.Player.InventoryManager.GetResource(trust).ToString());
                 SetTooltip(go, trust.Description);
             });
 

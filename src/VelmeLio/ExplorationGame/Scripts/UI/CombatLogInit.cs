@@ -32,14 +32,14 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             }
         }
 
-        private void onTextAdd(string obj)
+        private void onTextAdd(string text)
         {
-            HeadsUp.Write(obj, false);
+            HeadsUp.Write(text, false);
         }
 
-        private void onTextReplace(string obj)
+        private void onTextReplace(string text)
         {
-            HeadsUp.WriteClear(obj);
+            HeadsUp.WriteClear(text);
         }
     }
 }

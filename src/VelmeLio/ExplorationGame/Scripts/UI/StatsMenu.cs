@@ -61,10 +61,10 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         /// The whole page is cleared and rebuilt rather than patched, so added and removed
         /// abilities are both handled the same way.
         /// </summary>
-        private void Characteristics_OnAbilityChanged(Characteristics arg1, Ability arg2, bool arg3)
+        private void Characteristics_OnAbilityChanged(Characteristics characteristics, Ability ability, bool added)
         {
             m_abilityPage.Clear();
-            updateAbilityPage( arg1 );
+            updateAbilityPage( characteristics );
         }
 
         private void Characteristics_OnTraitChanged(Characteristics characteristics, Trait trait, bool added)
@@ -107,11 +107,9 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             Attribute damageResistance = characteristics.GetAttribute( "attribute/resistance" );
             // Resistance is shown as a header followed by its children, each indented one level.
             attributePage.AddElement( go => addHeader( go, damageResistance.Name ) );
-            foreach ( var a in damageResistance.Children )
+            foreach ( var resistance in damageResistance.Children )
             {
-                // Copy of the loop variable so each element callback captures its own attribute.
-                var suba = a;
-                attributePage.AddElement( go => addAttribute( go, suba, 1 ) );
+                attributePage.AddElement( go => addAttribute( go, resistance, 1 ) );
             }
 
             m_traitPage = AddPage( "Traits" );
@@ -159,11 +157,11 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
             // The trust row is shown only if the player's resource data contains an entry with id
             // "resource/trust".
             ResourceData resourceData = null;
-            foreach ( var a in Game.Instance.Player.InventoryManager.ResourceData )
+            foreach ( var resource in Game.Instance.Player.InventoryManager.ResourceData )
             {
-                if ( a.Id == "resource/trust" )
+                if ( resource.Id == "resource/trust" )
                 {
-                    resourceData = a;
+                    resourceData = resource;
                     break;
                 }
             }
@@ -215,42 +213,42 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         /// </summary>
         private void addKeyValue( GameObject element, string key, string value )
         {
-            KeyValueElement a = element.GetComponent<KeyValueElement>();
-            a.Key = key;
-            a.Value = value;
-            a.Button.interactable = false;
+            KeyValueElement kv = element.GetComponent<KeyValueElement>();
+            kv.Key = key;
+            kv.Value = value;
+            kv.Button.interactable = false;
         }
 
         private void addAbility( GameObject element, Ability ability )
         {
-            KeyValueElement a = element.GetComponent<KeyValueElement>();
-            a.Key = ability.ShortDesc;
-            a.Value = ability.IsPassive ? "Passive" : string.Empty;
-            a.Button.interactable = false;
+            KeyValueElement kv = element.GetComponent<KeyValueElement>();
+            kv.Key = ability.ShortDesc;
+            kv.Value = ability.IsPassive ? "Passive" : string.Empty;
+            kv.Button.interactable = false;
         }
 
 
         private void addTrait( GameObject element, Trait trait )
         {
-            KeyValueElement a = element.GetComponent<KeyValueElement>();
-            a.Key = trait.Name;
-            a.Value = string.Empty;
-            a.Button.interactable = false;
+            KeyValueElement kv = element.GetComponent<KeyValueElement>();
+            kv.Key = trait.Name;
+            kv.Value = string.Empty;
+            kv.Button.interactable = false;
         }
 
         private void addHeader( GameObject element, string value )
         {
-            KeyValueElement a = element.GetComponent<KeyValueElement>();
+            KeyValueElement kv = element.GetComponent<KeyValueElement>();
             // Header keys carry rich-text color markup, so they are not plain names.
-            a.Key = new ColorizedString( value, HeadingColor ).ToColorRichText();
-            a.Value = string.Empty;
+            kv.Key = new ColorizedString( value, HeadingColor ).ToColorRichText();
+            kv.Value = string.Empty;
             // Make it bigger
-            RectTransform rect = a.transform as RectTransform;
+            RectTransform rect = kv.transform as RectTransform;
             var sizeDelta = rect.sizeDelta;
             // Headers are 30 units tall; other rows keep their prefab height.
             sizeDelta.y = 30;
             rect.sizeDelta = sizeDelta;
-            a.Button.interactable = false;
+            kv.Button.interactable = false;
 
         }
         private void addAttribute( GameObject go, Attribute attribute, int level = 0 )

@@ -160,16 +160,14 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
 
         private void updateStatusPanel( Entity.BaseEntity entity )
         {
-            Characteristics c = entity.Characteristics;
-
-            int damageHealth;
+            int health;
             RoundableFloat maxhealth = entity.Characteristics.GetAttribute( "attribute/health" ).Value;
 
             // Remaining health is the integer part of max health minus total damage taken.
-            damageHealth = ( maxhealth.Integer - entity.TotalDamage );
+            health = ( maxhealth.Integer - entity.TotalDamage );
 
             healthbar.fillValue = entity.Condition;
-            healthbar.Value = damageHealth.ToString();
+            healthbar.Value = health.ToString();
 
             armorIcons.Value = entity.Characteristics.GetAttribute( "attribute/armor" ).Value.Integer;
 
@@ -268,7 +266,7 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         {
             log( "Add attribute: " + attribute.Name, CalviLix.Util.ULog.Verbose.Debug );
 
-            var a = addValueIconUIElement(go, attribute.Icon.name, attribute.Value.ToString());
+            addValueIconUIElement(go, attribute.Icon.name, attribute.Value.ToString());
         }
 
         private IconUIElement addIconUIElement( GameObject go, string icon )

@@ -57,11 +57,11 @@ namespace VelmeLio.ExplorationGame.Scripts.UI
         /// <summary>
         /// Toggling enabled also shows or hides the label through OnEnable and OnDisable.
         /// </summary>
-        private void OnDeveloperModeChange( bool obj )
+        private void OnDeveloperModeChange( bool developerMode )
         {
             if ( !alwaysEnable )
             {
-                enabled = obj;
+                enabled = developerMode;
             }
         }
 
